@@ -1,0 +1,6 @@
+using UnityEngine;
+using MHLab.PATCH;
+
+public class AudioManager : MonoBehaviour
+{
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class CursorOnUI : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler, IPointerExitHandler
+{
+	public static bool cursorOnUI;
+
+	public static GameObject thisObj;
+
+	public void SetCursorOnUI(bool isInUI)
+	{
+		cursorOnUI = isInUI;
+		if (isInUI)
+		{
+			thisObj = base.gameObject;
+		}
+	}
+
+	private void OnDisable()
+	{
+		if (base.gameObject == thisObj)
+		{
+			cursorOnUI = false;
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (base.gameObject == thisObj)
+		{
+			cursorOnUI = false;
+		}
+	}
+
+	public void OnPointerEnter(PointerEventData eventData)
+	{
+		SetCursorOnUI(isInUI: true);
+	}
+
+	public void OnPointerExit(PointerEventData eventData)
+	{
+		SetCursorOnUI(isInUI: false);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class CustomStandaloneInputModule : StandaloneInputModule
+{
+    public PointerEventData GetPointerData(int id)
+    {
+        return GetLastPointerEventData(id);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DeletePlayerPRefs : MonoBehaviour
+{
+	void Awake()
+	{
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.Save();
+	}
+}

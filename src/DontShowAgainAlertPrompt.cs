@@ -1,0 +1,176 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+using TMPro;
+using UnityEngine.UI;
+
+public class DontShowAgainAlertPrompt : MonoBehaviour, IPointerClickHandler
+{
+
+    public DrasavoText promptText;
+    public Toggle dontShowAgainToggle;
+
+    int lastHighlightedLink = -1;
+
+    public event VoidEvent OnPromptClosed;
+
+    string messageTitle;
+
+    public void Initialize(string value, string promptName, System.Action action = null)
+    {
+        transform.localPosition = Vector2.zero;
+        promptText.Text = value;
+
+        promptText.raycastTarget = true;
+
+        messageTitle = promptName;
+
+        InputManager.OnEnter += ClosePrompt;
+
+        if (action != null)
+        {
+            OnPromptClosed = action.Invoke;
+        }
+
+        StartCoroutine(UpdateUI());
+    }
+
+    IEnumerator UpdateUI()
+    {
+        yield return null;
+        LayoutRebuilder.ForceRebuildLayoutImmediate(GetComponent<RectTransform>());
+    }
+
+    public void ClosePrompt()
+    {
+        if(dontShowAgainToggle.isOn)
+        {
+            ConfigFileManager.SetConfigVariable("dontshow|" + messageTitle, true);
+        }
+
+        if (OnPromptClosed != null)
+        {
+            OnPromptClosed();
+        }
+
+        StartCoroutine(CloseAfterOneFrame());
+    }
+
+    IEnumerator CloseAfterOneFrame()
+    {
+        yield return null;
+        Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        InputManager.OnEnter -= ClosePrompt;
+    }
+
+    void LinkColourSet()
+    {
+        for (int links = 0; links < promptText.textInfo.linkCount; links++)
+        {
+            SetLinkToColor(links, UISettings.UILightColor);
+        }
+    }
+
+    private void Update()
+    {
+        int linkIndex = TMP_TextUtilities.FindIntersectingLink(promptText, Input.mousePosition, Camera.main);
+        if (linkIndex == -1)
+        {
+            LinkColourSet();
+        }
+
+        if (linkIndex != -1)
+        {
+            if (linkIndex != lastHighlightedLink)
+            {
+                LinkHighlighted(linkIndex);
+            }
+
+            SetLinkToColor(linkIndex, UISettings.UIHighlightColor);
+
+        }
+        else
+        {
+
+            if (lastHighlightedLink != -1)
+            {
+                SetLinkToColor(lastHighlightedLink, UISettings.UILightColor);
+                if (linkIndex != lastHighlightedLink)
+                {
+                    LinkUnhighlighted(lastHighlightedLink);
+                }
+            }
+        }
+
+        lastHighlightedLink = linkIndex;
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (eventData.button == PointerEventData.InputButton.Left)
+        {
+            int linkIndex = TMP_TextUtilities.FindIntersectingLink(promptText, Input.mousePosition, Camera.main);
+            if (linkIndex != -1)
+            {
+                TMP_LinkInfo linkInfo = promptText.textInfo.linkInfo[linkIndex];
+
+                if (linkInfo.GetLinkID().StartsWith("http"))
+                {
+                    Application.OpenURL(linkInfo.GetLinkID());
+                }
+
+                UISoundManager.PlaySound(UISoundManager.SoundType.Click, InputManager.mousePosition.x);
+
+            }
+        }
+    }
+
+    void LinkHighlighted(int linkIndex)
+    {
+ 
+        UISoundManager.PlaySound(UISoundManager.SoundType.Hover, InputManager.mousePosition.x);
+    }
+
+    void LinkUnhighlighted(int linkIndex)
+    {
+    }
+
+    List<Color32[]> SetLinkToColor(int linkIndex, Color32 color)
+    {
+        TMP_LinkInfo linkInfo = promptText.textInfo.linkInfo[linkIndex];
+
+        var oldColours = new List<Color32[]>();
+
+        for (int charIndex = -1; charIndex < linkInfo.linkTextLength + 1; charIndex++)
+        {
+            int characterIndex = linkInfo.linkTextfirstCharacterIndex + charIndex;
+
+            // Get the index of the material / sub text object used by this character.
+            var charInfo = promptText.textInfo.characterInfo[characterIndex];
+            int meshIndex = charInfo.materialReferenceIndex;
+            int vertexIndex = charInfo.vertexIndex;
+
+            // Get the vertex colors of the mesh used by this text element (character or sprite).
+            var vertexColors = promptText.textInfo.meshInfo[meshIndex].colors32;
+            oldColours.Add(vertexColors);
+            // Only change the vertex color if the text element is visible.
+            if (charInfo.isVisible)
+            {
+                vertexColors[vertexIndex + 0] = color;
+                vertexColors[vertexIndex + 1] = color;
+                vertexColors[vertexIndex + 2] = color;
+                vertexColors[vertexIndex + 3] = color;
+            }
+        }
+
+        // Update Geometry
+        promptText.UpdateVertexData(TMP_VertexDataUpdateFlags.All);
+
+        return oldColours;
+    }
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A horizontal layout group made to support DRASAVO's UI size settings
+/// </summary>
+[ExecuteInEditMode]
+public class DrasavoHorizontalLayoutGroup : HorizontalLayoutGroup {
+    private float startingSpacing = -1f;
+
+    protected override void Awake() {
+        childForceExpandHeight = false;
+        childForceExpandWidth = false;
+
+        base.Awake();
+    }
+
+    protected override void Start() {
+        base.Start();
+
+        if (startingSpacing == -1) {
+            startingSpacing = spacing;
+        }
+
+        UISettings.OnUISizeChanged += RefreshUI;
+        RefreshUI(1);
+    }
+
+    protected override void OnEnable() {
+        if (startingSpacing == -1) {
+            startingSpacing = spacing;
+        }
+
+        RefreshUI(UISettings.UIPercentage);
+
+        base.OnEnable();
+    }
+
+    private void RefreshUI(float percentage) {
+        spacing = startingSpacing * percentage;
+        UIUtilities.RefreshLayout(GetComponent<RectTransform>());
+    }
+
+    protected override void OnDestroy() {
+        UISettings.OnUISizeChanged -= RefreshUI;
+
+        base.OnDestroy();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LoginCanvas : MonoBehaviour
+{
+	public GameObject loginPanel;
+
+	private void Update()
+	{
+		loginPanel.SetActive(!AccountManager.validUser);
+	}
+}

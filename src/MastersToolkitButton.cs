@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MastersToolkitButton : MonoBehaviour
+{
+	public GameObject activationPanel;
+}

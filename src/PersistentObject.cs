@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PersistentObject : MonoBehaviour
+{
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Video;
+
+[RequireComponent(typeof(InstallLocationManager))]
+public class RipPackAssets : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetFramerate : MonoBehaviour
+{
+	void Awake()
+	{
+		Application.targetFrameRate = 30;
+	}
+}

@@ -1,0 +1,38 @@
+/*
+ * Queues actions in a static queue and runs every queued action, skipping nulls, on the main
+ * thread during Update; Awake must create the queue before any AddTask call.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+public class ThreadDispatcher : MonoBehaviour
+{
+    public static Queue<Action> _tasks;
+    static long taskCount = 0;
+
+    void Awake()
+    {
+        _tasks = new Queue<Action>();
+    }
+
+    public static void AddTask(Action a)
+    {
+        taskCount++;
+        _tasks.Enqueue(a);
+    }
+    void Update()
+    {
+        while (_tasks.Count > 0)
+        {
+            Action a = _tasks.Dequeue();
+            if(a != null)
+                a();
+        }
+    }
+
+    public static void ClearQueue()
+    {
+        _tasks = new Queue<Action>();
+    }
+}

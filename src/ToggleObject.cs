@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ToggleObject : MonoBehaviour
+{
+    public GameObject toggleObj;
+
+    public void Toggle()
+    {
+        toggleObj.SetActive(!toggleObj.activeSelf);
+    }
+}
