@@ -32,6 +32,7 @@ public class AmbienceTrack
         _creator = meta.Creator;
         _noOfTimes = 1;
         _timing = 0;
+        _options = new Dictionary<string, float>();
     }
 
     public string Name { get { return _name; } }

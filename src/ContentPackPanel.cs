@@ -100,7 +100,7 @@ public class ContentPackPanel : MonoBehaviour
 		{
 			return;
 		}
-		holder.ClearButtons();
+		UIUtilities.ClearButtons(holder);
 		for (int j = 0; j < officialCreators.Count; j++)
 		{
 			CreateCreator(officialCreators[j]);

@@ -112,6 +112,7 @@ public class DrasavoImage
 			}
 			_packArt.wrapMode = TextureWrapMode.Clamp;
 			_packArt.Apply();
+			_packSprite = Sprite.Create(_packArt, new Rect(0, 0, _packArt.width, _packArt.height), new Vector2(0.5f, 0.5f));
 		}
 	}
 
@@ -147,6 +148,7 @@ public class DrasavoImage
 			}
 			_tileableArt.wrapMode = TextureWrapMode.Repeat;
 			_tileableArt.Apply();
+			_tileableSprite = Sprite.Create(_tileableArt, new Rect(0, 0, _tileableArt.width, _tileableArt.height), new Vector2(0.5f, 0.5f));
 		}
 	}
 

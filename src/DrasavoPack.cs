@@ -277,9 +277,9 @@ public class DrasavoPack {
     }
     public CartographerPreset GetCartographerPreset(string name) {
         foreach (CartographerPreset preset in _tilePresets) if (preset.Name == name) return preset;
-        // The fallback is built from this pack's name and the fixed third argument "Objects", and
+        // The fallback is built from this pack's name and creator, and
         // is not stored.
-        return new CartographerPreset(_packName, name, "Objects");
+        return new CartographerPreset(_packName, name, _creator);
     }
     public void DeleteCartographerPreset(CartographerPreset s) {
         _tilePresets.Remove(s);

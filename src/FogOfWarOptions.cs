@@ -16,6 +16,7 @@ public class FogOfWarOptions : MonoBehaviour
 	{
         Brush,
         BrushVision,
-        Vision
+        Vision,
+        BrushExplore
 	}
 }

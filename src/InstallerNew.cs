@@ -234,7 +234,7 @@ public class InstallerNew : MonoBehaviour
         ProgressBarManager.instance.SetMainText("Content extracted!");
         ProgressBarManager.instance.SetTopBar(0.8f);
         yield return new WaitForSeconds(1f);
-        UpdateManager.InstallComplete(MHLab.PATCH.Settings.SettingsManager.SELECTED_SOFTWARE);
+        UpdateManager.InstallComplete(MHLab.PATCH.Settings.SettingsManager.SELECTED_SOFTWARE, true);
     }
 
     /// <summary>

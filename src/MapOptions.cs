@@ -40,7 +40,9 @@ public class MapOptions : MonoBehaviour
         Token,
         WEBM,
         Light,
-        Eyedropper
+        Eyedropper,
+        UNDEFINED = None,
+        Undefined = None
     }
 
     public enum MapModule

@@ -655,3 +655,41 @@ public class ObjectEffectTileScroll : ObjectEffectBase
         return (preset is DrasavoTilePresetTileable) ? true : false;
     }
 }
+
+
+
+/// <summary>
+/// Repeatedly switches the object's light on and off
+/// </summary>
+[System.Serializable]
+public class ObjectEffectLightBlink : ObjectEffectBase
+{
+    private float _speed;
+
+    public ObjectEffectLightBlink() : base("Light Blink")
+    {
+        _speed = 2f;
+    }
+
+    public ObjectEffectLightBlink(ObjectEffectLightBlink other) : base(other)
+    {
+        _speed = other._speed;
+    }
+}
+
+
+
+/// <summary>
+/// Makes the object's light flicker
+/// </summary>
+[System.Serializable]
+public class ObjectEffectLightFlicker : ObjectEffectBase
+{
+    public ObjectEffectLightFlicker() : base("Light Flicker")
+    {
+    }
+
+    public ObjectEffectLightFlicker(ObjectEffectLightFlicker other) : base(other)
+    {
+    }
+}

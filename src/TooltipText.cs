@@ -51,7 +51,7 @@ public class TooltipText : MonoBehaviour
         // Waits a frame so the text has been laid out and textBounds reflects the new text.
         yield return null;
         // The box is the text size plus 90 of padding across and 10 down.
-        transform.GetComponent<RectTransform>().sizeDelta = myText.textBounds.size + new Vector2(90, 10);
+        transform.GetComponent<RectTransform>().sizeDelta = (Vector2)myText.textBounds.size + new Vector2(90, 10);
         sizeCalculated = true;
     }
 

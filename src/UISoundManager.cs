@@ -63,7 +63,7 @@ public class UISoundManager : MonoBehaviour
 
 
     public enum SoundType { Click, Delete,Placement, Stretch,Dropdown,Slider, Hover, PingQ, PingA, Ping, Notification }
-    public static void PlaySound(SoundType sound, float position, float pitch, float volume = 1)
+    public static void PlaySound(SoundType sound, float position, float pitch = 1f, float volume = 1)
     {
         if (!inFocus) return;
         if (!ConfigFileManager.GetVariable("SpacializeUIAudio", true))

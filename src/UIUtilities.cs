@@ -52,7 +52,7 @@ public class UIUtilities : MonoBehaviour
         GameObject util = Instantiate(Resources.Load("Prefabs/UI/RightClick/RightClickMenu"), GameObject.FindGameObjectWithTag("PopupCanvas").transform) as GameObject;
         util.transform.position = Input.mousePosition;
         RightClickMenu2 s = util.GetComponent<RightClickMenu2>();
-        s.Initialize(RightClickMenu2.Spawn.NA);
+        s.Initialize();
         return s;
     }
 

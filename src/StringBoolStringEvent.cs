@@ -1,0 +1,1 @@
+public delegate void StringBoolStringEvent(string product, bool isPatch, string version);

@@ -1,0 +1,62 @@
+/*
+ * Small string helpers, and the installed version of a product read from the same version file
+ * Launcher.OverrideSettings names, without needing a Launcher.
+ */
+using System;
+using System.IO;
+
+public static class Utilities
+{
+    public static string CapitalizeFirstLetter(string s)
+    {
+        if (string.IsNullOrEmpty(s))
+        {
+            return s;
+        }
+        return char.ToUpper(s[0]) + s.Substring(1);
+    }
+
+    // Null when the product is not installed.
+    public static string GetVersionNumber(string installPath, string productId)
+    {
+        try
+        {
+            string app = installPath + (productId == "MastersToolkitTest" ? "MastersToolkit" : productId) + ".app";
+            string file = installPath + "version";
+            if (Directory.Exists(app))
+            {
+                bool launcher = productId == "Launcher" || productId == "LauncherPatcher" || productId == "QuavobexLauncher";
+                file = app + (launcher ? "/Contents/version" : "/version");
+            }
+            return File.Exists(file) ? File.ReadAllText(file).Trim() : null;
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+
+    public static int NoOfCharactersInText(string text, char c)
+    {
+        int count = 0;
+        foreach (char ch in text)
+        {
+            if (ch == c)
+            {
+                count++;
+            }
+        }
+        return count;
+    }
+
+    public static string ReplaceExtension(string path, string ext)
+    {
+        return Path.ChangeExtension(path, ext);
+    }
+
+    public static string GetTimeStringHrMinForSeconds(long seconds, bool showSeconds)
+    {
+        string s = (seconds / 3600) + " hr " + (seconds % 3600 / 60) + " min";
+        return showSeconds ? s + " " + (seconds % 60) + " sec" : s;
+    }
+}

@@ -1,0 +1,91 @@
+// Stand-in for the Unity engine: Application (paths, quit, OpenURL, log event, platform).
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        internal static bool s_Quitting, s_HasQuit;
+
+        public static event LogCallback logMessageReceived;
+        public static event Func<bool> wantsToQuit;
+
+        public static string persistentDataPath { get { return Engine.HomeDir("Persistent"); } }
+        public static string dataPath { get { return Engine.HomeDir("Launcher/QuavobexLauncher.app/Contents"); } }
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.OSXPlayer; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static string version { get { return "1.0"; } }
+        public static string productName { get { return "QuavobexLauncher"; } }
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; } = true;
+        /// <summary>Settable in the stand-in so that a caller can simulate being offline.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        // OnApplicationQuit reaches every behaviour, then wantsToQuit is raised; a false cancels.
+        // A Quit() made from inside OnApplicationQuit is part of the quit already running.
+        public static void Quit()
+        {
+            if (s_Quitting) return;
+            s_Quitting = true;
+            try
+            {
+                Engine.BroadcastQuit();
+                bool ok = true;
+                Func<bool> handlers = wantsToQuit;
+                if (handlers != null)
+                    foreach (Func<bool> f in handlers.GetInvocationList())
+                    {
+                        try { if (!f()) ok = false; }
+                        catch (Exception e) { Debug.LogException(e); }
+                    }
+                if (ok) s_HasQuit = true;
+            }
+            finally { s_Quitting = false; }
+        }
+
+        public static void Quit(int exitCode) { Quit(); }
+
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("[OpenURL] " + url);
+            string opener = null;
+            foreach (string dir in (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator))
+            {
+                if (dir.Length > 0 && File.Exists(Path.Combine(dir, "open"))) { opener = Path.Combine(dir, "open"); break; }
+            }
+            if (opener == null) return;
+            try
+            {
+                ProcessStartInfo psi = new ProcessStartInfo(opener, "\"" + url.Replace("\"", "\\\"") + "\"") { UseShellExecute = false };
+                Process.Start(psi);
+            }
+            catch (Exception e) { Console.WriteLine("[OpenURL] failed: " + e.Message); }
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback h = logMessageReceived;
+            if (h != null) h(condition, stackTrace, type);
+        }
+
+        internal static void ResetState()
+        {
+            s_Quitting = s_HasQuit = false;
+            logMessageReceived = null;
+            wantsToQuit = null;
+            targetFrameRate = -1;
+            runInBackground = true;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+    }
+}

@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine: Color, Color32 and ColorUtility.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color : IEquatable<Color>
+    {
+        public float r, g, b, a;
+
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+        public static Color black { get { return new Color(0, 0, 0, 1); } }
+        public static Color white { get { return new Color(1, 1, 1, 1); } }
+        public static Color red { get { return new Color(1, 0, 0, 1); } }
+        public static Color green { get { return new Color(0, 1, 0, 1); } }
+        public static Color blue { get { return new Color(0, 0, 1, 1); } }
+        public static Color yellow { get { return new Color(1, 0.921568632f, 0.0156862754f, 1); } }
+        public static Color cyan { get { return new Color(0, 1, 1, 1); } }
+        public static Color magenta { get { return new Color(1, 0, 1, 1); } }
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
+        public static Color grey { get { return gray; } }
+        public static Color clear { get { return new Color(0, 0, 0, 0); } }
+
+        public static Color Lerp(Color x, Color y, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
+        }
+
+        public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
+        public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
+        public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
+        public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+        public static Color operator *(float d, Color x) { return x * d; }
+        public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
+        public static bool operator ==(Color x, Color y)
+        {
+            Color d = x - y;
+            return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944E-11f;
+        }
+        public static bool operator !=(Color x, Color y) { return !(x == y); }
+
+        public bool Equals(Color o) { return r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a); }
+        public override bool Equals(object o) { return o is Color && Equals((Color)o); }
+        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+    }
+
+    [Serializable]
+    public struct Color32
+    {
+        public byte r, g, b, a;
+
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+        static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f, MidpointRounding.AwayFromZero); }
+
+        public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
+        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+
+        public static Color32 Lerp(Color32 x, Color32 y, float t) { return Color.Lerp(x, y, t); }
+
+        public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+    }
+
+    public static class ColorUtility
+    {
+        public static string ToHtmlStringRGB(Color color)
+        {
+            Color32 c = color;
+            return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
+        }
+
+        public static string ToHtmlStringRGBA(Color color)
+        {
+            Color32 c = color;
+            return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
+        }
+
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = new Color(0, 0, 0, 1);
+            if (string.IsNullOrEmpty(htmlString)) return false;
+            if (htmlString[0] != '#')
+            {
+                switch (htmlString.ToLowerInvariant())
+                {
+                    case "red": color = Color.red; return true;
+                    case "cyan": color = Color.cyan; return true;
+                    case "blue": color = Color.blue; return true;
+                    case "darkblue": color = new Color32(0, 0, 160, 255); return true;
+                    case "lightblue": color = new Color32(173, 216, 230, 255); return true;
+                    case "purple": color = new Color32(128, 0, 128, 255); return true;
+                    case "yellow": color = new Color32(255, 255, 0, 255); return true;
+                    case "lime": color = Color.green; return true;
+                    case "fuchsia": case "magenta": color = Color.magenta; return true;
+                    case "white": color = Color.white; return true;
+                    case "silver": color = new Color32(192, 192, 192, 255); return true;
+                    case "grey": case "gray": color = new Color32(128, 128, 128, 255); return true;
+                    case "black": color = Color.black; return true;
+                    case "orange": color = new Color32(255, 165, 0, 255); return true;
+                    case "brown": color = new Color32(165, 42, 42, 255); return true;
+                    case "maroon": color = new Color32(128, 0, 0, 255); return true;
+                    case "green": color = new Color32(0, 128, 0, 255); return true;
+                    case "olive": color = new Color32(128, 128, 0, 255); return true;
+                    case "navy": color = new Color32(0, 0, 128, 255); return true;
+                    case "teal": color = new Color32(0, 128, 128, 255); return true;
+                    case "aqua": color = Color.cyan; return true;
+                    default: return false;
+                }
+            }
+            string h = htmlString.Substring(1);
+            if (h.Length == 3 || h.Length == 4)
+            {
+                string e = "";
+                foreach (char ch in h) e += new string(ch, 2);
+                h = e;
+            }
+            if (h.Length != 6 && h.Length != 8) return false;
+            uint v;
+            if (!uint.TryParse(h, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v)) return false;
+            if (h.Length == 6) v = (v << 8) | 0xFF;
+            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return true;
+        }
+    }
+}
