@@ -9,8 +9,11 @@ using UnityEngine;
 using Xunit;
 
 // Jobs J54–J74 (data library) through the classes as their callers use them.
-public class DataLibraryTests
+public class DataLibraryTests : IDisposable
 {
+    // Tests that set the current user give it back.
+    public void Dispose() { AccountManager.currentUser = null; }
+
     static T RoundTrip<T>(T o)
     {
         using (MemoryStream ms = new MemoryStream())
