@@ -6,14 +6,10 @@ using System.Runtime.Serialization;
 /// The tile header beside a tile file: its identity, preset variations and thumbnail.
 /// </summary>
 [Serializable]
-public class DrasavoTileMeta
+public class DrasavoTileMeta : DrasavoBaseMeta
 {
-    private string _pack;
-    private string _name;
-    private string _creator;
     private DrasavoTile.TileType _type;
     private DrasavoTileUpgrade.TileCategory _category;
-    private bool _official;
     private bool _hideFromView;
     private DrasavoImage _thumbnail;
     private float _thumbnailScale;
@@ -23,20 +19,13 @@ public class DrasavoTileMeta
     {
     }
 
-    public DrasavoTileMeta(string pack, string name, string creator, DrasavoTile.TileType type)
+    public DrasavoTileMeta(string pack, string name, string creator, DrasavoTile.TileType type) : base(name, pack, creator)
     {
-        _pack = pack;
-        _name = name;
-        _creator = creator;
         _type = type;
         _variations = new List<DrasavoTilePresetBase>();
     }
 
-    public string Name { get { return _name; } }
-    public string Pack { get { return _pack; } }
-    public string Creator { get { return _creator; } }
     public DrasavoTile.TileType Type { get { return _type; } }
-    public bool Official { get { return _official; } }
     public bool HideFromView { get { return _hideFromView; } }
     public DrasavoImage Thumbnail { get { return _thumbnail; } }
     public List<DrasavoTilePresetBase> Variations { get { return _variations; } }
@@ -62,21 +51,6 @@ public class DrasavoTileMeta
     {
         _thumbnail = img;
         _thumbnailScale = scale;
-    }
-
-    public void SetCreator(string creator)
-    {
-        _creator = creator;
-    }
-
-    public void SetPack(string pack)
-    {
-        _pack = pack;
-    }
-
-    public void SetOfficial(bool official)
-    {
-        _official = official;
     }
 
     [OnDeserialized]

@@ -4,30 +4,9 @@ using System;
 /// The song a playlist entry refers to: its name, pack and creator.
 /// </summary>
 [Serializable]
-public class MusicTrackInfo
+public class MusicTrackInfo : DrasavoBaseMeta
 {
-    private string _name;
-    private string _pack;
-    private string _creator;
-
-    public MusicTrackInfo(string name, string pack, string creator)
+    public MusicTrackInfo(string name, string pack, string creator) : base(name, pack, creator)
     {
-        _name = name;
-        _pack = pack;
-        _creator = creator;
-    }
-
-    public string Name { get { return _name; } }
-    public string Pack { get { return _pack; } }
-    public string Creator { get { return _creator; } }
-
-    public void SetPack(string pack)
-    {
-        _pack = pack;
-    }
-
-    public void SetCreator(string creator)
-    {
-        _creator = creator;
     }
 }

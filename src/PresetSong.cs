@@ -4,34 +4,13 @@ using System;
 /// A song entry of a soundscape preset.
 /// </summary>
 [Serializable]
-public class PresetSong
+public class PresetSong : DrasavoBaseMeta
 {
-    private string _name;
-    private string _pack;
-    private string _creator;
-
-    public PresetSong(string name, string pack, string creator)
-    {
-        _name = name;
-        _pack = pack;
-        _creator = creator;
-    }
-
-    public PresetSong(PresetSong other) : this(other._name, other._pack, other._creator)
+    public PresetSong(string name, string pack, string creator) : base(name, pack, creator)
     {
     }
 
-    public string Name { get { return _name; } }
-    public string Pack { get { return _pack; } }
-    public string Creator { get { return _creator; } }
-
-    public void SetPack(string pack)
+    public PresetSong(PresetSong other) : base(other._name, other._pack, other._creator)
     {
-        _pack = pack;
-    }
-
-    public void SetCreator(string creator)
-    {
-        _creator = creator;
     }
 }
