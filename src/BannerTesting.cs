@@ -24,7 +24,7 @@ public class BannerTesting : MonoBehaviour
         {
             if(!FilesManager.FileExists(InstallLocationManager.LauncherPath+"/Banner.txt"))
             {
-                File.Create(InstallLocationManager.LauncherPath+"/Banner.txt");
+                File.Create(InstallLocationManager.LauncherPath+"/Banner.txt").Dispose();
             }
         }
         catch{}
