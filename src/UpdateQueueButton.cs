@@ -149,8 +149,8 @@ public class UpdateQueueButton : MonoBehaviour
     void Update()
     {
         // Text shorter than 3 characters, such as an empty label on an install entry, counts as
-        // unset and is filled from availableUpdates by myID, so that key has to be present.
-        if(versionText.Text.Length < 3)
+        // unset and is filled from availableUpdates by myID once that key is present.
+        if(versionText.Text.Length < 3 && UpdateManager.availableUpdates.ContainsKey(myID))
         {
             versionText.Text = UpdateManager.availableUpdates[myID];
         }
