@@ -29,7 +29,6 @@ public class UISoundManager : MonoBehaviour
         }
 
         muted = ConfigFileManager.GetVariable("UIMuted", true);
-        muted = true;
     }
 
 

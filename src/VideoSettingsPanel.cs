@@ -15,6 +15,7 @@ public class VideoSettingsPanel : MonoBehaviour
     {
         PopulateResolutionDropdown(Screen.fullScreen);
 
+        UISettings.LoadSettings();
         uiSizeOption.value = UISettings.UISize;
         uiSizeOption.RefreshShownValue();
 

@@ -345,7 +345,7 @@ public class DeveloperTests
                 PlayerPrefs.SetInt("LastTab", 2);
                 new GameObject("Tools").AddComponent(tool);
                 Assert.False(PlayerPrefs.HasKey("LastTab"));
-                Assert.Empty(File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
+                Assert.Empty(File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.prefs")));
 
                 // Read back from the file: still gone; woken again with nothing left to delete.
                 Engine.Reset();

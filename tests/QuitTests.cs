@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class QuitTests
@@ -8,26 +9,48 @@ public class QuitTests
     [Fact]
     public void ConfigWrittenAtQuitIsReadBack()
     {
-        string home = Path.Combine(Path.GetTempPath(), "quit-" + Guid.NewGuid().ToString("N"));
-        Engine.SetHome(home);
-        Engine.Reset();
+        using (Launch l = new Launch())
+        {
+            l.Start();
+            UISoundManager.SetVolume(0.25f);
+            Launch.Find<QuitApplication>().Quit();
+            Assert.True(Engine.RunUntil(() => Engine.HasQuit, 10));
 
-        LauncherScene.Build();
-        Engine.RunFrame();
+            string[] lines = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "config.cfg"));
+            Assert.Contains("UIVolume=0.25", lines);
+            Assert.Contains(lines, s => s.StartsWith("ScreenSizeXPercent="));
 
-        UISoundManager.SetVolume(0.25f);
-        UnityEngine.Object.FindObjectOfType<QuitApplication>().Quit();
-        Assert.True(Engine.RunUntil(() => Engine.HasQuit, 10));
+            // Another home drops the cached settings; coming back reads them from the file again.
+            Engine.SetHome(l.Home + "-other");
+            Assert.Equal(1f, ConfigFileManager.GetVariable("UIVolume", 1f));
+            Engine.SetHome(l.Home);
+            Assert.Equal(0.25f, ConfigFileManager.GetVariable("UIVolume", 1f));
+            Assert.False(ConfigFileManager.GetVariable("UIMuted", true));
+        }
+    }
 
-        string[] lines = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "config.cfg"));
-        Assert.Contains("UIVolume=0.25", lines);
-        Assert.Contains(lines, l => l.StartsWith("ScreenSizeXPercent="));
+    // J45: while the launcher is busy (as UpdateManager marks it during a patch) quitting asks first.
+    [Fact]
+    public void J45_QuitAsksFirstWhileAPatchRuns()
+    {
+        using (Launch l = new Launch())
+        {
+            l.Start();
+            Launch.Find<Launcher>().LauncherBusy = true;
+            GameObject.Find("QuitButton").GetComponent<Button>().onClick.Invoke();
+            Engine.RunFrame();
+            Assert.False(Engine.HasQuit);
+            YesNoPrompt ask = Launch.Find<YesNoPrompt>();
+            Assert.Equal("The launcher is still working on a patch. Are you sure you'd like to quit?", ask.promptText.text);
+            Input.PressKey(KeyCode.N);
+            Engine.RunFrame();
+            Assert.False(Engine.HasQuit);
+            Assert.Null(Launch.Find<YesNoPrompt>());
 
-        // Another home drops the cached settings; coming back reads them from the file again.
-        Engine.SetHome(home + "-other");
-        Assert.Equal(1f, ConfigFileManager.GetVariable("UIVolume", 1f));
-        Engine.SetHome(home);
-        Assert.Equal(0.25f, ConfigFileManager.GetVariable("UIVolume", 1f));
-        Assert.False(ConfigFileManager.GetVariable("UIMuted", true));
+            Launch.Find<Launcher>().CloseButton_click();
+            Input.PressKey(KeyCode.Y);
+            Engine.RunFrame();
+            Assert.True(Engine.HasQuit);
+        }
     }
 }

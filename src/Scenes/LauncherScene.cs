@@ -254,7 +254,7 @@ public static class LauncherScene
         NewPackPrompt newPack = marker.AddComponent<NewPackPrompt>();
         newPack.myNotification = "ContentPacksNotification";
         newPack.wave = Add<Image>("Wave", marker.transform);
-        marker.AddComponent<AudioSource>().clip = BlankClip("Notification");
+        marker.AddComponent<AudioSource>().clip = AudioClip.Create("Notification", 44100, 1, 44100, false);
         MakeButtonOn(marker, newPack.StopNotification);
         packs.AddComponent<ShowNotificationPrompt>().notificationPrompt = newPack;
 
@@ -268,11 +268,12 @@ public static class LauncherScene
         MakeButton("LauncherNotesButton", notes.transform, () => notesUI.SetSoftware("Launcher"));
         MakeButton("ToolkitNotesButton", notes.transform, () => notesUI.SetSoftware("Master's Toolkit"));
         MakeButton("BetaNotesButton", notes.transform, () => notesUI.SetSoftware("Master's Toolkit Beta"));
-        Tab("PatchNotesButton", mm, notes);
+        SwapTabs notesTab = Tab("PatchNotesButton", mm, notes);
 
         // Settings (J10, J21-J23, J42-J44, J48, J49), opened by its tab button.
         GameObject settings = Obj("Settings", mm, false);
-        Tab("SettingsTabButton", mm, settings);
+        // The main menu's tabs: opening one closes the other.
+        Tab("SettingsTabButton", mm, settings).allTabs = notesTab.allTabs = new[] { notes, settings };
         Transform s = settings.transform;
         GameObject installObj = Obj("InstallationSettingsPanel", s);
         InstallationSettingsPanel install = installObj.AddComponent<InstallationSettingsPanel>();
@@ -431,11 +432,12 @@ public static class LauncherScene
     }
 
     // A button that shows or hides a panel (SwapTabs adds its own listener in Start).
-    static void Tab(string name, Transform parent, GameObject tab)
+    static SwapTabs Tab(string name, Transform parent, GameObject tab)
     {
         SwapTabs swap = MakeButton(name, parent, null).gameObject.AddComponent<SwapTabs>();
         swap.myTab = tab;
         swap.allTabs = new GameObject[0];
+        return swap;
     }
 
     static DrasavoText Label(string name, Transform parent)

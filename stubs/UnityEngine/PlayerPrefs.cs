@@ -16,7 +16,7 @@ namespace UnityEngine
         {
             get
             {
-                string f = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+                string f = Path.Combine(Application.persistentDataPath, "PlayerPrefs.prefs");
                 if (s_Values != null && f == s_File) return s_Values;
                 s_File = f;
                 s_Values = new Dictionary<string, string>();
