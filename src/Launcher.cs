@@ -820,7 +820,7 @@ public class Launcher : MonoBehaviour
 
         if (!isOfficial)
         {
-            if (m_importPackThread == null)
+            if (m_importPackThread == null && packQueue.Count == 1)
             {
                 StartImportPackThread();
             }
