@@ -18,14 +18,19 @@ public class ThreadDispatcher : MonoBehaviour
 
     public static void AddTask(Action a)
     {
-        taskCount++;
-        _tasks.Enqueue(a);
+        lock (_tasks)
+        {
+            taskCount++;
+            _tasks.Enqueue(a);
+        }
     }
     void Update()
     {
         while (_tasks.Count > 0)
         {
-            Action a = _tasks.Dequeue();
+            Action a;
+            lock (_tasks)
+                a = _tasks.Dequeue();
             if(a != null)
                 a();
         }

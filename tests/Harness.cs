@@ -14,6 +14,13 @@ public sealed class Launch : IDisposable
     public readonly int Port;
     WebStandIn _server;
 
+    // The test runner holds pool threads for as long as a test runs, and the pool (minimum: one thread a core) adds
+    // more only every half second or so; the server stand-in and the web requests' I/O need pool threads at once.
+    static Launch()
+    {
+        System.Threading.ThreadPool.SetMinThreads(32, 32);
+    }
+
     public Launch(bool serverUp = true)
     {
         Home = Path.Combine(Path.GetTempPath(), "launch-" + Guid.NewGuid().ToString("N"));
@@ -62,9 +69,19 @@ public sealed class Launch : IDisposable
         return Start();
     }
 
+    // Runs frames until done() or the budget ends. On a loaded machine web replies and worker threads can lag far
+    // behind fast frames, so the budget is maxFrames frames and, at the least, 10 ms of real time a frame.
     public bool Until(Func<bool> done, int maxFrames = 600)
     {
-        return Engine.RunUntil(done, maxFrames);
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < maxFrames * 10L; i++)
+        {
+            if (Engine.RunUntil(done, 1))
+            {
+                return true;
+            }
+        }
+        return done();
     }
 
     public static T Find<T>() where T : UnityEngine.Object
@@ -96,6 +113,14 @@ public sealed class Launch : IDisposable
         Engine.Reset();
         ServerDown();
         Environment.SetEnvironmentVariable("WEB_STANDIN_ROOT", null);
+        try
+        {
+            Directory.Delete(Home, true);
+        }
+        catch (Exception)
+        {
+            // a worker of this test may still hold a file; the folder is in the temp folder
+        }
     }
 
     static int FreePort()

@@ -28,6 +28,8 @@ namespace UnityEngine
         static bool s_FocusSent, s_InLogHandler;
         static double s_LastReal = -1;
         static string s_Home;
+        static volatile int s_Generation;
+        [ThreadStatic] static int t_Generation;   // generation + 1 of the Reset a worker thread was started under; 0 = unmarked
 
         // ================= public driver =================
 
@@ -96,6 +98,7 @@ namespace UnityEngine
         public static void Reset()
         {
             s_MainThread = Thread.CurrentThread.ManagedThreadId;
+            s_Generation++;
             Application.ResetState();
             DestroyScene();
             if (s_AssetRoot != null) DestroyGameObject(s_AssetRoot);
@@ -119,7 +122,17 @@ namespace UnityEngine
         }
 
         /// <summary>Queues work for the main thread; it runs at the start of the next frame. Callable from any thread.</summary>
-        public static void Post(Action a) { lock (s_Posted) s_Posted.Enqueue(a); }
+        // Work and logs from a worker thread started before the last Reset (see RunAsWorker) are dropped.
+        public static void Post(Action a) { if (!Stale) lock (s_Posted) s_Posted.Enqueue(a); }
+
+        /// <summary>Wraps a worker thread's body (stand-in threads only): what it posts or logs after a later Reset is dropped, as the scene it served is gone.</summary>
+        public static ThreadStart RunAsWorker(Action body)
+        {
+            int born = s_Generation + 1;
+            return () => { t_Generation = born; body(); };
+        }
+
+        static bool Stale { get { return t_Generation != 0 && t_Generation != s_Generation + 1; } }
 
         /// <summary>Root folder of Application.persistentDataPath and dataPath (default: $STANDIN_HOME or ~/.launcher-standin).</summary>
         public static void SetHome(string dir)
@@ -161,7 +174,7 @@ namespace UnityEngine
                 finally { s_InLogHandler = false; }
             };
             if (IsMainThread && !s_InLogHandler) deliver();
-            else lock (s_Logs) s_Logs.Enqueue(deliver);
+            else if (!Stale) lock (s_Logs) s_Logs.Enqueue(deliver);
         }
 
         static void DrainQueues()

@@ -25,6 +25,7 @@ namespace UnityEngine.Networking
         volatile bool m_Sent, m_Done, m_Aborted, m_Uploaded;
         long m_Received, m_Expected = -1;
         internal string m_StatusText;
+        string m_Root;
 
         public UnityWebRequest() : this(null, "GET") { }
         public UnityWebRequest(string url) : this(url, "GET") { }
@@ -108,7 +109,8 @@ namespace UnityEngine.Networking
             if (m_Sent) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin request");
             m_Sent = true;
             result = Result.InProgress;
-            Thread worker = new Thread(Run) { IsBackground = true, Name = "UnityWebRequest " + url };
+            m_Root = Environment.GetEnvironmentVariable("WEB_STANDIN_ROOT");
+            Thread worker = new Thread(Engine.RunAsWorker(Run)) { IsBackground = true, Name = "UnityWebRequest " + url };
             worker.Start();
             return new UnityWebRequestAsyncOperation { webRequest = this };
         }
@@ -130,13 +132,12 @@ namespace UnityEngine.Networking
             if (disposeUploadHandlerOnDispose && uploadHandler != null) uploadHandler.Dispose();
         }
 
-        /// <summary>The address actually requested: a URL without a scheme is http; WEB_STANDIN_ROOT gives &lt;root&gt;/&lt;host&gt;&lt;path and query&gt;.</summary>
-        internal static Uri Target(string url)
+        /// <summary>The address actually requested: a URL without a scheme is http; WEB_STANDIN_ROOT (read when sent) gives &lt;root&gt;/&lt;host&gt;&lt;path and query&gt;.</summary>
+        internal static Uri Target(string url, string root)
         {
             string u = (url ?? "").Trim();
             if (u.IndexOf("://", StringComparison.Ordinal) < 0) u = "http://" + u;
             Uri uri = new Uri(u);
-            string root = Environment.GetEnvironmentVariable("WEB_STANDIN_ROOT");
             if (string.IsNullOrEmpty(root) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)) return uri;
             return new Uri(root.TrimEnd('/') + "/" + uri.Host + uri.PathAndQuery);
         }
@@ -152,7 +153,7 @@ namespace UnityEngine.Networking
             Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             try
             {
-                WebRequest web = WebRequest.Create(Target(url));
+                WebRequest web = WebRequest.Create(Target(url, m_Root));
                 m_Web = web;
                 web.Method = method;
                 HttpWebRequest http = web as HttpWebRequest;
@@ -228,6 +229,9 @@ namespace UnityEngine.Networking
         void Prepare(HttpWebRequest http)
         {
             http.ServicePoint.Expect100Continue = useHttpContinue;
+            // Unity's requests are not held to .NET's two pooled connections a host: one connection a request.
+            http.ServicePoint.ConnectionLimit = 100;
+            http.KeepAlive = false;
             http.SendChunked = chunkedTransfer && uploadHandler != null;
             if (timeout > 0) http.Timeout = http.ReadWriteTimeout = timeout * 1000;
             foreach (KeyValuePair<string, string> h in m_RequestHeaders)

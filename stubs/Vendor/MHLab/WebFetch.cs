@@ -25,6 +25,7 @@ namespace MHLab.PATCH
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Rewrite(url));
             request.Method = "GET";
             request.Timeout = 30000;
+            request.KeepAlive = false;
             if (SettingsManager.ENABLE_FTP)
             {
                 request.Credentials = new NetworkCredential(SettingsManager.FTP_USERNAME, SettingsManager.FTP_PASSWORD);

@@ -10,7 +10,7 @@ namespace UnityThreading
 
         internal ActionThread(Action action)
         {
-            _thread = new Thread(() =>
+            _thread = new Thread(UnityEngine.Engine.RunAsWorker(() =>
             {
                 try
                 {
@@ -24,7 +24,7 @@ namespace UnityThreading
                     // Unity only logs a worker's exception; on Mono an unhandled one would end the process.
                     UnityEngine.Debug.LogError(e.ToString());
                 }
-            });
+            }));
             _thread.IsBackground = true;
             _thread.Start();
         }
