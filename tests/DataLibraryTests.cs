@@ -689,6 +689,25 @@ public class DataLibraryTests : IDisposable
         Directory.Delete(dir, true);
     }
 
+    [Fact]
+    public void J72_VideoOverTwoGigabytesIsRefusedWithItsMessage()
+    {
+        using (Launch l = new Launch(serverUp: false).Start())
+        {
+            string big = Path.Combine(l.Home, "huge.mp4");
+            using (FileStream f = File.Create(big))
+            {
+                f.SetLength(2000000001L);
+            }
+
+            DrasavoVideo video = new DrasavoVideo();
+            video.SetVideo(big);
+            Engine.RunFrame();
+            Assert.Null(video.LoadVideoRAW());
+            Assert.Equal("There is a 2gb file size limit on video files", Launch.Find<AlertPrompt>().promptText.text);
+        }
+    }
+
     // J74
     [Fact]
     public void J74_EffectsHaveDefaultsCopiesAndValidKinds()
