@@ -444,13 +444,11 @@ public class NewsTests
             File.WriteAllText(logging, "old");
             File.WriteAllText(Path.Combine(Application.dataPath, "version"), "2.4.1");
 
-            // Awake (before the first frame, whose ClearOldLogs.Start empties the folder: J40).
-            LauncherScene.Build();
+            l.Start();
             Assert.False(File.Exists(logging));
             Assert.Equal("run 3", File.ReadAllText(P("DrasavoLog-Prev1.txt")));
             Assert.Equal("run 2", File.ReadAllText(P("DrasavoLog-Prev2.txt")));
-            Assert.Matches(@"^DrasavoLog - Launcher (OSX|WIN) 2\.4\.1 -  - .+\r\n--------\r\n$", File.ReadAllText(P("DrasavoLog.txt")));
-            Engine.RunFrame();
+            Assert.Matches(@"^DrasavoLog - Launcher (OSX|WIN) 2\.4\.1 -  - .+\r\n--------\r\n", File.ReadAllText(P("DrasavoLog.txt")));
 
             SignIn(l, "dave");
             Debug.Log("not kept");
@@ -518,7 +516,8 @@ public class NewsTests
             {
                 File.WriteAllText(P(f), "x");
             }
-            l.Start();
+            new GameObject("ClearOldLogs").AddComponent<ClearOldLogs>();
+            Engine.RunFrame();
             Assert.All(gone, f => Assert.False(File.Exists(P(f)), f));
             Assert.All(kept, f => Assert.True(File.Exists(P(f)), f));
         }

@@ -135,6 +135,7 @@ public class PackTests
             Assert.Equal("Pack not purchased!", dungeon.packVersion.Text);
             Assert.False(dungeon.packUpdateButton.activeSelf);
             Assert.True(dungeon.packPurchaseButton.activeSelf);
+            Assert.False(Tile("Arkencore").packPurchaseButton.activeSelf);
             // Gate: a click on a pack not owned is ignored.
             dungeon.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1 });
             Assert.False(Directory.Exists(InstallLocationManager.PackPath("Dungeon")));

@@ -55,7 +55,6 @@ public static class LauncherScene
         Manager<SetFramerate>();
         Manager<SetResolution>();
         Manager<SetCorrectResolution>();
-        Manager<ClearOldLogs>();
         Manager<PointerFile>();
         MessageManager messages = Manager<MessageManager>();
         PatchNotesManager patchNotes = Manager<PatchNotesManager>();
@@ -296,6 +295,7 @@ public static class LauncherScene
         SetField(video, "resolutions", MakeDropdown<TMP_Dropdown>("Resolutions", video.transform));
         SetField(video, "fullscreenDropdown", MakeDropdown<TMP_Dropdown>("Fullscreen", video.transform, "Fullscreen", "Windowed"));
         DrasavoDropdown uiSize = MakeDropdown<DrasavoDropdown>("UISize", video.transform, "100%", "125%", "150%");
+        uiSize.value = UISettings.UISize;
         uiSize.onValueChanged.AddListener(video.SetUISize);
         SetField(video, "uiSizeOption", uiSize);
 

@@ -41,6 +41,7 @@ static class Packs
         GameObject purchase = PrefabParts.Obj("PurchaseButton", root);
         OpenURL url = purchase.AddComponent<OpenURL>();
         purchase.AddComponent<Button>().onClick.AddListener(url.GoToURL);
+        purchase.SetActive(false);
         pack.packPurchaseButton = purchase;
         return root;
     }
