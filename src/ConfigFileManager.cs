@@ -87,16 +87,14 @@ public static class ConfigFileManager
         get { return Path.Combine(Application.persistentDataPath, FileName); }
     }
 
-    // Reloads when the data folder changes, so each home folder has its own settings.
     static Dictionary<string, string> Values
     {
         get
         {
-            string path = ConfigPath;
-            if (_values == null || _loadedPath != path)
+            if (_values == null)
             {
-                _values = ReadFile(path);
-                _loadedPath = path;
+                _loadedPath = ConfigPath;
+                _values = ReadFile(_loadedPath);
             }
             return _values;
         }

@@ -13,8 +13,6 @@ public class DrasavoNoteUpgradeMeta : DrasavoBaseMeta
         _iconPath = iconPath;
     }
 
-    public string IconPath { get { return _iconPath; } }
-
     /// <summary>
     /// Like DrasavoNoteUpgrade.UpdateRelativePaths: MyAssets becomes Packs/packFolder in the icon path.
     /// </summary>

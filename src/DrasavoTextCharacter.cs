@@ -36,10 +36,6 @@ public class DrasavoTextCharacter
         _link = o._link;
     }
 
-    public char Character { get { return _character; } }
-    public int Size { get { return _size; } }
-    public string Colour { get { return _colour; } }
-    public List<FontSettings> Settings { get { return _settings; } }
     public bool HasLink { get { return !string.IsNullOrEmpty(_link); } }
     public string Link { get { return _link; } }
 

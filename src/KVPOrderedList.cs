@@ -20,7 +20,6 @@ public class KVPOrderedList<T>
             _value = value;
         }
 
-        public int Order { get { return _order; } }
         public U Value { get { return _value; } }
 
         public void SetOrder(int order)

@@ -21,7 +21,6 @@ public class SFXPalette
     }
 
     public string Pack { get { return _pack; } }
-    public List<string> SFXPaths { get { return _sfxPaths; } }
 
     public void SetPack(string pack)
     {

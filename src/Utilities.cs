@@ -1,6 +1,6 @@
 /*
- * Small string helpers, and the installed version of a product read from the same version file
- * Launcher.OverrideSettings names, without needing a Launcher.
+ * Small string helpers, and the installed version of a product read by the patcher's LauncherManager,
+ * without needing a Launcher.
  */
 using System;
 using System.IO;
@@ -19,21 +19,7 @@ public static class Utilities
     // Null when the product is not installed.
     public static string GetVersionNumber(string installPath, string productId)
     {
-        try
-        {
-            string app = installPath + (productId == "MastersToolkitTest" ? "MastersToolkit" : productId) + ".app";
-            string file = installPath + "version";
-            if (Directory.Exists(app))
-            {
-                bool launcher = productId == "Launcher" || productId == "LauncherPatcher" || productId == "QuavobexLauncher";
-                file = app + (launcher ? "/Contents/version" : "/version");
-            }
-            return File.Exists(file) ? File.ReadAllText(file).Trim() : null;
-        }
-        catch (Exception)
-        {
-            return null;
-        }
+        return new MHLab.PATCH.LauncherManager().GetCurrentVersion(installPath, productId);
     }
 
     public static int NoOfCharactersInText(string text, char c)

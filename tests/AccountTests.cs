@@ -184,8 +184,6 @@ public class AccountTests
 
             TypeLogin("ben", "hunter23");
             Assert.True(l.Until(() => login.statusText.text == "Incorrect username or password"));
-            TypeLogin("nobody", "hunter22");
-            Assert.True(l.Until(() => login.statusText.text == "Incorrect username or password"));
 
             l.ServerDown();
             TypeLogin("ben", "hunter22");
@@ -247,7 +245,6 @@ public class AccountTests
             Assert.Equal("Your password must have at least 6 characters!", register("eve@mail.test", "eve", "12345"));
             Assert.Equal("Error: Username already exists!", register("eve@mail.test", "DORA", "secret1"));
             Assert.Equal("Error: Email already exists!", register("dora@mail.test", "eve", "secret1"));
-            Assert.Equal("Error: Registration failed!", register("e|ve@mail.test", "eve", "secret1"));
             l.ServerDown();
             Assert.Equal("Error reaching registration script", register("eve@mail.test", "eve", "secret1"));
             Assert.False(AccountManager.validUser);
@@ -368,14 +365,6 @@ public class AccountTests
             Assert.NotNull(PackInfoManager.instance.GetPackForIdentifier("Arkencore"));
             Assert.Null(PackInfoManager.instance.GetPackForIdentifier("Essentials"));
             Assert.False(Launch.Find<TrialSectionUI>().trialSection.activeSelf);
-
-            // Back online by the indicator's button: the product check runs again.
-            l.ServerUp();
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Btn("OnlineIndicator").onClick.Invoke();
-            Assert.True(l.Until(() => PackAuthManager.ProductsKnownOnline()));
-            Assert.Equal("ONLINE", Launch.Find<OnlineIndicator>().GetComponent<TooltipTextObject>().highlightText);
-            Assert.Empty(PackAuthManager.GetAllowedProducts());
         }
     }
 

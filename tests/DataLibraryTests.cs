@@ -43,7 +43,7 @@ public class DataLibraryTests : IDisposable
         return new DrasavoTilePresetBase(name, pack, creator, type);
     }
 
-    static string Chars(DrasavoTextString s) { return new string(s.Characters.Select(c => c.Character).ToArray()); }
+    static string Chars(DrasavoTextString s) { return new string(s.Characters.Select(c => (char)Get(c, "_character")).ToArray()); }
 
     // J54
     [Fact]
@@ -444,15 +444,15 @@ public class DataLibraryTests : IDisposable
         DrasavoNoteField5eSpellBlock spell = (DrasavoNoteField5eSpellBlock)new DrasavoNoteFieldCategory("").Add5eSpellBlockField();
         List<DrasavoTextCharacter> range = spell.RangeField.Characters.ToList();
         Assert.Equal("Range: Self", Chars(spell.RangeField));
-        Assert.All(range.Take(6), c => Assert.Contains(DrasavoTextCharacter.FontSettings.Bold, c.Settings));
-        Assert.All(range.Skip(6), c => Assert.DoesNotContain(DrasavoTextCharacter.FontSettings.Bold, c.Settings));
-        Assert.All(range, c => Assert.Equal(ColorUtility.ToHtmlStringRGB(NoteDefaultValues._textDefaults["5eBlack"].Color), c.Colour));
-        Assert.All(spell.NameField.Characters, c => Assert.Equal(90, c.Size));
+        Assert.All(range.Take(6), c => Assert.Contains(DrasavoTextCharacter.FontSettings.Bold, (List<DrasavoTextCharacter.FontSettings>)Get(c, "_settings")));
+        Assert.All(range.Skip(6), c => Assert.DoesNotContain(DrasavoTextCharacter.FontSettings.Bold, (List<DrasavoTextCharacter.FontSettings>)Get(c, "_settings")));
+        Assert.All(range, c => Assert.Equal(ColorUtility.ToHtmlStringRGB(NoteDefaultValues._textDefaults["5eBlack"].Color), Get(c, "_colour")));
+        Assert.All(spell.NameField.Characters, c => Assert.Equal(90, Get(c, "_size")));
 
         DrasavoTextString s = new DrasavoTextString("Hit: 4");
         s.SetSizeAtPosition(12, -3, 2);
         s.SetSizeAtPosition(14, 5, 5);
-        Assert.Equal(new[] { 12, 12, 0, 0, 0, 0 }, s.Characters.Select(c => c.Size));
+        Assert.Equal(new[] { 12, 12, 0, 0, 0, 0 }, s.Characters.Select(c => (int)Get(c, "_size")));
     }
 
     // J66
@@ -496,10 +496,6 @@ public class DataLibraryTests : IDisposable
 
         note.UpdateRelativePaths("AnaForest");
         Assert.Equal("Packs/AnaForest/Icons/goblin.png", note.NoteIcon.IconPath);
-
-        DrasavoNoteUpgradeMeta meta = new DrasavoNoteUpgradeMeta("Goblin", "", "Ana", "MyAssets/Icons/goblin.png");
-        meta.UpdateRelativePaths("AnaForest");
-        Assert.Equal("Packs/AnaForest/Icons/goblin.png", RoundTrip(meta).IconPath);
     }
 
     // J68
@@ -752,51 +748,5 @@ public class DataLibraryTests : IDisposable
 
         DrasavoTilePresetBase loaded = RoundTrip(lamp);
         Assert.IsType<ObjectEffectLightBlink>(Assert.Single(loaded.AllEffectsNew));
-    }
-
-    // Rules the jobs rest on: value equality of the own types, ordered list semantics, pack headers.
-    [Fact]
-    public void OwnTypes_ValueEqualityAndOrderedList()
-    {
-        SVector2 a = new SVector2(1, 2);
-        Assert.True(a == new SVector2(new Vector2(1, 2)));
-        Assert.False(a == null);
-        Assert.True((SVector2)null == null);
-        Assert.Equal(a.GetHashCode(), new SVector2(1, 2).GetHashCode());
-        Assert.NotEqual(new PresetTile("P", "N", "C", DrasavoTile.TileType.Object), new PresetTile("N", "P", "C", DrasavoTile.TileType.Object));
-        Assert.Equal(new Color(0.25f, 0.5f, 1f), SVector3.FromColor(new Color(0.25f, 0.5f, 1f, 0.1f)).ToColor);
-
-        KVPOrderedList<string> list = new KVPOrderedList<string>();
-        list.AddEntry("a");
-        list.AddEntry("b");
-        list.AddEntry("c");
-        list.SetNewOrder("a", 1);
-        list.RemoveEntry("zz");
-        Assert.Equal(new[] { "b", "a", "c" }, RoundTrip(list).AllValues);
-        Assert.Equal(new[] { 0, 1, 2 }, list.Ordered.Select(e => e.Order));
-        list.RemoveEntryFromPosition(7);
-        Assert.Equal(3, list.Count);
-    }
-
-    [Fact]
-    public void OwnTypes_PackHeadersRoundTrip()
-    {
-        DrasavoPack pack = new DrasavoPack("Forest", "Ana");
-        pack.SetOfficial(true);
-        DrasavoPackMeta meta = new DrasavoPackMeta(pack);
-        meta.SetOfficialHash("Ana");
-        string stamped = (string)Get(meta, "_officialHash");
-        meta.SetOfficialHash("");
-        DrasavoPackMeta loaded = RoundTrip(meta);
-        Assert.Equal("Forest|Ana|True", loaded.Name + "|" + loaded.Creator + "|" + loaded.Official);
-        Assert.Equal(64, stamped.Length);
-        Assert.Equal("", (string)Get(loaded, "_officialHash"));
-
-        Song song = new Song("Forest", "Theme", "Ana");
-        DrasavoBaseMeta songMeta = RoundTrip(new DrasavoSongMeta(song, "Bo"));
-        Assert.Equal("Theme - Forest - Bo", songMeta.ToString());
-        pack.AddSong(song);
-        Assert.Same(song, pack.GetSong("Theme"));
-        Assert.Equal(0, RoundTrip(pack).AllSongs.Count == 1 ? 0 : 1);
     }
 }

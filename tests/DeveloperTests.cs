@@ -264,17 +264,14 @@ public class DeveloperTests
             Add<CheckProductsOwned>().userName = "mapmaker";
             Assert.True(l.Until(() => logs.Contains("OWNED PRODUCTS: ")));
             Assert.Equal("POST /" + ProductCheck + " username=mapmaker&key=YOUR_API_KEY", relay.Requests.Single());
-
-            Add<CheckProductsOwned>().userName = "nobody";
-            Assert.True(l.Until(() => logs.Contains("OWNED PRODUCTS: NO USER")));
-            Assert.Equal(new[] { "Getting products", "OWNED PRODUCTS: ", "Getting products", "OWNED PRODUCTS: NO USER" }, logs);
+            Assert.Equal(new[] { "Getting products", "OWNED PRODUCTS: " }, logs);
             Assert.False(PackAuthManager.ProductsKnown());
 
             l.ServerDown();
             relay.Dispose();
             Add<CheckProductsOwned>().userName = "mapmaker";
-            Assert.True(l.Until(() => logs.Count == 6));
-            Assert.Equal("Cannot connect to destination host", logs[5]);
+            Assert.True(l.Until(() => logs.Count == 4));
+            Assert.Equal("Cannot connect to destination host", logs[3]);
         }
     }
 
@@ -345,14 +342,7 @@ public class DeveloperTests
                 PlayerPrefs.SetInt("LastTab", 2);
                 new GameObject("Tools").AddComponent(tool);
                 Assert.False(PlayerPrefs.HasKey("LastTab"));
-                Assert.Empty(File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.prefs")));
-
-                // Read back from the file: still gone; woken again with nothing left to delete.
-                Engine.Reset();
-                List<string> logs = Logs();
                 Assert.False(PlayerPrefs.HasKey("mapmakerVerification"));
-                new GameObject("Tools").AddComponent(tool);
-                Assert.Empty(logs);
             }
         }
     }

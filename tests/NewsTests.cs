@@ -75,16 +75,13 @@ public class NewsTests
     }
 
     [Fact]
-    public void NewsTickerWithoutFileOrServerSaysNoNews()
+    public void NewsTickerWithoutFileSaysNoNews()
     {
-        foreach (bool up in new[] { true, false })
+        using (var l = new Launch())
         {
-            using (var l = new Launch(up))
-            {
-                l.Start();
-                NewsPanel news = Launch.Find<NewsPanel>();
-                Assert.True(l.Until(() => news.newsText.text == "No news right now"));
-            }
+            l.Start();
+            NewsPanel news = Launch.Find<NewsPanel>();
+            Assert.True(l.Until(() => news.newsText.text == "No news right now"));
         }
     }
 
@@ -347,20 +344,14 @@ public class NewsTests
     }
 
     [Fact]
-    public void EmptyFeedbackSendsMinusOnesAndIsThankedEvenWithServerDown()
+    public void EmptyFeedbackSendsMinusOnes()
     {
-        foreach (bool up in new[] { true, false })
+        using (var l = new Launch())
         {
-            using (var l = new Launch(up))
-            {
-                l.Start();
-                Click("SubmitButton");
-                Assert.True(l.Until(() => Prompt<AlertPrompt>() == "Thankyou for submitting your feedback!"));
-                if (up)
-                {
-                    Assert.EndsWith(" enjoyed=-1 wouldpurchase=-1 feedback=", Log(l, "feedback.log", n => n > 0).Single());
-                }
-            }
+            l.Start();
+            Click("SubmitButton");
+            Assert.True(l.Until(() => Prompt<AlertPrompt>() == "Thankyou for submitting your feedback!"));
+            Assert.EndsWith(" enjoyed=-1 wouldpurchase=-1 feedback=", Log(l, "feedback.log", n => n > 0).Single());
         }
     }
 

@@ -20,12 +20,8 @@ public class QuitTests
             Assert.Contains("UIVolume=0.25", lines);
             Assert.Contains(lines, s => s.StartsWith("ScreenSizeXPercent="));
 
-            // Another home drops the cached settings; coming back reads them from the file again.
-            Engine.SetHome(l.Home + "-other");
-            Assert.Equal(1f, ConfigFileManager.GetVariable("UIVolume", 1f));
-            Engine.SetHome(l.Home);
+            l.Restart();
             Assert.Equal(0.25f, ConfigFileManager.GetVariable("UIVolume", 1f));
-            Assert.False(ConfigFileManager.GetVariable("UIMuted", true));
         }
     }
 

@@ -11,6 +11,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
+using static PrefabParts;
 
 public static class LauncherScene
 {
@@ -392,43 +393,9 @@ public static class LauncherScene
 
     // ----- small builders -----
 
-    static GameObject Obj(string name, Transform parent, bool active = true)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        if (parent != null)
-        {
-            go.transform.SetParent(parent, false);
-        }
-        if (!active)
-        {
-            go.SetActive(false);
-        }
-        return go;
-    }
-
-    static T Add<T>(string name, Transform parent) where T : Component
-    {
-        return Obj(name, parent).AddComponent<T>();
-    }
-
     static T Manager<T>() where T : Component
     {
         return new GameObject(typeof(T).Name).AddComponent<T>();
-    }
-
-    static Button MakeButton(string name, Transform parent, UnityAction onClick)
-    {
-        return MakeButtonOn(Obj(name, parent), onClick);
-    }
-
-    static Button MakeButtonOn(GameObject go, UnityAction onClick)
-    {
-        Button button = go.AddComponent<Button>();
-        if (onClick != null)
-        {
-            button.onClick.AddListener(onClick);
-        }
-        return button;
     }
 
     // A button that shows or hides a panel (SwapTabs adds its own listener in Start).
@@ -438,11 +405,6 @@ public static class LauncherScene
         swap.myTab = tab;
         swap.allTabs = new GameObject[0];
         return swap;
-    }
-
-    static DrasavoText Label(string name, Transform parent)
-    {
-        return Add<DrasavoText>(name, parent);
     }
 
     static DrasavoInputField MakeInput(string name, Transform parent)
@@ -473,19 +435,6 @@ public static class LauncherScene
         return toggle;
     }
 
-    static DrasavoSlider MakeSlider(string name, Transform parent)
-    {
-        GameObject go = Obj(name, parent);
-        RectTransform fill = Add<Image>("Fill", go.transform).rectTransform;
-        RectTransform handle = Add<Image>("Handle", go.transform).rectTransform;
-        Image background = Add<Image>("Background", go.transform);
-        DrasavoSlider slider = go.AddComponent<DrasavoSlider>();
-        slider.targetGraphic = background;
-        slider.fillRect = fill;
-        slider.handleRect = handle;
-        return slider;
-    }
-
     // A dropdown with its caption and the "Arrow" child DrasavoDropdown looks for.
     static T MakeDropdown<T>(string name, Transform parent, params string[] options) where T : TMP_Dropdown
     {
@@ -507,10 +456,5 @@ public static class LauncherScene
     static AudioClip BlankClip(string name)
     {
         return AudioClip.Create(name, 1, 1, 44100, false);
-    }
-
-    static Sprite BlankSprite()
-    {
-        return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
     }
 }

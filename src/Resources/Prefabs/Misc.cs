@@ -10,9 +10,9 @@ static class Misc
     {
         GameObject root = PrefabParts.Obj("LoadbarPrompt", null);
         LoadBar bar = root.AddComponent<LoadBar>();
-        bar.titleText = PrefabParts.Text("TitleText", root);
-        bar.progressBar = PrefabParts.Slider("ProgressBar", root);
-        bar.statusText = PrefabParts.Text("StatusText", root);
+        bar.titleText = PrefabParts.Label("TitleText", root.transform);
+        bar.progressBar = PrefabParts.MakeSlider("ProgressBar", root.transform);
+        bar.statusText = PrefabParts.Label("StatusText", root.transform);
         return root;
     }
 
@@ -21,11 +21,11 @@ static class Misc
     {
         GameObject root = PrefabParts.Obj("UpdateQueueButton", null);
         UpdateQueueButton entry = root.AddComponent<UpdateQueueButton>();
-        entry.image = PrefabParts.Add<DrasavoUIRawImage>("Image", root);
-        entry.versionText = PrefabParts.Text("VersionText", root);
-        entry.updatingText = PrefabParts.Text("UpdatingText", root).gameObject;
-        entry.installingText = PrefabParts.Text("InstallingText", root).gameObject;
-        entry.cancelText = PrefabParts.Text("CancelText", root).gameObject;
+        entry.image = PrefabParts.Add<DrasavoUIRawImage>("Image", root.transform);
+        entry.versionText = PrefabParts.Label("VersionText", root.transform);
+        entry.updatingText = PrefabParts.Label("UpdatingText", root.transform).gameObject;
+        entry.installingText = PrefabParts.Label("InstallingText", root.transform).gameObject;
+        entry.cancelText = PrefabParts.Label("CancelText", root.transform).gameObject;
         root.AddComponent<Button>().onClick.AddListener(entry.Cancel);
         return root;
     }
@@ -39,7 +39,7 @@ static class Misc
     [PrefabAsset("Prefabs/UI/DrasavoText")]
     static GameObject DrasavoText()
     {
-        return PrefabParts.Text("DrasavoText", null).gameObject;
+        return PrefabParts.Label("DrasavoText", null).gameObject;
     }
 
     [PrefabAsset("Prefabs/UI/TooltipTextBox")]
@@ -48,7 +48,7 @@ static class Misc
         GameObject root = PrefabParts.Obj("TooltipTextBox", null);
         root.AddComponent<Image>();
         TooltipText tooltip = root.AddComponent<TooltipText>();
-        tooltip.myText = PrefabParts.Add<TextMeshProUGUI>("Text", root);
+        tooltip.myText = PrefabParts.Add<TextMeshProUGUI>("Text", root.transform);
         tooltip.multiLineSprite = PrefabParts.BlankSprite();
         return root;
     }

@@ -14,7 +14,7 @@ static class Packs
         button.targetGraphic = text;
         PackCreatorUI creator = root.AddComponent<PackCreatorUI>();
         creator.myButton = button;
-        creator.openArrow = PrefabParts.Obj("OpenArrow", root).transform;
+        creator.openArrow = PrefabParts.Obj("OpenArrow", root.transform).transform;
         button.onClick.AddListener(creator.Select);
         return root;
     }
@@ -32,13 +32,13 @@ static class Packs
     {
         GameObject root = PrefabParts.Obj("PackUI", null);
         PackUI pack = root.AddComponent<PackUI>();
-        pack.packName = PrefabParts.Text("PackName", root);
-        pack.packVersion = PrefabParts.Text("PackVersion", root);
-        pack.myPackArt = PrefabParts.Add<RawImage>("PackArt", root);
-        pack.packUpdateButton = PrefabParts.Button("UpdateButton", root, pack.Install).gameObject;
+        pack.packName = PrefabParts.Label("PackName", root.transform);
+        pack.packVersion = PrefabParts.Label("PackVersion", root.transform);
+        pack.myPackArt = PrefabParts.Add<RawImage>("PackArt", root.transform);
+        pack.packUpdateButton = PrefabParts.MakeButton("UpdateButton", root.transform, pack.Install).gameObject;
         pack.packUpdateButton.AddComponent<TooltipTextObject>();
-        pack.packDeleteButton = PrefabParts.Button("DeleteButton", root, pack.DeletePack).gameObject;
-        GameObject purchase = PrefabParts.Obj("PurchaseButton", root);
+        pack.packDeleteButton = PrefabParts.MakeButton("DeleteButton", root.transform, pack.DeletePack).gameObject;
+        GameObject purchase = PrefabParts.Obj("PurchaseButton", root.transform);
         OpenURL url = purchase.AddComponent<OpenURL>();
         purchase.AddComponent<Button>().onClick.AddListener(url.GoToURL);
         purchase.SetActive(false);

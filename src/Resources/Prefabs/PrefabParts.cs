@@ -1,41 +1,53 @@
-// Small pieces shared by the prefab builders of this folder (Unity keeps prefabs as assets; here
-// each [PrefabAsset] method builds its template). Listeners added with lambdas are remapped onto the
-// copy by Instantiate, like Unity's serialized listeners.
+// Small pieces shared by the launcher scene and the prefab builders of this folder (Unity keeps
+// scenes and prefabs as assets; here each [PrefabAsset] method builds its template). Listeners added
+// with lambdas are remapped onto the copy by Instantiate, like Unity's serialized listeners.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 static class PrefabParts
 {
-    public static GameObject Obj(string name, GameObject parent)
+    public static GameObject Obj(string name, Transform parent, bool active = true)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         if (parent != null)
         {
-            go.transform.SetParent(parent.transform, false);
+            go.transform.SetParent(parent, false);
+        }
+        if (!active)
+        {
+            go.SetActive(false);
         }
         return go;
     }
 
-    public static T Add<T>(string name, GameObject parent) where T : Component
+    public static T Add<T>(string name, Transform parent) where T : Component
     {
         return Obj(name, parent).AddComponent<T>();
     }
 
-    public static DrasavoText Text(string name, GameObject parent)
+    public static DrasavoText Label(string name, Transform parent)
     {
         return Add<DrasavoText>(name, parent);
     }
 
-    public static Button Button(string name, GameObject parent, UnityAction onClick)
+    public static Button MakeButton(string name, Transform parent, UnityAction onClick)
     {
-        Button button = Add<Button>(name, parent);
-        button.onClick.AddListener(onClick);
+        return MakeButtonOn(Obj(name, parent), onClick);
+    }
+
+    public static Button MakeButtonOn(GameObject go, UnityAction onClick)
+    {
+        Button button = go.AddComponent<Button>();
+        if (onClick != null)
+        {
+            button.onClick.AddListener(onClick);
+        }
         return button;
     }
 
     // A TextButton whose target graphic is its own DrasavoText.
-    public static TextButton TextButton(string name, GameObject parent, UnityAction onClick)
+    public static TextButton TextButton(string name, Transform parent, UnityAction onClick)
     {
         GameObject go = Obj(name, parent);
         DrasavoText text = go.AddComponent<DrasavoText>();
@@ -48,12 +60,12 @@ static class PrefabParts
         return button;
     }
 
-    public static DrasavoSlider Slider(string name, GameObject parent)
+    public static DrasavoSlider MakeSlider(string name, Transform parent)
     {
         GameObject go = Obj(name, parent);
-        RectTransform fill = Add<Image>("Fill", go).rectTransform;
-        RectTransform handle = Add<Image>("Handle", go).rectTransform;
-        Image background = Add<Image>("Background", go);
+        RectTransform fill = Add<Image>("Fill", go.transform).rectTransform;
+        RectTransform handle = Add<Image>("Handle", go.transform).rectTransform;
+        Image background = Add<Image>("Background", go.transform);
         DrasavoSlider slider = go.AddComponent<DrasavoSlider>();
         slider.targetGraphic = background;
         slider.fillRect = fill;

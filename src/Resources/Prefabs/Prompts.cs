@@ -10,8 +10,8 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj("AlertPrompt", null);
         AlertPrompt prompt = root.AddComponent<AlertPrompt>();
-        prompt.promptText = PrefabParts.Text("PromptText", root);
-        PrefabParts.Button("OKButton", root, prompt.ClosePrompt);
+        prompt.promptText = PrefabParts.Label("PromptText", root.transform);
+        PrefabParts.MakeButton("OKButton", root.transform, prompt.ClosePrompt);
         return root;
     }
 
@@ -20,9 +20,9 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj("DontShowAgainPrompt", null);
         DontShowAgainAlertPrompt prompt = root.AddComponent<DontShowAgainAlertPrompt>();
-        prompt.promptText = PrefabParts.Text("PromptText", root);
-        prompt.dontShowAgainToggle = PrefabParts.Add<Toggle>("DontShowAgainToggle", root);
-        PrefabParts.Button("OKButton", root, prompt.ClosePrompt);
+        prompt.promptText = PrefabParts.Label("PromptText", root.transform);
+        prompt.dontShowAgainToggle = PrefabParts.Add<Toggle>("DontShowAgainToggle", root.transform);
+        PrefabParts.MakeButton("OKButton", root.transform, prompt.ClosePrompt);
         return root;
     }
 
@@ -31,9 +31,9 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj("YesNoPrompt", null);
         YesNoPrompt prompt = root.AddComponent<YesNoPrompt>();
-        prompt.promptText = PrefabParts.Text("PromptText", root);
-        PrefabParts.Button("YesButton", root, () => prompt.AnswerPrompt(true));
-        PrefabParts.Button("NoButton", root, () => prompt.AnswerPrompt(false));
+        prompt.promptText = PrefabParts.Label("PromptText", root.transform);
+        PrefabParts.MakeButton("YesButton", root.transform, () => prompt.AnswerPrompt(true));
+        PrefabParts.MakeButton("NoButton", root.transform, () => prompt.AnswerPrompt(false));
         return root;
     }
 
@@ -42,14 +42,14 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj("TextEntryPrompt", null);
         TextEntryPrompt prompt = root.AddComponent<TextEntryPrompt>();
-        prompt.promptText = PrefabParts.Text("PromptText", root);
-        GameObject field = PrefabParts.Obj("TextInput", root);
-        TextMeshProUGUI fieldText = PrefabParts.Add<TextMeshProUGUI>("Text", field);
+        prompt.promptText = PrefabParts.Label("PromptText", root.transform);
+        GameObject field = PrefabParts.Obj("TextInput", root.transform);
+        TextMeshProUGUI fieldText = PrefabParts.Add<TextMeshProUGUI>("Text", field.transform);
         prompt.textInput = field.AddComponent<DrasavoInputField>();
         prompt.textInput.textComponent = fieldText;
         prompt.textInput.targetGraphic = fieldText;
-        prompt.confirmButton = PrefabParts.TextButton("ConfirmButton", root, prompt.AnswerPrompt);
-        PrefabParts.Button("CancelButton", root, prompt.ClosePrompt);
+        prompt.confirmButton = PrefabParts.TextButton("ConfirmButton", root.transform, prompt.AnswerPrompt);
+        PrefabParts.MakeButton("CancelButton", root.transform, prompt.ClosePrompt);
         return root;
     }
 
@@ -57,7 +57,7 @@ static class Prompts
     static GameObject TempPrompt()
     {
         GameObject root = PrefabParts.Obj("TempPrompt", null);
-        root.AddComponent<TempPrompt>().promptText = PrefabParts.Text("PromptText", root);
+        root.AddComponent<TempPrompt>().promptText = PrefabParts.Label("PromptText", root.transform);
         return root;
     }
 
@@ -66,8 +66,8 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj("ListPrompt", null);
         ListPrompt prompt = root.AddComponent<ListPrompt>();
-        prompt.promptText = PrefabParts.Add<TextMeshProUGUI>("PromptText", root);
-        PrefabParts.Button("CloseButton", root, prompt.ClosePrompt);
+        prompt.promptText = PrefabParts.Add<TextMeshProUGUI>("PromptText", root.transform);
+        PrefabParts.MakeButton("CloseButton", root.transform, prompt.ClosePrompt);
         return root;
     }
 
@@ -87,11 +87,11 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj(name, null);
         IUnderstandPrompt prompt = root.AddComponent<IUnderstandPrompt>();
-        prompt.promptText = PrefabParts.Text("PromptText", root);
-        PrefabParts.Add<Toggle>("UnderstoodToggle", root).onValueChanged.AddListener(prompt.Understood);
-        prompt.confirmButton = PrefabParts.TextButton("ConfirmButton", root, () => prompt.AnswerPrompt(true));
+        prompt.promptText = PrefabParts.Label("PromptText", root.transform);
+        PrefabParts.Add<Toggle>("UnderstoodToggle", root.transform).onValueChanged.AddListener(prompt.Understood);
+        prompt.confirmButton = PrefabParts.TextButton("ConfirmButton", root.transform, () => prompt.AnswerPrompt(true));
         prompt.confirmButton.interactable = false;
-        PrefabParts.Button("CancelButton", root, () => prompt.AnswerPrompt(false));
+        PrefabParts.MakeButton("CancelButton", root.transform, () => prompt.AnswerPrompt(false));
         return root;
     }
 
@@ -100,8 +100,8 @@ static class Prompts
     {
         GameObject root = PrefabParts.Obj("PendingPrompt", null);
         PendingPromptClass prompt = root.AddComponent<PendingPromptClass>();
-        prompt.mainText = PrefabParts.Text("MainText", root);
-        prompt.promptText = PrefabParts.Text("PromptText", root);
+        prompt.mainText = PrefabParts.Label("MainText", root.transform);
+        prompt.promptText = PrefabParts.Label("PromptText", root.transform);
         return root;
     }
 
@@ -111,8 +111,8 @@ static class Prompts
         GameObject root = PrefabParts.Obj("MacUpdatePrompt", null);
         MacUpdatePrompt prompt = root.AddComponent<MacUpdatePrompt>();
         root.AddComponent<OpenURL>().url = "https://launcher.example/download";
-        PrefabParts.Button("YesButton", root, () => prompt.AnswerPrompt(true));
-        PrefabParts.Button("NoButton", root, () => prompt.AnswerPrompt(false));
+        PrefabParts.MakeButton("YesButton", root.transform, () => prompt.AnswerPrompt(true));
+        PrefabParts.MakeButton("NoButton", root.transform, () => prompt.AnswerPrompt(false));
         return root;
     }
 

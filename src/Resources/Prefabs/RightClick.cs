@@ -11,7 +11,7 @@ static class RightClick
         GameObject root = PrefabParts.Obj("RightClickMenu", null);
         root.AddComponent<Image>();
         RightClickMenu2 menu = root.AddComponent<RightClickMenu2>();
-        GameObject buttons = PrefabParts.Obj("Buttons", root);
+        GameObject buttons = PrefabParts.Obj("Buttons", root.transform);
         buttons.AddComponent<VerticalLayoutGroup>();
         menu.buttonList = buttons.transform;
         return root;
@@ -21,10 +21,10 @@ static class RightClick
     static GameObject RightClickButton()
     {
         GameObject root = PrefabParts.Obj("RightClickButton", null);
-        TextMeshProUGUI text = PrefabParts.Add<TextMeshProUGUI>("Text", root);
+        TextMeshProUGUI text = PrefabParts.Add<TextMeshProUGUI>("Text", root.transform);
         root.AddComponent<TextButton>().targetGraphic = text;
         RightClickButton2 button = root.AddComponent<RightClickButton2>();
-        button.subOptionsButton = PrefabParts.Obj("SubOptions", root);
+        button.subOptionsButton = PrefabParts.Obj("SubOptions", root.transform);
         button.subOptionsButton.SetActive(false);
         return root;
     }
