@@ -81,7 +81,7 @@ public static class LauncherScene
         GameObject toolkitPanel = Obj("ToolkitPanel", mm);
         GameObject loginCanvas = Obj("LoginCanvas", c);
 
-        // Login and registration (J1-J4).
+        // Login and registration.
         GameObject loginPanel = Obj("LoginPanel", loginCanvas.transform);
         loginCanvas.AddComponent<LoginCanvas>().loginPanel = loginPanel;
         Login login = loginPanel.AddComponent<Login>();
@@ -110,7 +110,7 @@ public static class LauncherScene
         Tab("BackButton", registration.transform, registration);
         Tab("ShowRegistrationButton", loginPanel.transform, registration);
 
-        // Account bar (J4, J5, J38).
+        // Account bar: user name, logout, online indicator.
         LogoutButton logout = MakeButton("LogoutButton", mm, null).gameObject.AddComponent<LogoutButton>();
         logout.GetComponent<Button>().onClick.AddListener(logout.Logout);
         logout.loginCanvas = loginCanvas;
@@ -137,7 +137,7 @@ public static class LauncherScene
         QuitApplication quit = Add<QuitApplication>("QuitButton", c);
         MakeButtonOn(quit.gameObject, quit.Quit);
 
-        // News, banner and messages (J32-J34).
+        // News, banner and messages.
         NewsPanel news = Add<NewsPanel>("NewsPanel", Obj("News", mm).transform);
         news.newsText = news.gameObject.AddComponent<TextMeshProUGUI>();
         GameObject banner = Obj("Banner", mm);
@@ -163,7 +163,7 @@ public static class LauncherScene
         messages.openMessagesObj = MakeButton("MessagesButton", mm, messages.ShowMessages).gameObject;
         messages.openMessagesObj.SetActive(false);
 
-        // Updates: badge, update-all, queue, launcher update (J13, J16, J17, J19, J52).
+        // Updates: badge, update-all, queue, launcher update.
         NotificationsButton notifications = Add<NotificationsButton>("NotificationsButton", mm);
         notifications.myTextObject = notifications.gameObject.AddComponent<TooltipTextObject>();
         notifications.myNumberText = Add<TextMeshProUGUI>("Count", notifications.transform);
@@ -185,7 +185,7 @@ public static class LauncherScene
         mute.unmutedSprite = BlankSprite();
         MakeButtonOn(mute.gameObject, mute.ToggleMute);
 
-        // Feedback form (J36).
+        // Feedback form.
         GameObject feedback = Obj("FeedbackForm", mm);
         feedback.AddComponent<Canvas>();
         SubmitFeedback submit = feedback.AddComponent<SubmitFeedback>();
@@ -201,7 +201,7 @@ public static class LauncherScene
         submit.feedbackField = MakeInput("FeedbackField", feedback.transform);
         MakeButton("SubmitButton", feedback.transform, submit.SubmitPressed);
 
-        // Products: play, version, status, update, settings menu, repair, install path (J15-J21, J24).
+        // Products: play, version, status, update, settings menu, repair, install path.
         Transform tp = toolkitPanel.transform;
         PlayButton toolkit = Product(tp, launcher, feedback, "MastersToolkit", "Master's Toolkit");
         PlayButton beta = Product(tp, launcher, feedback, "MastersToolkitTest", "Master's Toolkit Beta");
@@ -212,7 +212,7 @@ public static class LauncherScene
         hotkeys.touchClientPlayButton = touch;
         hotkeys.updateAllButton = updateAllButton;
 
-        // Trial (J8) and software key (J9).
+        // Trial and software key.
         TrialSectionUI trial = Add<TrialSectionUI>("TrialSectionUI", tp);
         trial.software = "MastersToolkit";
         trial.trialSection = Obj("TrialSection", trial.transform);
@@ -240,7 +240,7 @@ public static class LauncherScene
         showKey.softwareKeyPanel = keyPanel;
         MakeButtonOn(showKey.gameObject, showKey.ShowKeyPanel);
 
-        // Content packs (J27-J31, J51): switched on after the Launcher, which PackUI looks up by tag.
+        // Content packs and their notification: switched on after the Launcher, which PackUI looks up by tag.
         GameObject packs = Obj("ContentPacks", mm, false);
         ContentPackPanel packPanel = Add<ContentPackPanel>("ContentPackPanel", packs.transform);
         packPanel.holder = Obj("Holder", packPanel.transform).transform;
@@ -258,7 +258,7 @@ public static class LauncherScene
         MakeButtonOn(marker, newPack.StopNotification);
         packs.AddComponent<ShowNotificationPrompt>().notificationPrompt = newPack;
 
-        // Patch notes (J35), opened by its tab button after PatchNotesManager has started.
+        // Patch notes, opened by its tab button after PatchNotesManager has started.
         GameObject notes = Obj("PatchNotes", mm, false);
         PatchNotesUI notesUI = notes.AddComponent<PatchNotesUI>();
         notesUI.versionsList = Obj("Versions", notes.transform).transform;
@@ -270,7 +270,7 @@ public static class LauncherScene
         MakeButton("BetaNotesButton", notes.transform, () => notesUI.SetSoftware("Master's Toolkit Beta"));
         SwapTabs notesTab = Tab("PatchNotesButton", mm, notes);
 
-        // Settings (J10, J21-J23, J42-J44, J48, J49), opened by its tab button.
+        // Settings (code redemption, install folders, language, UI size, resolution, support link, volume), opened by its tab button.
         GameObject settings = Obj("Settings", mm, false);
         // The main menu's tabs: opening one closes the other.
         Tab("SettingsTabButton", mm, settings).allTabs = notesTab.allTabs = new[] { notes, settings };

@@ -186,7 +186,7 @@ namespace TMPro
         [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
         [SerializeField] protected bool m_enableWordWrapping = true;
 
-        // Not a TMP member: the launcher's TextButton clears it (see shared/GAPS.md §2).
+        // Not a TMP member: the launcher's TextButton clears it.
         public string tString;
 
         private int m_changedFrame = -1;
