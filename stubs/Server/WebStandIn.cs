@@ -94,7 +94,14 @@ public sealed class WebStandIn : IDisposable
         catch (Exception e)
         {
             Console.Error.WriteLine(e);
-            response.StatusCode = 500;
+            try
+            {
+                response.StatusCode = 500;
+            }
+            catch (InvalidOperationException)
+            {
+                // The headers were sent (a client hung up during a download): the reply just ends.
+            }
         }
         try
         {
