@@ -95,13 +95,6 @@ public static class PatchMaker
         }
     }
 
-    /// <summary>Writes the encrypted repair index of <paramref name="buildFolder"/> (what InstallManager.Repair reads) to <paramref name="indexPath"/>.</summary>
-    public static void MakeRepairIndex(string buildFolder, string indexPath)
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(indexPath)));
-        WriteIndex(RelativeFiles(buildFolder), indexPath);
-    }
-
     /// <summary>Index: lines "relative/path|sha1", joined with '\n', Rijndael-encrypted with PATCH_VERSION_ENCRYPTION_PASSWORD.</summary>
     private static void WriteIndex(Dictionary<string, string> files, string indexPath)
     {

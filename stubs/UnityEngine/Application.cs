@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application (paths, quit, OpenURL, log event, platform).
+// Stand-in for the Unity engine: Application (paths, quit, OpenURL, log event).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -6,8 +6,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 
     public static class Application
     {
@@ -21,11 +19,7 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Engine.HomeDir("Persistent"); } }
         public static string dataPath { get { return Engine.HomeDir("Launcher/QuavobexLauncher.app/Contents"); } }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.OSXPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static string version { get { return "1.0"; } }
-        public static string productName { get { return "QuavobexLauncher"; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; } = true;
         /// <summary>Settable in the stand-in so that a caller can simulate being offline.</summary>

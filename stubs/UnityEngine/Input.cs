@@ -24,26 +24,19 @@ namespace UnityEngine
     {
         static HashSet<KeyCode> s_Queued = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 
         /// <summary>Stand-in driver: the key (or mouse button Mouse0/Mouse1) is down during the next frame only.</summary>
         public static void PressKey(KeyCode key) { lock (s_Queued) s_Queued.Add(key); }
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
-        public static bool anyKey { get { return s_Down.Count > 0; } }
-        public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         internal static void NextFrame()
         {
-            s_Up = s_Down;
             lock (s_Queued) { s_Down = s_Queued; s_Queued = new HashSet<KeyCode>(); }
         }
 
@@ -51,7 +44,6 @@ namespace UnityEngine
         {
             lock (s_Queued) s_Queued.Clear();
             s_Down = new HashSet<KeyCode>();
-            s_Up = new HashSet<KeyCode>();
             mousePosition = Vector3.zero;
             mouseScrollDelta = Vector2.zero;
         }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static System.Random s_Rng = new System.Random();
 
-        public static void InitState(int seed) { lock (typeof(Random)) s_Rng = new System.Random(seed); }
-
         // The upper bound is excluded (and min is returned when max <= min).
         public static int Range(int minInclusive, int maxExclusive)
         {

@@ -67,7 +67,7 @@ namespace UnityEngine
         static Object LoadFile(string path)
         {
             string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            foreach (string ext in new[] { ".png", ".jpg", ".jpeg", ".txt", ".csv", ".bytes", ".json" })
+            foreach (string ext in new[] { ".png", ".jpg", ".jpeg", ".txt" })
             {
                 string f = Find(root, path + ext);
                 if (f == null) continue;
@@ -101,8 +101,6 @@ namespace UnityEngine
             }
             return cur;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         internal static void ClearCache() { s_Cache.Clear(); }
     }

@@ -28,7 +28,6 @@ namespace UnityEngine
             get { return fullScreenMode != FullScreenMode.Windowed; }
             set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
-        public static float dpi { get { return 96f; } }
 
         public static Resolution currentResolution
         {
@@ -67,8 +66,6 @@ namespace UnityEngine
         public static Display[] displays { get; } = { new Display() };
         public int systemWidth { get { return 1920; } }
         public int systemHeight { get { return 1080; } }
-        public int renderingWidth { get { return Screen.width; } }
-        public int renderingHeight { get { return Screen.height; } }
         public bool active { get { return true; } }
         public void Activate() { }
     }
@@ -102,9 +99,6 @@ namespace UnityEngine
                 return s_Id;
             }
         }
-
-        public static string operatingSystem { get { return "Mac OS X"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
     }
 
     public class Camera : Behaviour
@@ -117,9 +111,5 @@ namespace UnityEngine
                 return g == null ? null : g.GetComponent<Camera>();
             }
         }
-
-        public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; }
-        public Color backgroundColor { get; set; }
     }
 }

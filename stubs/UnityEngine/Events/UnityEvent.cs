@@ -28,11 +28,6 @@ namespace UnityEngine.Events
             m_Calls.RemoveAll(c => c.Equals(call));
         }
 
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         protected Delegate[] Snapshot()
         {
             return m_Calls.ToArray();

@@ -21,7 +21,7 @@ namespace UnityEngine
     {
         float m_Volume = 1f, m_Pitch = 1f, m_Pan;
         bool m_Playing, m_Paused;
-        float m_Started, m_PausedAt;
+        float m_Started;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -43,8 +43,7 @@ namespace UnityEngine
 
         public void Play() { m_Playing = clip != null; m_Paused = false; m_Started = Time.time; }
         public void Stop() { m_Playing = false; m_Paused = false; }
-        public void Pause() { if (isPlaying) { m_Paused = true; m_PausedAt = Time.time; } }
-        public void UnPause() { if (m_Paused) { m_Paused = false; m_Started += Time.time - m_PausedAt; } }
+        public void Pause() { if (isPlaying) m_Paused = true; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }

@@ -22,8 +22,6 @@ namespace UnityEngine
     {
         Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 
-        public int pointCount { get { return m_Points.Length; } }
-
         // Unity keeps at least two points: a shorter array is refused.
         public Vector2[] points
         {

@@ -56,9 +56,6 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
-        public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-
         public Color[] GetPixels()
         {
             Color[] result = new Color[m_Pixels.Length];
@@ -90,25 +87,6 @@ namespace UnityEngine
                     default: m_Pixels[i] = new Color32(data[o], data[o + 1], data[o + 2], data[o + 3]); break;
                 }
             }
-        }
-
-        public byte[] GetRawTextureData()
-        {
-            int bpp = BytesPerPixel(format);
-            byte[] data = new byte[m_Pixels.Length * bpp];
-            for (int i = 0, o = 0; i < m_Pixels.Length; i++, o += bpp)
-            {
-                Color32 c = m_Pixels[i];
-                switch (format)
-                {
-                    case TextureFormat.Alpha8: data[o] = c.a; break;
-                    case TextureFormat.ARGB4444: data[o] = (byte)((c.a >> 4) << 4 | c.r >> 4); data[o + 1] = (byte)((c.g >> 4) << 4 | c.b >> 4); break;
-                    case TextureFormat.RGB24: data[o] = c.r; data[o + 1] = c.g; data[o + 2] = c.b; break;
-                    case TextureFormat.ARGB32: data[o] = c.a; data[o + 1] = c.r; data[o + 2] = c.g; data[o + 3] = c.b; break;
-                    default: data[o] = c.r; data[o + 1] = c.g; data[o + 2] = c.b; data[o + 3] = c.a; break;
-                }
-            }
-            return data;
         }
 
         /// <summary>Decodes a PNG or JPEG and resizes the texture to it (PNG gives RGBA32, JPEG RGB24). False if the bytes are no image.</summary>

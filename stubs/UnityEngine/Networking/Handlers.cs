@@ -49,8 +49,6 @@ namespace UnityEngine.Networking
             m_Stream = new FileStream(full, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read);
         }
 
-        public bool removeFileOnAbort { get; set; }
-
         protected override byte[] GetData() { throw new NotSupportedException("Raw data access is not supported"); }
         protected override string GetText() { throw new NotSupportedException("String access is not supported"); }
 

@@ -22,7 +22,7 @@ namespace UnityEngine.Networking
         readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         Dictionary<string, string> m_ResponseHeaders;
         WebRequest m_Web;
-        volatile bool m_Sent, m_Done, m_Aborted, m_Uploaded;
+        volatile bool m_Sent, m_Done, m_Aborted;
         long m_Received, m_Expected = -1;
         internal string m_StatusText;
         string m_Root;
@@ -83,25 +83,16 @@ namespace UnityEngine.Networking
             }
         }
 
-        public float uploadProgress { get { return !m_Sent ? -1f : m_Done || m_Uploaded ? 1f : 0f; } }
-
         public void SetRequestHeader(string name, string value)
         {
             if (string.IsNullOrEmpty(name)) throw new ArgumentException("Cannot set a Request Header with a null or empty name");
             m_RequestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name) { string v; return m_RequestHeaders.TryGetValue(name, out v) ? v : null; }
-
         public string GetResponseHeader(string name)
         {
             string v;
             return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out v) ? v : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return m_ResponseHeaders == null ? null : new Dictionary<string, string>(m_ResponseHeaders, StringComparer.OrdinalIgnoreCase);
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -132,8 +123,9 @@ namespace UnityEngine.Networking
             if (disposeUploadHandlerOnDispose && uploadHandler != null) uploadHandler.Dispose();
         }
 
-        /// <summary>The address actually requested: a URL without a scheme is http; WEB_STANDIN_ROOT (read when sent) gives &lt;root&gt;/&lt;host&gt;&lt;path and query&gt;.</summary>
-        internal static Uri Target(string url, string root)
+        /// <summary>The address actually requested: a URL without a scheme is http; WEB_STANDIN_ROOT (read when sent) gives &lt;root&gt;/&lt;host&gt;&lt;path and query&gt;.
+        /// Not Unity's: the stand-in's one rewrite, which the patcher's stand-in (MHLab.PATCH.WebFetch) uses too.</summary>
+        public static Uri Target(string url, string root)
         {
             string u = (url ?? "").Trim();
             if (u.IndexOf("://", StringComparison.Ordinal) < 0) u = "http://" + u;
@@ -166,7 +158,6 @@ namespace UnityEngine.Networking
                     if (string.IsNullOrEmpty(web.ContentType)) web.ContentType = uploadHandler.contentType ?? "application/octet-stream";
                     using (Stream s = web.GetRequestStream()) s.Write(body, 0, body.Length);
                 }
-                m_Uploaded = true;
 
                 WebResponse response;
                 try { response = web.GetResponse(); }

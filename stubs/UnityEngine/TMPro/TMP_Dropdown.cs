@@ -39,7 +39,6 @@ namespace TMPro
 
         [SerializeField] private RectTransform m_Template;
         [SerializeField] private TMP_Text m_CaptionText;
-        [SerializeField] private TMP_Text m_ItemText;
         [SerializeField] private int m_Value;
         [SerializeField] private OptionDataList m_Options = new OptionDataList();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
@@ -47,7 +46,6 @@ namespace TMPro
 
         public RectTransform template { get { return m_Template; } set { m_Template = value; } }
         public TMP_Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-        public TMP_Text itemText { get { return m_ItemText; } set { m_ItemText = value; } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public List<OptionData> options
@@ -97,13 +95,6 @@ namespace TMPro
             {
                 options.Add(new OptionData(s));
             }
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_Value = 0;
             RefreshShownValue();
         }
 

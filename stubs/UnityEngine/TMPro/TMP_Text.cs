@@ -40,10 +40,8 @@ namespace TMPro
         public int linkTextfirstCharacterIndex;
         public int linkTextLength;
         internal string linkId;
-        internal string linkText;
 
         public string GetLinkID() { return linkId; }
-        public string GetLinkText() { return linkText; }
     }
 
     public struct TMP_MeshInfo
@@ -102,7 +100,6 @@ namespace TMPro
                     else if (tag.Equals("/link", StringComparison.OrdinalIgnoreCase) && inLink)
                     {
                         open.linkTextLength = chars.Count - open.linkTextfirstCharacterIndex;
-                        FillLinkText(chars, ref open);
                         links.Add(open);
                         inLink = false;
                     }
@@ -127,16 +124,6 @@ namespace TMPro
                 colors[v] = color;
             }
             meshInfo = new[] { new TMP_MeshInfo { colors32 = colors } };
-        }
-
-        private static void FillLinkText(List<TMP_CharacterInfo> chars, ref TMP_LinkInfo link)
-        {
-            char[] text = new char[link.linkTextLength];
-            for (int k = 0; k < text.Length; k++)
-            {
-                text[k] = chars[link.linkTextfirstCharacterIndex + k].character;
-            }
-            link.linkText = new string(text);
         }
 
         // The index of the '>' closing a tag that starts at i ("<name…>" or "</name…>"), or -1.
@@ -262,12 +249,6 @@ namespace TMPro
 
         // The mesh is not drawn, so pushing vertex data changes nothing.
         public void UpdateVertexData(TMP_VertexDataUpdateFlags flags) { }
-
-        public void ForceMeshUpdate()
-        {
-            m_changedFrame = -1;
-            m_parsedText = null;
-        }
 
         private void Changed()
         {

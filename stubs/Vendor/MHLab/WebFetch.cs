@@ -3,26 +3,15 @@ using System;
 using System.IO;
 using System.Net;
 using MHLab.PATCH.Settings;
+using UnityEngine.Networking;
 
 namespace MHLab.PATCH
 {
     internal static class WebFetch
     {
-        /// <summary>With env WEB_STANDIN_ROOT set, http://host/path?q becomes &lt;root&gt;/host/path?q.</summary>
-        internal static string Rewrite(string url)
-        {
-            string root = Environment.GetEnvironmentVariable("WEB_STANDIN_ROOT");
-            if (string.IsNullOrEmpty(root))
-            {
-                return url;
-            }
-            Uri uri = new Uri(url);
-            return root.TrimEnd('/') + "/" + uri.Host + uri.PathAndQuery;
-        }
-
         private static HttpWebResponse Get(string url)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Rewrite(url));
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(UnityWebRequest.Target(url, Environment.GetEnvironmentVariable("WEB_STANDIN_ROOT")));
             request.Method = "GET";
             request.Timeout = 30000;
             request.KeepAlive = false;
