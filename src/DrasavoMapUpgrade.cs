@@ -669,10 +669,11 @@ public class DrasavoMapUpgrade
             {
                 _bookmarks.RemoveAt(empty);
                 startPointCount--;
+                empty = _bookmarks.FindLastIndex(b => b.Name == "StartPoint" && b.Position == Vector2.zero);
             }
             else
             {
-                empty = 0;
+                empty = _bookmarks.FindIndex(b => b.Name == "StartPoint");
             }
 
         }

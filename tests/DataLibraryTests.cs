@@ -101,6 +101,19 @@ public class DataLibraryTests : IDisposable
         Assert.Equal(0.5f, Get(loaded, "_timeOfDay"));
         Assert.Equal(1, loaded.TileCount);
         Assert.False(loaded.UnsavedChanges);
+
+        // One StartPoint is left and every other bookmark kept, with three at (0,0) or none there.
+        DrasavoMapUpgrade three = new DrasavoMapUpgrade("Cave");
+        three.AddBookmark(new MapBookmark("StartPoint", Vector2.zero, 0));
+        three.AddBookmark(new MapBookmark("StartPoint", Vector2.zero, 0));
+        three.AddBookmark(new MapBookmark("Cave", new Vector2(3, 3), 0));
+        Assert.Equal(new[] { "Cave", "StartPoint" }, RoundTrip(three).Bookmarks.Select(b => b.Name));
+        DrasavoMapUpgrade hill = new DrasavoMapUpgrade("Hill");
+        hill.RemoveBookmark(hill.StartPointBookmark);
+        hill.AddBookmark(new MapBookmark("Cave", new Vector2(3, 3), 0));
+        hill.AddBookmark(new MapBookmark("StartPoint", new Vector2(1, 1), 0));
+        hill.AddBookmark(new MapBookmark("StartPoint", new Vector2(2, 2), 0));
+        Assert.Equal(new[] { "Cave", "StartPoint" }, RoundTrip(hill).Bookmarks.Select(b => b.Name));
     }
 
     [Fact]
