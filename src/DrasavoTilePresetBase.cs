@@ -831,6 +831,7 @@ public class DrasavoTilePresetBase {
         this._lighting._lightR = other._lighting._lightR;
         this._lighting._lightG = other._lighting._lightG;
         this._lighting._lightB = other._lighting._lightB;
+        this._lighting._visibleThroughFog = other._lighting._visibleThroughFog;
         this._lighting._darkness = other._lighting._darkness;
         this._lighting._qualitySetting = other._lighting._qualitySetting;
         this._lighting._flicker = other._lighting._flicker;

@@ -209,9 +209,11 @@ public class DataLibraryTests : IDisposable
         Assert.Equal(door.Ambience.Path, copy.Ambience.Path);
 
         copy.SetPosition(new Vector2(7, 7));
+        copy.SetLightThroughFog(true);
         Assert.False(copy == door);
         door.CopyValuesFromOtherPreset(copy);
         Assert.True(copy == door);
+        Assert.True(door.LightThroughFog);
     }
 
     [Fact]
