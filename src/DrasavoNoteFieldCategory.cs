@@ -61,6 +61,16 @@ public class DrasavoNoteFieldCategory : DrasavoNoteField
                 DrasavoNoteFieldStatBlock5e copy = new DrasavoNoteFieldStatBlock5e(field as DrasavoNoteFieldStatBlock5e);
                 _content.AddEntry(copy);
             }
+            else if (field is DrasavoNoteField5eItemBlock)
+            {
+                DrasavoNoteField5eItemBlock copy = new DrasavoNoteField5eItemBlock(field as DrasavoNoteField5eItemBlock);
+                _content.AddEntry(copy);
+            }
+            else if (field is DrasavoNoteField5eSpellBlock)
+            {
+                DrasavoNoteField5eSpellBlock copy = new DrasavoNoteField5eSpellBlock(field as DrasavoNoteField5eSpellBlock);
+                _content.AddEntry(copy);
+            }
             else if (field is DrasavoNoteFieldSize)
             {
                 DrasavoNoteFieldSize copy = new DrasavoNoteFieldSize(field as DrasavoNoteFieldSize);
@@ -144,6 +154,16 @@ public class DrasavoNoteFieldCategory : DrasavoNoteField
             else if (field is DrasavoNoteFieldStatBlock5e)
             {
                 DrasavoNoteFieldStatBlock5e copy = new DrasavoNoteFieldStatBlock5e();
+                _content.AddEntry(copy);
+            }
+            else if (field is DrasavoNoteField5eItemBlock)
+            {
+                DrasavoNoteField5eItemBlock copy = new DrasavoNoteField5eItemBlock();
+                _content.AddEntry(copy);
+            }
+            else if (field is DrasavoNoteField5eSpellBlock)
+            {
+                DrasavoNoteField5eSpellBlock copy = new DrasavoNoteField5eSpellBlock();
                 _content.AddEntry(copy);
             }
             else if (field is DrasavoNoteFieldSize)

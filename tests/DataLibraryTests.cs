@@ -414,12 +414,15 @@ public class DataLibraryTests : IDisposable
         bio.SetTextString(new DrasavoTextString("Old story"));
         template.AddCategoryField("Stats").AddMediaField("Portrait");
         template.AddHorizontalLineField();
+        template.Add5eItemBlockField();
+        template.Add5eSpellBlockField();
 
         DrasavoNoteUpgrade note = new DrasavoNoteUpgrade("Orc", template);
         Assert.Equal(template.AllFields.Select(f => f.GetType().Name + f.Name), note.AllFields.Select(f => f.GetType().Name + f.Name));
         Assert.Equal(0, ((DrasavoNoteFieldText)note.AllFields[0]).Text.CharacterCount);
 
         DrasavoNoteFieldCategory copy = new DrasavoNoteFieldCategory(template);
+        Assert.Equal(template.AllFields.Select(f => f.GetType().Name + f.Name), copy.AllFields.Select(f => f.GetType().Name + f.Name));
         DrasavoNoteFieldText copiedBio = (DrasavoNoteFieldText)copy.AllFields[0];
         Assert.Equal("Old story", Chars(copiedBio.Text));
         copiedBio.SetTextString(new DrasavoTextString("New"));
