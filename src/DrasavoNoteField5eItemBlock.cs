@@ -73,7 +73,7 @@ public class DrasavoNoteField5eItemBlock : DrasavoNoteField
 
     public override void ChangeLink(string oldLink, string newLink)
     {
-        if(_nameText.ChangeLink(oldLink, newLink) || _typeText.ChangeLink(oldLink, newLink) || _descriptionText.ChangeLink(oldLink, newLink))
+        if(_nameText.ChangeLink(oldLink, newLink) | _typeText.ChangeLink(oldLink, newLink) | _descriptionText.ChangeLink(oldLink, newLink))
         {
             Debug.Log("Link changed! Updating field");
 

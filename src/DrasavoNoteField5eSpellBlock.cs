@@ -183,8 +183,8 @@ public class DrasavoNoteField5eSpellBlock : DrasavoNoteField
 
     public override void ChangeLink(string oldLink, string newLink)
     {
-        if(_nameText .ChangeLink(oldLink, newLink) || _typeText.ChangeLink(oldLink, newLink) || _castingTimeText.ChangeLink(oldLink, newLink) || _rangeText.ChangeLink(oldLink, newLink) ||
-            _componentsText.ChangeLink(oldLink, newLink) || _durationText.ChangeLink(oldLink, newLink) || _descriptionText.ChangeLink(oldLink, newLink))
+        if(_nameText .ChangeLink(oldLink, newLink) | _typeText.ChangeLink(oldLink, newLink) | _castingTimeText.ChangeLink(oldLink, newLink) | _rangeText.ChangeLink(oldLink, newLink) |
+            _componentsText.ChangeLink(oldLink, newLink) | _durationText.ChangeLink(oldLink, newLink) | _descriptionText.ChangeLink(oldLink, newLink))
         {
             Debug.Log("Link changed! Updating field");
             

@@ -70,7 +70,7 @@ public class DrasavoNoteFieldRollableTable : DrasavoNoteField
         bool updateRequired = false;
         foreach (DrasavoNoteFieldRollableTableRow row in _rows)
         {
-            updateRequired = updateRequired || row.Data.ChangeLink(oldLink, newLink);
+            updateRequired = row.Data.ChangeLink(oldLink, newLink) || updateRequired;
         }
         if (updateRequired)
         {

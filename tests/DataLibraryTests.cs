@@ -512,6 +512,17 @@ public class DataLibraryTests : IDisposable
         note.ChangeLink("MyAssets/Notes/none.rwnote", "x");
         Assert.Equal(new[] { "Notes/cave2.rwnote", "MyAssets/Notes/town.rwnote" }, note.AllNoteLinks);
 
+        // Every text of a rollable table, 5e item block and 5e spell block is relinked, not only the first.
+        DrasavoNoteUpgrade troll = new DrasavoNoteUpgrade("Troll");
+        DrasavoNoteFieldRollableTable table = (DrasavoNoteFieldRollableTable)troll.Fields.AddRollableTableField("Loot");
+        table.CreateNewRow();
+        DrasavoNoteField5eItemBlock item = (DrasavoNoteField5eItemBlock)troll.Fields.Add5eItemBlockField();
+        DrasavoNoteField5eSpellBlock spell = (DrasavoNoteField5eSpellBlock)troll.Fields.Add5eSpellBlockField();
+        foreach (DrasavoTextString t in new[] { table.Rows[0].Data, table.Rows[1].Data, item.NameField, item.DescriptionField, spell.NameField, spell.DescriptionField })
+            t.GetCharacterForPosition(0).SetLink("MyAssets/Notes/cave.rwnote");
+        troll.ChangeLink("MyAssets/Notes/cave.rwnote", "Notes/cave2.rwnote");
+        Assert.Equal(Enumerable.Repeat("Notes/cave2.rwnote", 6), troll.AllNoteLinks);
+
         note.UpdateRelativePaths("AnaForest");
         Assert.Equal("Packs/AnaForest/Icons/goblin.png", note.NoteIcon.IconPath);
 
