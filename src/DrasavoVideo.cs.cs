@@ -30,15 +30,14 @@ public class DrasavoVideo
         
         if (string.IsNullOrEmpty(_originalFile))
         {
-            _originalFile = videoPath;
-
-            System.IO.FileInfo l_videoInfo = new FileInfo(_originalFile);
+            System.IO.FileInfo l_videoInfo = new FileInfo(videoPath);
             if (l_videoInfo.Length > 2000000000)
             {
                 PromptManager.AlertPrompt("There is a 2gb file size limit on video files");
                 return;
             }
 
+            _originalFile = videoPath;
             _rawFile = File.ReadAllBytes(videoPath);
         }
     }

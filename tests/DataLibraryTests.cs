@@ -734,6 +734,13 @@ public class DataLibraryTests : IDisposable
             Engine.RunFrame();
             Assert.Null(video.LoadVideoRAW());
             Assert.Equal("There is a 2gb file size limit on video files", Launch.Find<AlertPrompt>().promptText.text);
+
+            // The refused path is not kept: a later video is set.
+            string small = Path.Combine(l.Home, "small.mp4");
+            File.WriteAllBytes(small, new byte[] { 7 });
+            video.SetVideo(small);
+            Assert.Equal(new byte[] { 7 }, video.LoadVideoRAW());
+            Assert.Equal(small, video.OriginalPath);
         }
     }
 
