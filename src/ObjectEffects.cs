@@ -344,6 +344,7 @@ public class ObjectEffectRotate : ObjectEffectBase
     public ObjectEffectRotate(TileEffectRotate r) : base("Rotate")
     {
         _speed = r.GetProperty1();
+        _clockwise = true;
         if (_speed < 0)
 		{
             _clockwise = false;
@@ -411,6 +412,7 @@ public class ObjectEffectRotatePivot : ObjectEffectBase
     public ObjectEffectRotatePivot(TileEffectRotate r) : base("Pivot Rotate")
     {
         _speed = r.GetProperty1();
+        _clockwise = true;
         if (_speed < 0)
 		{
             _clockwise = false;

@@ -765,6 +765,13 @@ public class DataLibraryTests : IDisposable
         TileEffectShake old = new TileEffectShake();
         old.SetProperty1(0.7f);
         Assert.Equal("Shake", new ObjectEffectShake(old).Name);
+
+        // An old rotation keeps its direction: a positive speed turns clockwise, a negative one not.
+        TileEffectRotate turn = new TileEffectRotate();
+        Assert.True(new ObjectEffectRotate(turn).Clockwise && new ObjectEffectRotatePivot(turn).Clockwise);
+        turn.SetProperty1(-20f);
+        Assert.False(new ObjectEffectRotate(turn).Clockwise || new ObjectEffectRotatePivot(turn).Clockwise);
+        Assert.Equal(20f, new ObjectEffectRotatePivot(turn).Speed);
     }
 
     [Fact]
