@@ -131,7 +131,7 @@ public class PackInfoManager : MonoBehaviour
         communityPacks = new List<PackInfo>();
         Debug.Log("Getting all custom packs");
 
-        List<PackInfo> allPacks = new List<PackInfo>();
+        allPacks.RemoveAll(x => x.Custom);
         List<string> failedPacks = new List<string>();
 
         string[] fileDirectories = Directory.GetDirectories(InstallLocationManager.PacksBasePath);
@@ -174,6 +174,6 @@ public class PackInfoManager : MonoBehaviour
             PromptManager.AlertPrompt("The following packs contained errors. They may need to be reinstalled:\n" + allPackString);
         }
         
-        if(OnCustomPackInfoReturned != null) OnCustomPackInfoReturned(allPacks.ToArray());
+        if(OnCustomPackInfoReturned != null) OnCustomPackInfoReturned(communityPacks.ToArray());
     }
 }

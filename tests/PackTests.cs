@@ -84,6 +84,14 @@ public class PackTests
             // Gate: other creators' rows come from allowed products; the refusing host allows none, so Grim has no row.
             Click(Creator("Quavobex").gameObject);
             Assert.Equal(new[] { "AnaForest" }, Tiles().Select(t => t.MyPack.Identifier));
+
+            // After an import the community row still lists the packs found at start, each once, beside the imported one.
+            string lake = Path.Combine(l.Home, "Lake.zip");
+            PatchMaker.MakeBuild(MakePackFolder(Path.Combine(l.Home, "lake/"), "Lake", "Bo"), lake);
+            ImportThroughDialog(l, lake);
+            Assert.True(l.Until(() => Alerts().Contains("Packs imported successfully!"), 300));
+            Click(Creator("Community Packs").gameObject);
+            Assert.Equal(new[] { "Arkencore", "Dungeon", "AnaForest", "BoLake" }, Tiles().Select(t => t.MyPack.Identifier));
         }
     }
 
