@@ -53,6 +53,7 @@ public class MessageManager : MonoBehaviour
     {
         string[] sep = { "--------" };
         string[] messages = text.Split(sep, StringSplitOptions.RemoveEmptyEntries);
+        validMessages.Clear();
 
         foreach (string s in messages)
         {

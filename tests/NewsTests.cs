@@ -264,6 +264,10 @@ public class NewsTests
             Assert.Equal("bob", AccountManager.currentUser);
             button = Launch.Find<MessageManager>().openMessagesObj;
             Assert.True(l.Until(() => button.activeSelf));
+            // An online refresh (the online indicator's button) fetches them again; each is still shown once.
+            button.SetActive(false);
+            Click("OnlineIndicator");
+            Assert.True(l.Until(() => button.activeSelf));
             Click("MessagesButton");
             Assert.Equal(new[] { "Hi Bob" }, MessagePrompts());
         }
