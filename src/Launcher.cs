@@ -968,6 +968,7 @@ public class Launcher : MonoBehaviour
                 RecursiveSetNewPackProperties(newPath);
                 packName = null;
                 packCreator = null;
+                backupName = null;
 
                 OnPackImportComplete(pMeta);
             }

@@ -44,6 +44,14 @@ public class PackTests
         return Launch.Find<YesNoPrompt>();
     }
 
+    static void Enter(Launch l, string prompt, string text)
+    {
+        TextEntryPrompt p = null;
+        Assert.True(l.Until(() => (p = UnityEngine.Object.FindObjectsOfType<TextEntryPrompt>().FirstOrDefault(x => x.promptText.Text == prompt)) != null, 60));
+        p.textInput.text = text;
+        Click(p.transform.Find("ConfirmButton").gameObject);
+    }
+
     static byte[] Jpg(int size) { return new Texture2D(size, size).EncodeToJPG(); }
 
     static DrasavoPackMeta PackMeta(string name, string creator, bool official = false)
@@ -274,6 +282,21 @@ public class PackTests
             Assert.Equal("Community Packs", Creators().Last());
             Click(Creator("Community Packs").gameObject);
             Assert.Equal(new[] { "Ana", "Bo" }, Tiles().Where(t => t.MyPack.Custom).Select(t => t.packVersion.Text).OrderBy(x => x));
+
+            // An official import with no name or creator goes to the backup name it asks for; a later plain import does not.
+            Func<int> done = () => Alerts().Count(a => a == "Packs imported successfully!");
+            int imports = done();
+            Launch.Find<Launcher>().ImportPack(lake, true);
+            Enter(l, "Pack name: ", "");
+            Enter(l, "Pack creator:", "");
+            Question(l).AnswerPrompt(false);
+            Enter(l, "Enter a backup name for this empty content", "Backup");
+            Assert.True(l.Until(() => done() == imports + 1, 300));
+            PatchMaker.MakeBuild(MakePackFolder(Path.Combine(l.Home, "hill/"), "Hill", "Cy"), zip);
+            ImportThroughDialog(l, zip);
+            Assert.True(l.Until(() => done() == imports + 2, 300));
+            Assert.True(File.Exists(Data(l) + "Packs/CyHill/Hill.rwmeta"));
+            Assert.True(File.Exists(Data(l) + "Packs/Backup/Lake.rwmeta"));
 
             // A zip whose pack sits one folder down is reported as not packaged correctly.
             string nested = Path.Combine(l.Home, "nested/");
