@@ -30,6 +30,7 @@ public class InstallLocationManager : MonoBehaviour
             _softwarePaths = new Dictionary<string, string>();
             _softwarePaths.Add("MastersToolkit", Application.persistentDataPath + "/MastersToolkit/");
             _softwarePaths.Add("MastersToolkitTest", Application.persistentDataPath + "/MastersToolkitTest/");
+            _softwarePaths.Add("MTTouchClient", Application.persistentDataPath + "/MTTouchClient/");
 
             List<string> keys = new List<string>();
             foreach (string s in _softwarePaths.Keys)

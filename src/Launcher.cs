@@ -118,6 +118,7 @@ public class Launcher : MonoBehaviour
         instance = this;
         EnsureLauncherExecutePrivileges();
         SetLauncherPatchLocations();
+        SetToolkitPatchLocations();
         OverrideSettings();
         UnityEngine.Debug.Log("Log path set: " + SettingsManager.LOGS_ERROR_PATH);
 

@@ -521,6 +521,8 @@ public class ProductTests
         using (var l = new Launch())
         {
             string chosen = Path.Combine(l.Home, "Apps");
+            ServeBuild(l, "MastersToolkitOSX", "MastersToolkit", Toolkit(Path.Combine(l.Home, "v1"), "1.0.0", "old"));
+            ServeList(l, "MastersToolkitOSX", "");
             AutoInstall(false, false);
             Start(l);
 
@@ -540,6 +542,17 @@ public class ProductTests
             // The choice starts the install (J15) into that folder.
             Assert.Contains("MastersToolkit", UpdateManager.installQueue);
             Assert.True(Saw("Installing MastersToolkit to " + chosen + "/MastersToolkit/"));
+
+            // The touch client's folder gets the touch client's own build and is still its folder after a restart.
+            ServeBuild(l, "MTTouchClient", "MTTouchClient", Files(Path.Combine(l.Home, "touch"), "MTTouchClient.app/version", "2.0"));
+            ServeList(l, "MTTouchClient", "");
+            string touch = Path.Combine(l.Home, "Touch/");
+            Environment.SetEnvironmentVariable("FILE_DIALOG_PATHS", touch);
+            Row<Button>("MTTouchClient", "InstallPathButton").onClick.Invoke();
+            Assert.True(l.Until(() => Saw("Main text set: MTTouchClient complete!"), 3000));
+            Assert.Equal("2.0", File.ReadAllText(touch + "MTTouchClient.app/version"));
+            l.Restart();
+            Assert.Equal(touch, InstallLocationManager.GetPath("MTTouchClient"));
         }
     }
 
