@@ -118,6 +118,7 @@ public class Launcher : MonoBehaviour
         instance = this;
         EnsureLauncherExecutePrivileges();
         SetLauncherPatchLocations();
+        SetToolkitPatchLocations();
         OverrideSettings();
         UnityEngine.Debug.Log("Log path set: " + SettingsManager.LOGS_ERROR_PATH);
 
@@ -968,6 +969,7 @@ public class Launcher : MonoBehaviour
                 RecursiveSetNewPackProperties(newPath);
                 packName = null;
                 packCreator = null;
+                backupName = null;
 
                 OnPackImportComplete(pMeta);
             }

@@ -101,6 +101,19 @@ public class DataLibraryTests : IDisposable
         Assert.Equal(0.5f, Get(loaded, "_timeOfDay"));
         Assert.Equal(1, loaded.TileCount);
         Assert.False(loaded.UnsavedChanges);
+
+        // One StartPoint is left and every other bookmark kept, with three at (0,0) or none there.
+        DrasavoMapUpgrade three = new DrasavoMapUpgrade("Cave");
+        three.AddBookmark(new MapBookmark("StartPoint", Vector2.zero, 0));
+        three.AddBookmark(new MapBookmark("StartPoint", Vector2.zero, 0));
+        three.AddBookmark(new MapBookmark("Cave", new Vector2(3, 3), 0));
+        Assert.Equal(new[] { "Cave", "StartPoint" }, RoundTrip(three).Bookmarks.Select(b => b.Name));
+        DrasavoMapUpgrade hill = new DrasavoMapUpgrade("Hill");
+        hill.RemoveBookmark(hill.StartPointBookmark);
+        hill.AddBookmark(new MapBookmark("Cave", new Vector2(3, 3), 0));
+        hill.AddBookmark(new MapBookmark("StartPoint", new Vector2(1, 1), 0));
+        hill.AddBookmark(new MapBookmark("StartPoint", new Vector2(2, 2), 0));
+        Assert.Equal(new[] { "Cave", "StartPoint" }, RoundTrip(hill).Bookmarks.Select(b => b.Name));
     }
 
     [Fact]
@@ -196,9 +209,11 @@ public class DataLibraryTests : IDisposable
         Assert.Equal(door.Ambience.Path, copy.Ambience.Path);
 
         copy.SetPosition(new Vector2(7, 7));
+        copy.SetLightThroughFog(true);
         Assert.False(copy == door);
         door.CopyValuesFromOtherPreset(copy);
         Assert.True(copy == door);
+        Assert.True(door.LightThroughFog);
     }
 
     [Fact]
@@ -399,12 +414,15 @@ public class DataLibraryTests : IDisposable
         bio.SetTextString(new DrasavoTextString("Old story"));
         template.AddCategoryField("Stats").AddMediaField("Portrait");
         template.AddHorizontalLineField();
+        template.Add5eItemBlockField();
+        template.Add5eSpellBlockField();
 
         DrasavoNoteUpgrade note = new DrasavoNoteUpgrade("Orc", template);
         Assert.Equal(template.AllFields.Select(f => f.GetType().Name + f.Name), note.AllFields.Select(f => f.GetType().Name + f.Name));
         Assert.Equal(0, ((DrasavoNoteFieldText)note.AllFields[0]).Text.CharacterCount);
 
         DrasavoNoteFieldCategory copy = new DrasavoNoteFieldCategory(template);
+        Assert.Equal(template.AllFields.Select(f => f.GetType().Name + f.Name), copy.AllFields.Select(f => f.GetType().Name + f.Name));
         DrasavoNoteFieldText copiedBio = (DrasavoNoteFieldText)copy.AllFields[0];
         Assert.Equal("Old story", Chars(copiedBio.Text));
         copiedBio.SetTextString(new DrasavoTextString("New"));
@@ -493,6 +511,17 @@ public class DataLibraryTests : IDisposable
         note.ChangeLink("MyAssets/Notes/cave.rwnote", "Notes/cave2.rwnote");
         note.ChangeLink("MyAssets/Notes/none.rwnote", "x");
         Assert.Equal(new[] { "Notes/cave2.rwnote", "MyAssets/Notes/town.rwnote" }, note.AllNoteLinks);
+
+        // Every text of a rollable table, 5e item block and 5e spell block is relinked, not only the first.
+        DrasavoNoteUpgrade troll = new DrasavoNoteUpgrade("Troll");
+        DrasavoNoteFieldRollableTable table = (DrasavoNoteFieldRollableTable)troll.Fields.AddRollableTableField("Loot");
+        table.CreateNewRow();
+        DrasavoNoteField5eItemBlock item = (DrasavoNoteField5eItemBlock)troll.Fields.Add5eItemBlockField();
+        DrasavoNoteField5eSpellBlock spell = (DrasavoNoteField5eSpellBlock)troll.Fields.Add5eSpellBlockField();
+        foreach (DrasavoTextString t in new[] { table.Rows[0].Data, table.Rows[1].Data, item.NameField, item.DescriptionField, spell.NameField, spell.DescriptionField })
+            t.GetCharacterForPosition(0).SetLink("MyAssets/Notes/cave.rwnote");
+        troll.ChangeLink("MyAssets/Notes/cave.rwnote", "Notes/cave2.rwnote");
+        Assert.Equal(Enumerable.Repeat("Notes/cave2.rwnote", 6), troll.AllNoteLinks);
 
         note.UpdateRelativePaths("AnaForest");
         Assert.Equal("Packs/AnaForest/Icons/goblin.png", note.NoteIcon.IconPath);
@@ -701,6 +730,13 @@ public class DataLibraryTests : IDisposable
             Engine.RunFrame();
             Assert.Null(video.LoadVideoRAW());
             Assert.Equal("There is a 2gb file size limit on video files", Launch.Find<AlertPrompt>().promptText.text);
+
+            // The refused path is not kept: a later video is set.
+            string small = Path.Combine(l.Home, "small.mp4");
+            File.WriteAllBytes(small, new byte[] { 7 });
+            video.SetVideo(small);
+            Assert.Equal(new byte[] { 7 }, video.LoadVideoRAW());
+            Assert.Equal(small, video.OriginalPath);
         }
     }
 
@@ -725,6 +761,13 @@ public class DataLibraryTests : IDisposable
         TileEffectShake old = new TileEffectShake();
         old.SetProperty1(0.7f);
         Assert.Equal("Shake", new ObjectEffectShake(old).Name);
+
+        // An old rotation keeps its direction: a positive speed turns clockwise, a negative one not.
+        TileEffectRotate turn = new TileEffectRotate();
+        Assert.True(new ObjectEffectRotate(turn).Clockwise && new ObjectEffectRotatePivot(turn).Clockwise);
+        turn.SetProperty1(-20f);
+        Assert.False(new ObjectEffectRotate(turn).Clockwise || new ObjectEffectRotatePivot(turn).Clockwise);
+        Assert.Equal(20f, new ObjectEffectRotatePivot(turn).Speed);
     }
 
     [Fact]
