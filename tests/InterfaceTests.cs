@@ -256,11 +256,13 @@ public class InterfaceTests
             Assert.Equal("0", Config("UISize"));
             Assert.Equal(48f, text.fontSize);
             Assert.Equal(100f / 150f, size.transform.localScale.x, 4);
-            // The saved 100% is applied at the next start.
+            // The saved 100% is applied at the next start, before Settings is opened.
             l.Restart();
+            text = GameObject.Find("WelcomeText").GetComponent<DrasavoText>();
+            Assert.Equal(48f, text.fontSize);
+            Assert.Equal(100f / 150f, UISettings.UIPercentage);
             video = OpenSettings<VideoSettingsPanel>();
             size = video.transform.Find("UISize").GetComponent<DrasavoDropdown>();
-            text = GameObject.Find("WelcomeText").GetComponent<DrasavoText>();
             Assert.Equal(0, size.value);
             Assert.Equal(48f, text.fontSize);
 

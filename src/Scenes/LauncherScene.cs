@@ -20,6 +20,10 @@ public static class LauncherScene
 
     public static void Build()
     {
+        // The saved colours, text sizes and UI size hold from the first frame, not only once Settings opens.
+        UISettings.LoadSettings();
+        UISettings.SetUISize(UISettings.UISize);
+
         // Input and the popup canvas, which PromptManager finds in Awake.
         GameObject eventSystem = new GameObject("EventSystem");
         eventSystem.AddComponent<EventSystem>();

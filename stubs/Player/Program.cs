@@ -78,7 +78,7 @@ public static class Program
             case "list":
                 GameObject selected = EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;
                 foreach (Selectable l in UnityEngine.Object.FindObjectsOfType(typeof(Selectable)).Cast<Selectable>().Where(l => l.isActiveAndEnabled))
-                    Console.WriteLine("  " + l.GetType().Name + " " + PathOf(l.transform) + (l.gameObject == selected ? " (selected)" : ""));
+                    Console.WriteLine("  " + l.GetType().Name + " " + PathOf(l.transform) + (l is Toggle ? " " + TextOf(l) : "") + (l.gameObject == selected ? " (selected)" : ""));
                 return;
             case "show":
                 foreach (Behaviour b in go.GetComponentsInChildren<Behaviour>().Where(b => b.enabled && TextOf(b) != null && (TextOf(b).Length > 0 || b is Selectable)))
@@ -136,13 +136,14 @@ public static class Program
         return null;
     }
 
-    // What the screen shows of a text (shown when not empty), an input field (a password as asterisks), a slider or a
-    // dropdown; null for other components.
+    // What the screen shows of a text (shown when not empty), an input field (a password as asterisks), a toggle, a
+    // slider or a dropdown; null for other components.
     static string TextOf(Behaviour b)
     {
         if (b is TMP_Text) return ((TMP_Text)b).text;
         if (b is Text) return ((Text)b).text;
         if (b is InputField) return ((InputField)b).text;
+        if (b is Toggle) return ((Toggle)b).isOn ? "on" : "off";
         if (b is Slider) return ((Slider)b).value.ToString(CultureInfo.InvariantCulture);
         TMP_Dropdown d = b as TMP_Dropdown;
         if (d != null) return d.value + " (" + string.Join(" | ", d.options.Select((o, i) => i + "=" + o.text)) + ")";

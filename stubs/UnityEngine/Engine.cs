@@ -134,7 +134,7 @@ namespace UnityEngine
 
         static bool Stale { get { return t_Generation != 0 && t_Generation != s_Generation + 1; } }
 
-        /// <summary>Root folder of Application.persistentDataPath and dataPath (default: $STANDIN_HOME or ~/.launcher-standin).</summary>
+        /// <summary>Root folder of Application.persistentDataPath and dataPath (default: $STANDIN_HOME or ~/launcher-standin).</summary>
         public static void SetHome(string dir)
         {
             s_Home = dir;
@@ -154,7 +154,7 @@ namespace UnityEngine
         {
             string root = s_Home ?? Environment.GetEnvironmentVariable("STANDIN_HOME");
             if (string.IsNullOrEmpty(root))
-                root = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".launcher-standin");
+                root = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "launcher-standin");
             string p = System.IO.Path.Combine(root, relative);
             System.IO.Directory.CreateDirectory(p);
             return p;
