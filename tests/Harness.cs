@@ -69,12 +69,13 @@ public sealed class Launch : IDisposable
         return Start();
     }
 
-    // Runs frames until done() or the budget ends. On a loaded machine web replies and worker threads can lag far
-    // behind fast frames, so the budget is maxFrames frames and, at the least, 10 ms of real time a frame.
+    // Runs frames until done() or the budget ends. On a loaded or newly booted machine web replies, worker threads and
+    // file writes can lag seconds behind fast frames, so the budget is maxFrames frames and, at the least, 25 ms of
+    // real time a frame.
     public bool Until(Func<bool> done, int maxFrames = 600)
     {
         System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < maxFrames * 10L; i++)
+        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < maxFrames * 25L; i++)
         {
             if (Engine.RunUntil(done, 1))
             {
