@@ -15,7 +15,6 @@ public class VideoSettingsPanel : MonoBehaviour
     {
         PopulateResolutionDropdown(Screen.fullScreen);
 
-        UISettings.LoadSettings();
         uiSizeOption.value = UISettings.UISize;
         uiSizeOption.RefreshShownValue();
 

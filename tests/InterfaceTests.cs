@@ -265,6 +265,7 @@ public class InterfaceTests
             size = video.transform.Find("UISize").GetComponent<DrasavoDropdown>();
             Assert.Equal(0, size.value);
             Assert.Equal(48f, text.fontSize);
+            Assert.Equal(new[] { 166, 48, 40, 32 }, new[] { UISettings.textSizeFolder, UISettings.textSizeLarge, UISettings.textSizeMedium, UISettings.textSizeSmall });
 
             size.value = 2;
             Assert.Equal(new[] { 250, 72, 60, 48 }, new[] { UISettings.textSizeFolder, UISettings.textSizeLarge, UISettings.textSizeMedium, UISettings.textSizeSmall });
