@@ -114,4 +114,14 @@ public class AmbienceTrack
 
     public bool IsSetToPlay { get { return _isSetToPlay; } }
 
+    /// <summary>
+    /// A track saved without an options dictionary (the constructor once left it null) loads with an empty one.
+    /// </summary>
+    [System.Runtime.Serialization.OnDeserialized]
+    void FixOptions(System.Runtime.Serialization.StreamingContext context)
+    {
+        if (_options == null)
+            _options = new Dictionary<string, float>();
+    }
+
 }

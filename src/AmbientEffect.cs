@@ -232,7 +232,7 @@ public class AmbientEffect
     public void DeleteTrack(string track)
     {
         AudioTrack tr = GetTrackForName(track);
-        DeleteTrack(tr);
+        if (tr != null) DeleteTrack(tr);
     }
 
     /// <summary>

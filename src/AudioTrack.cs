@@ -134,6 +134,6 @@ public class AudioTrack
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (_trackName + "|" + _parentName).GetHashCode();
     }
 }

@@ -399,13 +399,12 @@ public class DrasavoAudio
     }
 
     /// <summary>
-    /// Expects an existing name; with no match the lookup returns null, and that null is passed to
-    /// DeleteTrack(AudioTrack).
+    /// A name that no track has deletes nothing.
     /// </summary>
     public void DeleteTrack(string track)
     {
         AudioTrack trackToRemove = GetTrackForName(track);
-        DeleteTrack(trackToRemove);
+        if (trackToRemove != null) DeleteTrack(trackToRemove);
     }
 
     [OnDeserialized]

@@ -184,7 +184,8 @@ public class DrasavoNoteField5eSpellBlock : DrasavoNoteField
     public override void ChangeLink(string oldLink, string newLink)
     {
         if(_nameText .ChangeLink(oldLink, newLink) | _typeText.ChangeLink(oldLink, newLink) | _castingTimeText.ChangeLink(oldLink, newLink) | _rangeText.ChangeLink(oldLink, newLink) |
-            _componentsText.ChangeLink(oldLink, newLink) | _durationText.ChangeLink(oldLink, newLink) | _descriptionText.ChangeLink(oldLink, newLink))
+            _componentsText.ChangeLink(oldLink, newLink) | _durationText.ChangeLink(oldLink, newLink) | _descriptionText.ChangeLink(oldLink, newLink) |
+            _attackSaveText.ChangeLink(oldLink, newLink) | _damageEffectText.ChangeLink(oldLink, newLink) | _higherLevelsText.ChangeLink(oldLink, newLink))
         {
             Debug.Log("Link changed! Updating field");
             
@@ -202,6 +203,9 @@ public class DrasavoNoteField5eSpellBlock : DrasavoNoteField
         links.AddRange(_componentsText.AllLinks());
         links.AddRange(_durationText.AllLinks());
         links.AddRange(_descriptionText.AllLinks());
+        links.AddRange(_attackSaveText.AllLinks());
+        links.AddRange(_damageEffectText.AllLinks());
+        links.AddRange(_higherLevelsText.AllLinks());
         return links;
     }
 

@@ -13,7 +13,7 @@ public class DrasavoNoteFieldHLine : DrasavoNoteField
         _lineThickness = NoteDefaultValues._hLineDefaultThickness;
     }
 
-    public DrasavoNoteFieldHLine(DrasavoNoteFieldHLine other) : base("")
+    public DrasavoNoteFieldHLine(DrasavoNoteFieldHLine other) : base(other.Name)
     {
         _lineColour = other._lineColour;
         _lineThickness = other._lineThickness;

@@ -197,23 +197,23 @@ public class DrasavoNoteFieldStatBlockDarkVigil : DrasavoNoteField
 	public override void ChangeLink(string oldLink, string newLink)
 	{
 		bool _hasChanges = false;
-		_hasChanges = _hasChanges || _nameText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _diceText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _vitalityText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _defenseText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _resolveText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _dnText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _corruptionText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _speedText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _descriptionText.ChangeLink(oldLink, newLink);
-		_hasChanges = _hasChanges || _tacticsText.ChangeLink(oldLink, newLink);
+		_hasChanges = _nameText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _diceText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _vitalityText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _defenseText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _resolveText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _dnText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _corruptionText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _speedText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _descriptionText.ChangeLink(oldLink, newLink) || _hasChanges;
+		_hasChanges = _tacticsText.ChangeLink(oldLink, newLink) || _hasChanges;
 		foreach(DrasavoTextString _ability in _abilities)
 		{
-			_hasChanges = _hasChanges || _ability.ChangeLink(oldLink, newLink);
+			_hasChanges = _ability.ChangeLink(oldLink, newLink) || _hasChanges;
 		}
 		foreach(DrasavoTextString _action in _actions)
 		{
-			_hasChanges = _hasChanges || _action.ChangeLink(oldLink, newLink);
+			_hasChanges = _action.ChangeLink(oldLink, newLink) || _hasChanges;
 		}
 
 		if(_hasChanges)

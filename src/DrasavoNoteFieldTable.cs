@@ -41,6 +41,14 @@ public class DrasavoNoteFieldTable : DrasavoNoteField
 	{
 		_rows = c._rows;
 		_columns = c._columns;
+
+		_cells = new List<DrasavoNoteFieldTableCell>();
+		foreach(var cell in c._cells)
+		{
+			DrasavoNoteFieldTableCell newCell = new DrasavoNoteFieldTableCell();
+			newCell.CreatePresetFromTextField(cell);
+			_cells.Add(newCell);
+		}
 	}
 
 	public override void ChangeLink(string oldLink, string newLink)

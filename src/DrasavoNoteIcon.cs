@@ -90,7 +90,7 @@ public class DrasavoNoteIcon
 
     public Color Tint
     {
-        get { return _tint.ToColor; }
+        get { return _tint != null ? _tint.ToColor : Color.white; }
     }
 
     public void SetTint(Color tint)

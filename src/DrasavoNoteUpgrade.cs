@@ -109,8 +109,12 @@ public class DrasavoNoteUpgrade
 
     public void UpdateRelativePaths(string packString)
     {
-
+        // SetPath resets the icon's colour, which moving the note into a pack keeps.
+        float hue = _noteIcon.Hue, sat = _noteIcon.Saturation, bri = _noteIcon.Brightness;
         _noteIcon.SetPath(_noteIcon.IconPath.Replace("MyAssets", "Packs/" + packString));
+        _noteIcon.SetHue(hue);
+        _noteIcon.SetSaturation(sat);
+        _noteIcon.SetBrightness(bri);
         _noteFields.UpdateLinkForOfficialPack("Packs/" + packString);
     }
 

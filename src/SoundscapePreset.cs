@@ -327,7 +327,7 @@ public class SoundscapePreset
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (Name + "|" + Pack + "|" + _songs.Count + "|" + _ambiences.Count + "|" + _sfx.Count).GetHashCode();
     }
 
     public override string ToString()

@@ -402,6 +402,7 @@ public class DataLibraryTests : IDisposable
         Assert.Equal(0, note.Fields.GetFields.Count);
         Assert.Equal("MARKER|Markers/NoteMarker", note.NoteIcon.IconPath);
         Assert.Equal(Color.black, note.BGColor);
+        Assert.Equal(Color.white, note.NoteIcon.Tint);
         Assert.Null(note.IndicatedStat(0));
     }
 
@@ -427,6 +428,14 @@ public class DataLibraryTests : IDisposable
         Assert.Equal("Old story", Chars(copiedBio.Text));
         copiedBio.SetTextString(new DrasavoTextString("New"));
         Assert.Equal("Old story", Chars(bio.Text));
+
+        // A copied 5e stat block has its own ability scores; a table preset has a cell per row and column.
+        DrasavoNoteFieldStatBlock5e block = (DrasavoNoteFieldStatBlock5e)template.AddStatBlock5eField();
+        new DrasavoNoteFieldStatBlock5e(block).StrField.CopyFromTextString(new DrasavoTextString("18 (+4)"));
+        Assert.Equal("10 (+0)", Chars(block.StrField));
+        DrasavoNoteFieldTable table = new DrasavoNoteFieldTable("Loot", 1, 1);
+        table.CreatePresetFromTableField(new DrasavoNoteFieldTable("Prices", 2, 3));
+        Assert.Equal(6, ((List<DrasavoNoteFieldTableCell>)Get(table, "_cells")).Count);
     }
 
     // J65
@@ -512,19 +521,24 @@ public class DataLibraryTests : IDisposable
         note.ChangeLink("MyAssets/Notes/none.rwnote", "x");
         Assert.Equal(new[] { "Notes/cave2.rwnote", "MyAssets/Notes/town.rwnote" }, note.AllNoteLinks);
 
-        // Every text of a rollable table, 5e item block and 5e spell block is relinked, not only the first.
+        // Every text of a rollable table, 5e item, spell and stat block and Dark Vigil block is listed and relinked, not only the first.
         DrasavoNoteUpgrade troll = new DrasavoNoteUpgrade("Troll");
         DrasavoNoteFieldRollableTable table = (DrasavoNoteFieldRollableTable)troll.Fields.AddRollableTableField("Loot");
         table.CreateNewRow();
         DrasavoNoteField5eItemBlock item = (DrasavoNoteField5eItemBlock)troll.Fields.Add5eItemBlockField();
         DrasavoNoteField5eSpellBlock spell = (DrasavoNoteField5eSpellBlock)troll.Fields.Add5eSpellBlockField();
-        foreach (DrasavoTextString t in new[] { table.Rows[0].Data, table.Rows[1].Data, item.NameField, item.DescriptionField, spell.NameField, spell.DescriptionField })
+        DrasavoNoteFieldStatBlock5e block = (DrasavoNoteFieldStatBlock5e)troll.Fields.AddStatBlock5eField();
+        DrasavoNoteFieldStatBlockDarkVigil vigil = troll.Fields.AddStatBlockDarkVigilField();
+        foreach (DrasavoTextString t in new[] { table.Rows[0].Data, table.Rows[1].Data, item.NameField, item.DescriptionField, spell.NameField, spell.DescriptionField,
+            spell.AttackSaveField, spell.DamageEffectField, spell.HigherLevelsField, block.DamageVulnerabilitiesField, vigil.NameField, vigil.Abilities[0] })
             t.GetCharacterForPosition(0).SetLink("MyAssets/Notes/cave.rwnote");
         troll.ChangeLink("MyAssets/Notes/cave.rwnote", "Notes/cave2.rwnote");
-        Assert.Equal(Enumerable.Repeat("Notes/cave2.rwnote", 6), troll.AllNoteLinks);
+        Assert.Equal(Enumerable.Repeat("Notes/cave2.rwnote", 12), troll.AllNoteLinks);
 
+        note.NoteIcon.SetHue(0.9f);
         note.UpdateRelativePaths("AnaForest");
         Assert.Equal("Packs/AnaForest/Icons/goblin.png", note.NoteIcon.IconPath);
+        Assert.Equal(0.9f, note.NoteIcon.Hue);
     }
 
     // J68
@@ -543,6 +557,8 @@ public class DataLibraryTests : IDisposable
         Assert.True(loaded.HasTag("night"));
         Assert.False(loaded.HasTag("forest"));
         Assert.Equal(new byte[] { 1, 2, 3 }, loaded.GetRAWForTrack(0));
+        Assert.Contains(new AudioTrack("Rain", "Loop", "copy.ogg"), new HashSet<AudioTrack> { loaded.GetTrackForName("Loop") });
+        loaded.DeleteTrack("Missing");
         loaded.DeleteTrack("Loop");
         Assert.False(loaded.AudioTrackExists("Loop"));
         loaded.SetCreator("Bo");
@@ -565,6 +581,8 @@ public class DataLibraryTests : IDisposable
 
         AmbientEffect loaded = RoundTrip(wind);
         Assert.True(loaded == wind);
+        loaded.DeleteTrack("Missing");
+        Assert.Equal(1, loaded.NoOfTracks);
         loaded.DeleteRAWS();
         Assert.Null(loaded.GetRAWForTrack("Gust"));
         Assert.Equal(new byte[] { 5 }, wind.GetRAWForTrack("Gust"));
@@ -603,6 +621,7 @@ public class DataLibraryTests : IDisposable
         forest.SetAmbienceImage(new Texture2D(3, 2));
         forest.SetDefaultVolume(0.3f);
         forest.SetPlaying(false);
+        Set(owl, "_options", null); // as saved when the constructor left the options null
         AmbiencePreset loaded = RoundTrip(forest);
         Assert.True(loaded == forest);
         Assert.Equal(0.3f, loaded.DefaultVolume);
@@ -610,6 +629,7 @@ public class DataLibraryTests : IDisposable
         Assert.True(loaded.Playing);
         Assert.Equal(3, loaded.AmbienceImage.GetTexture().width);
         Assert.Equal("Cave", loaded.AllTracks[0].As<AmbienceTrack>().Reverb.Name);
+        Assert.Empty(loaded.AllTracks[0].As<AmbienceTrack>().AllOptions);
         Assert.Throws<InvalidCastException>(() => loaded.AllTracks[0].As<MusicTrackInfo>());
     }
 
