@@ -146,7 +146,7 @@ public class DontShowAgainAlertPrompt : MonoBehaviour, IPointerClickHandler
 
         var oldColours = new List<Color32[]>();
 
-        for (int charIndex = -1; charIndex < linkInfo.linkTextLength + 1; charIndex++)
+        for (int charIndex = 0; charIndex < linkInfo.linkTextLength; charIndex++)
         {
             int characterIndex = linkInfo.linkTextfirstCharacterIndex + charIndex;
 

@@ -39,6 +39,7 @@ public class LoadBar : MonoBehaviour
 
     public void SetPercentage(float percentage)
     {
+        currentValue = Mathf.FloorToInt(maxValue * percentage);
         progressBar.value = progressBar.maxValue * percentage;
         if (percentage == 1)
         {

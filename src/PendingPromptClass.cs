@@ -14,7 +14,7 @@ public class PendingPromptClass : MonoBehaviour
     {
         if(instance != null)
         {
-            Destroy(instance);
+            Destroy(instance.gameObject);
         }
 
         instance = this;

@@ -121,9 +121,19 @@ public class InterfaceTests
             PromptManager.PendingPrompt("Installing", "Please wait");
             PendingPromptClass pending = Launch.Find<PendingPromptClass>();
             Assert.True(l.Until(() => pending.mainText.text == "Installing.", 200));
+            // A second pending prompt takes the first one's window away with it.
+            PromptManager.PendingPrompt("Patching", "Please wait");
             PromptManager.ClosePendingPrompt();
             Engine.RunFrame();
             Assert.Null(Launch.Find<PendingPromptClass>());
+            Assert.Null(Popups.Find("PendingPrompt(Clone)"));
+
+            // A load bar moved by percentage keeps it.
+            LoadBar bar = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/LoadbarPrompt") as GameObject, Popups).GetComponent<LoadBar>();
+            bar.Initialize(100, "Importing pack");
+            bar.SetPercentage(0.4f);
+            Engine.RunFrame();
+            Assert.Equal(40f, bar.progressBar.value);
 
             PromptManager.HangPrompt();
             Assert.NotNull(Popups.Find("PleaseWaitPrompt(Clone)"));
@@ -168,6 +178,22 @@ public class InterfaceTests
             PromptManager.IUnderstandPrompt("Delete all?", "Delete", answers.Add);
             Click(Launch.Find<IUnderstandPrompt>(), "CancelButton");
             Assert.Equal(new[] { true, false }, answers);
+
+            // A link at the first character: its own characters alone take the link colour.
+            Input.mousePosition = new Vector3(-1000, -1000, 0);
+            string linked = "<link=https://launcher.example/help>Help</link>, then more";
+            PromptManager.AlertPrompt(linked);
+            PromptManager.DontShowAgainAlertPrompt(linked, "linkFirst");
+            PromptManager.IUnderstandPrompt(linked, "OK", null);
+            Engine.RunFrame();
+            foreach (DrasavoText text in new[] { Launch.Find<AlertPrompt>().promptText, Launch.Find<DontShowAgainAlertPrompt>().promptText, Launch.Find<IUnderstandPrompt>().promptText })
+            {
+                Color32[] colours = text.textInfo.meshInfo[0].colors32;
+                Assert.Equal(new[] { true, true, false }, new[] { 0, 15, 16 }.Select(v => colours[v].Equals(UISettings.UILightColor)));
+            }
+            Press(KeyCode.Return);
+            Launch.Find<IUnderstandPrompt>().AnswerPrompt(false);
+            Engine.RunFrame();
 
             // A link in a prompt opens the browser when clicked.
             PromptManager.AlertPrompt("Read <link=https://launcher.example/help>the help</link>");
