@@ -29,6 +29,7 @@ public class DrasavoButton : Button
                 desiredState = currentSelectionState;
                 break;
         }
+        myState = desiredState;
         DoStateTransition(desiredState, true);
     }
 

@@ -23,7 +23,7 @@ public class DrasavoGridLayout : GridLayoutGroup
             gridSize = m_CellSize;
         }
         UISettings.OnUISizeChanged += RefreshUI;
-        RefreshUI(1f);
+        RefreshUI(UISettings.UIPercentage);
     }
 
     protected override void OnEnable()

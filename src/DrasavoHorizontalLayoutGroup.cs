@@ -23,7 +23,7 @@ public class DrasavoHorizontalLayoutGroup : HorizontalLayoutGroup {
         }
 
         UISettings.OnUISizeChanged += RefreshUI;
-        RefreshUI(1);
+        RefreshUI(UISettings.UIPercentage);
     }
 
     protected override void OnEnable() {

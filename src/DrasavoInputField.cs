@@ -21,7 +21,7 @@ public class DrasavoInputField : TMP_InputField {
         originalX = (transform as RectTransform).sizeDelta.x;
         originalY = (transform as RectTransform).sizeDelta.y;
 
-        RefreshUI(1);
+        RefreshUI(UISettings.UIPercentage);
     }
 
     private void RefreshUI(float percentage) {

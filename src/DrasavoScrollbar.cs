@@ -27,7 +27,7 @@ public class DrasavoScrollbar : Scrollbar {
         }
 
         //First size call
-        UISizeChanged(1);
+        UISizeChanged(UISettings.UIPercentage);
 
         //Subscribe, then call base start
         UISettings.OnUISizeChanged += UISizeChanged;

@@ -141,10 +141,10 @@ public class DrasavoTextImageButton : TextButton {
                     if (graph is TextMeshProUGUI) {
                         ((TextMeshProUGUI)graph).fontStyle = FontStyles.Normal;
                     }
+                }
 
-                    foreach (Graphic rectTrans in backgroundImages) {
-                        rectTrans.color = new Color(0, 0, 0, 0);
-                    }
+                foreach (Graphic rectTrans in backgroundImages) {
+                    rectTrans.color = new Color(0, 0, 0, 0);
                 }
 
                 break;

@@ -15,7 +15,7 @@ public class DrasavoUIRawImage : RawImage {
         originalX = (transform as RectTransform).sizeDelta.x;
         originalY = (transform as RectTransform).sizeDelta.y;
 
-        RefreshUI(1);
+        RefreshUI(UISettings.UIPercentage);
     }
 
     private void RefreshUI(float percentage) {

@@ -22,7 +22,7 @@ public class DrasavoVerticalLayoutGroup : VerticalLayoutGroup {
         }
 
         UISettings.OnUISizeChanged += RefreshUI;
-        RefreshUI(1);
+        RefreshUI(UISettings.UIPercentage);
     }
 
     protected override void OnEnable() {

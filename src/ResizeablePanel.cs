@@ -21,4 +21,9 @@ public class ResizeablePanel : MonoBehaviour
     {
         GetComponent<RectTransform>().sizeDelta = new Vector2(startWidth * percentage, GetComponent<RectTransform>().sizeDelta.y);
     }
+
+    private void OnDestroy()
+    {
+        UISettings.OnUISizeChanged -= SizeChanged;
+    }
 }

@@ -11,8 +11,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // The flag is static per closed type T, so once one T is destroyed, only that type's
-            // Instance returns null from then on.
+            // The flag is static per closed type T and set when the application quits, so a T destroyed
+            // before then (a duplicate, a scene unloaded) leaves Instance to find or make another.
             if (applicationIsQuitting)
                 return null;
             lock (_lock)
@@ -42,7 +42,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     }
     private static bool applicationIsQuitting = false;
     private static T _instance;
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
 
         applicationIsQuitting = true;

@@ -265,6 +265,10 @@ public class InterfaceTests
         }
     }
 
+    public class SharedProbe : Singleton<SharedProbe>
+    {
+    }
+
     [Fact]
     public void J43_UISizeScalesTextAndWidgets()
     {
@@ -292,6 +296,37 @@ public class InterfaceTests
             Assert.Equal(0, size.value);
             Assert.Equal(48f, text.fontSize);
             Assert.Equal(new[] { 166, 48, 40, 32 }, new[] { UISettings.textSizeFolder, UISettings.textSizeLarge, UISettings.textSizeMedium, UISettings.textSizeSmall });
+
+            // Widgets that start at a size other than 100% keep it; a panel destroyed before a change is let go.
+            Assert.Equal(200f / 3f, ((RectTransform)Launch.Find<Login>().userName.transform).sizeDelta.x, 3);
+            GameObject widgets = new GameObject("Widgets", typeof(RectTransform));
+            widgets.SetActive(false);
+            T Widget<T>(Transform parent) where T : Component
+            {
+                GameObject go = new GameObject(typeof(T).Name, typeof(RectTransform));
+                go.transform.SetParent(parent, false);
+                ((RectTransform)go.transform).sizeDelta = new Vector2(300, 30);
+                return go.AddComponent<T>();
+            }
+            DrasavoVerticalLayoutGroup vertical = Widget<DrasavoVerticalLayoutGroup>(widgets.transform);
+            DrasavoHorizontalLayoutGroup horizontal = Widget<DrasavoHorizontalLayoutGroup>(widgets.transform);
+            DrasavoGridLayout grid = Widget<DrasavoGridLayout>(widgets.transform);
+            vertical.spacing = horizontal.spacing = 30;
+            grid.spacing = new Vector2(30, 30);
+            DrasavoScrollbar bar = Widget<DrasavoScrollbar>(widgets.transform);
+            bar.handleRect = Widget<RectTransform>(bar.transform);
+            Widget<Image>(bar.handleRect);
+            ResizeablePanel panel = Widget<ResizeablePanel>(widgets.transform);
+            DrasavoUIRawImage raw = Widget<DrasavoUIRawImage>(widgets.transform);
+            widgets.SetActive(true);
+            Engine.RunFrame();
+            float[] sizes = { vertical.spacing, horizontal.spacing, grid.spacing.x, ((RectTransform)bar.transform).sizeDelta.y, bar.handleRect.sizeDelta.y, ((RectTransform)panel.transform).sizeDelta.x, raw.rectTransform.sizeDelta.x };
+            Assert.Equal(new[] { 20.0, 20.0, 20.0, 20.0, 200.0, 200.0, 200.0 }, sizes.Select(s => Math.Round(s, 3)));
+            UnityEngine.Object.Destroy(panel.gameObject);
+            // A shared instance destroyed before the launcher quits is found or made again.
+            UnityEngine.Object.Destroy(SharedProbe.Instance.gameObject);
+            Engine.RunFrame();
+            Assert.NotNull(SharedProbe.Instance);
 
             size.value = 2;
             Assert.Equal(new[] { 250, 72, 60, 48 }, new[] { UISettings.textSizeFolder, UISettings.textSizeLarge, UISettings.textSizeMedium, UISettings.textSizeSmall });
@@ -542,6 +577,10 @@ public class InterfaceTests
             Assert.False(PlayerPrefs.HasKey("UIVolume"));
             UISoundManager.ToggleMute();
             Assert.Equal("False", Config("UIMuted"));
+            // Unmuted before, unmuted at the next start.
+            l.Restart();
+            UISoundManager.PlaySound(UISoundManager.SoundType.Click, 0);
+            Assert.NotNull(Launch.Find<UISoundManager>().GetComponent<AudioSource>());
         }
     }
 
