@@ -121,9 +121,19 @@ public class InterfaceTests
             PromptManager.PendingPrompt("Installing", "Please wait");
             PendingPromptClass pending = Launch.Find<PendingPromptClass>();
             Assert.True(l.Until(() => pending.mainText.text == "Installing.", 200));
+            // A second pending prompt takes the first one's window away with it.
+            PromptManager.PendingPrompt("Patching", "Please wait");
             PromptManager.ClosePendingPrompt();
             Engine.RunFrame();
             Assert.Null(Launch.Find<PendingPromptClass>());
+            Assert.Null(Popups.Find("PendingPrompt(Clone)"));
+
+            // A load bar moved by percentage keeps it.
+            LoadBar bar = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/LoadbarPrompt") as GameObject, Popups).GetComponent<LoadBar>();
+            bar.Initialize(100, "Importing pack");
+            bar.SetPercentage(0.4f);
+            Engine.RunFrame();
+            Assert.Equal(40f, bar.progressBar.value);
 
             PromptManager.HangPrompt();
             Assert.NotNull(Popups.Find("PleaseWaitPrompt(Clone)"));
@@ -168,6 +178,22 @@ public class InterfaceTests
             PromptManager.IUnderstandPrompt("Delete all?", "Delete", answers.Add);
             Click(Launch.Find<IUnderstandPrompt>(), "CancelButton");
             Assert.Equal(new[] { true, false }, answers);
+
+            // A link at the first character: its own characters alone take the link colour.
+            Input.mousePosition = new Vector3(-1000, -1000, 0);
+            string linked = "<link=https://launcher.example/help>Help</link>, then more";
+            PromptManager.AlertPrompt(linked);
+            PromptManager.DontShowAgainAlertPrompt(linked, "linkFirst");
+            PromptManager.IUnderstandPrompt(linked, "OK", null);
+            Engine.RunFrame();
+            foreach (DrasavoText text in new[] { Launch.Find<AlertPrompt>().promptText, Launch.Find<DontShowAgainAlertPrompt>().promptText, Launch.Find<IUnderstandPrompt>().promptText })
+            {
+                Color32[] colours = text.textInfo.meshInfo[0].colors32;
+                Assert.Equal(new[] { true, true, false }, new[] { 0, 15, 16 }.Select(v => colours[v].Equals(UISettings.UILightColor)));
+            }
+            Press(KeyCode.Return);
+            Launch.Find<IUnderstandPrompt>().AnswerPrompt(false);
+            Engine.RunFrame();
 
             // A link in a prompt opens the browser when clicked.
             PromptManager.AlertPrompt("Read <link=https://launcher.example/help>the help</link>");
@@ -239,6 +265,10 @@ public class InterfaceTests
         }
     }
 
+    public class SharedProbe : Singleton<SharedProbe>
+    {
+    }
+
     [Fact]
     public void J43_UISizeScalesTextAndWidgets()
     {
@@ -266,6 +296,37 @@ public class InterfaceTests
             Assert.Equal(0, size.value);
             Assert.Equal(48f, text.fontSize);
             Assert.Equal(new[] { 166, 48, 40, 32 }, new[] { UISettings.textSizeFolder, UISettings.textSizeLarge, UISettings.textSizeMedium, UISettings.textSizeSmall });
+
+            // Widgets that start at a size other than 100% keep it; a panel destroyed before a change is let go.
+            Assert.Equal(200f / 3f, ((RectTransform)Launch.Find<Login>().userName.transform).sizeDelta.x, 3);
+            GameObject widgets = new GameObject("Widgets", typeof(RectTransform));
+            widgets.SetActive(false);
+            T Widget<T>(Transform parent) where T : Component
+            {
+                GameObject go = new GameObject(typeof(T).Name, typeof(RectTransform));
+                go.transform.SetParent(parent, false);
+                ((RectTransform)go.transform).sizeDelta = new Vector2(300, 30);
+                return go.AddComponent<T>();
+            }
+            DrasavoVerticalLayoutGroup vertical = Widget<DrasavoVerticalLayoutGroup>(widgets.transform);
+            DrasavoHorizontalLayoutGroup horizontal = Widget<DrasavoHorizontalLayoutGroup>(widgets.transform);
+            DrasavoGridLayout grid = Widget<DrasavoGridLayout>(widgets.transform);
+            vertical.spacing = horizontal.spacing = 30;
+            grid.spacing = new Vector2(30, 30);
+            DrasavoScrollbar bar = Widget<DrasavoScrollbar>(widgets.transform);
+            bar.handleRect = Widget<RectTransform>(bar.transform);
+            Widget<Image>(bar.handleRect);
+            ResizeablePanel panel = Widget<ResizeablePanel>(widgets.transform);
+            DrasavoUIRawImage raw = Widget<DrasavoUIRawImage>(widgets.transform);
+            widgets.SetActive(true);
+            Engine.RunFrame();
+            float[] sizes = { vertical.spacing, horizontal.spacing, grid.spacing.x, ((RectTransform)bar.transform).sizeDelta.y, bar.handleRect.sizeDelta.y, ((RectTransform)panel.transform).sizeDelta.x, raw.rectTransform.sizeDelta.x };
+            Assert.Equal(new[] { 20.0, 20.0, 20.0, 20.0, 200.0, 200.0, 200.0 }, sizes.Select(s => Math.Round(s, 3)));
+            UnityEngine.Object.Destroy(panel.gameObject);
+            // A shared instance destroyed before the launcher quits is found or made again.
+            UnityEngine.Object.Destroy(SharedProbe.Instance.gameObject);
+            Engine.RunFrame();
+            Assert.NotNull(SharedProbe.Instance);
 
             size.value = 2;
             Assert.Equal(new[] { 250, 72, 60, 48 }, new[] { UISettings.textSizeFolder, UISettings.textSizeLarge, UISettings.textSizeMedium, UISettings.textSizeSmall });
@@ -516,6 +577,10 @@ public class InterfaceTests
             Assert.False(PlayerPrefs.HasKey("UIVolume"));
             UISoundManager.ToggleMute();
             Assert.Equal("False", Config("UIMuted"));
+            // Unmuted before, unmuted at the next start.
+            l.Restart();
+            UISoundManager.PlaySound(UISoundManager.SoundType.Click, 0);
+            Assert.NotNull(Launch.Find<UISoundManager>().GetComponent<AudioSource>());
         }
     }
 
