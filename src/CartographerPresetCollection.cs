@@ -32,6 +32,7 @@ public class CartographerPresetCollection
     {
         _name = other._name;
         _presetPointers = new List<DrasavoTilePresetPointer>();
+        _presets = new List<DrasavoTilePresetBase>();
         foreach (DrasavoTilePresetPointer pointer in other.Pointers)
         {
             _presetPointers.Add(pointer);
@@ -123,7 +124,7 @@ public class CartographerPresetCollection
 
     public override bool Equals(System.Object obj)
     {
-        if (obj.GetType() != this.GetType())
+        if (obj is null || obj.GetType() != this.GetType())
         {
             return false;
         }

@@ -27,6 +27,10 @@ public class CartographerPresetGroup
     public void CopyCartographerGroupContents(CartographerPresetGroup group)
     {
         _cartographerPresets = new List<CartographerPresetMajorCollection>();
+        foreach (CartographerPresetMajorCollection PMC in group._cartographerPresets)
+        {
+            _cartographerPresets.Add(new CartographerPresetMajorCollection(PMC));
+        }
     }
 
     /// <summary>
@@ -169,7 +173,7 @@ public class CartographerPresetGroup
 
     public override bool Equals(System.Object obj)
     {
-        if (obj.GetType() != this.GetType())
+        if (obj is null || obj.GetType() != this.GetType())
         {
             return false;
         }

@@ -53,6 +53,7 @@ public class DrasavoMapAnimatedTile : DrasavoMapTileBase
         this._lightRadius = duplicate._lightRadius;
         this._flippedH = duplicate._flippedH;
         this._flippedV = duplicate._flippedV;
+        this._lightThroughFog = duplicate._lightThroughFog;
         this._hue = duplicate._hue;
         this._saturation = duplicate._saturation;
         this._brightness = duplicate._brightness;

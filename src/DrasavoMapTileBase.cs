@@ -290,8 +290,12 @@ public class DrasavoMapTileBase
         return (this == (DrasavoMapTileBase)obj);
     }
 
+    /// <summary>
+    /// Hashes the preset name and pack alone, which == also compares, so equal tiles share a hash
+    /// and moving a tile does not change it.
+    /// </summary>
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (_tile?.Name + "|" + _tile?.Pack).GetHashCode();
     }
 }

@@ -136,9 +136,13 @@ public class DrasavoMapTileUpgradeBase
         return this == (DrasavoMapTileUpgradeBase)obj;
     }
 
+    /// <summary>
+    /// Hashes the preset's tile name, pack and creator, which the preset == also compares, so equal
+    /// placements share a hash.
+    /// </summary>
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (_tileInfo?.TileName + "|" + _tileInfo?.TilePack + "|" + _tileInfo?.TileCreator).GetHashCode();
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ public class DrasavoTilePresetAmbiencePreset : DrasavoTilePresetContentLink
     bool _playWhenHidden = true;
 
     // Constructor
-    public DrasavoTilePresetAmbiencePreset(ContentItem content) : base(null, false) { }
+    public DrasavoTilePresetAmbiencePreset(ContentItem content) : base(content.As<DrasavoTilePresetBase>(), false) { }
 
     // Getters
     public bool Locational { get { return _locational; } }

@@ -38,11 +38,11 @@ public class DrasavoTilePresetContentLink : DrasavoTilePresetBase
     }
 
     /// <summary>
-    /// Passes true to the base whatever copyTile is, and copies no content path or type.
+    /// Passes copyTile on to the base, and copies no content path or type.
     /// </summary>
     public override void CopyValuesFromOtherPreset(DrasavoTilePresetBase other, bool copyTile = true)
     {
-        base.CopyValuesFromOtherPreset(other, true);
+        base.CopyValuesFromOtherPreset(other, copyTile);
     }
 
     public string ContentPath { get => _contentBasePath; }
@@ -92,7 +92,7 @@ public class DrasavoTilePresetContentLink : DrasavoTilePresetBase
     /// </summary>
     public override bool Equals(object obj)
     {
-        if (obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
+        if (obj is null || obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
         {
             return false;
         }

@@ -19,12 +19,12 @@ public class DrasavoTilePresetGroup : DrasavoTilePresetBase
 
 
     /// <summary>
-    /// Sets only the base fields; _groupedPresets is null after this constructor until
-    /// CopyValuesFromOtherPreset builds it.
+    /// Sets the base fields and starts an empty _groupedPresets, which CopyValuesFromOtherPreset
+    /// can replace with another group's entries.
     /// </summary>
     public DrasavoTilePresetGroup(DrasavoTilePresetBase tile, bool copySortOrder = false) : base(tile, copySortOrder)
     {
-        
+        _groupedPresets = new List<DrasavoMapTileUpgradeBase>();
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ public class DrasavoTilePresetGroup : DrasavoTilePresetBase
     public override void CopyValuesFromOtherPreset(DrasavoTilePresetBase other, bool copyTile = true)
     {
         DrasavoTilePresetGroup preset = other as DrasavoTilePresetGroup;
-        base.CopyValuesFromOtherPreset(other, true);
+        base.CopyValuesFromOtherPreset(other, copyTile);
         _groupedPresets = new List<DrasavoMapTileUpgradeBase>();
         foreach (var item in preset._groupedPresets)
         {
@@ -150,7 +150,7 @@ public class DrasavoTilePresetGroup : DrasavoTilePresetBase
     /// </summary>
     public override bool Equals(object obj)
     {
-        if (obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
+        if (obj is null || obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
         {
             return false;
         }

@@ -63,7 +63,7 @@ public struct DrasavoTilePresetPointer
 
     public override bool Equals(object obj)
     {
-        if (obj.GetType() != this.GetType() && obj.GetType() != typeof(DrasavoTilePresetPointer))
+        if (obj is null || obj.GetType() != this.GetType() && obj.GetType() != typeof(DrasavoTilePresetPointer))
         {
             return false;
         }

@@ -104,10 +104,11 @@ public class DrasavoTilePresetRepeatable : DrasavoTilePresetBase
     public override void CopyValuesFromOtherPreset(DrasavoTilePresetBase other, bool copyTile = true)
     {
         DrasavoTilePresetRepeatable preset = other as DrasavoTilePresetRepeatable;
-        base.CopyValuesFromOtherPreset(other, true);
+        base.CopyValuesFromOtherPreset(other, copyTile);
         _width = preset._width;
         _points = new List<SVector2>();
         _worldSpaceTexture = preset.WorldSpaceTexture;
+        _tileScale = preset._tileScale;
         _startTaper = preset._startTaper;
         _endTaper = preset._endTaper;
         _scrollPos = preset._scrollPos;
@@ -452,7 +453,7 @@ public class DrasavoTilePresetRepeatable : DrasavoTilePresetBase
     /// </summary>
     public override bool Equals(object obj)
     {
-        if (obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
+        if (obj is null || obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
         {
             return false;
         }

@@ -48,7 +48,7 @@ public class DrasavoTilePresetText : DrasavoTilePresetBase
         DrasavoTilePresetText otherTile = other as DrasavoTilePresetText;
 
         _category = DrasavoTileUpgrade.TileCategory.Text;
-        base.CopyValuesFromOtherPreset(other, true);
+        base.CopyValuesFromOtherPreset(other, copyTile);
         this._text = otherTile._text;
         this._font = otherTile._font;
         this._outline = otherTile._outline;
@@ -132,5 +132,6 @@ public class DrasavoTilePresetText : DrasavoTilePresetBase
         _bold = false;
         _italic = false;
         _underline = false;
+        _outlineWidth = 0.05f;
     }
 }

@@ -130,7 +130,7 @@ public class DrasavoTilePresetTileable : DrasavoTilePresetBase
         // Expects other to be a tileable. The point list is rebuilt as a new list, so adding or
         // removing points on either preset leaves the other's list unchanged.
         DrasavoTilePresetTileable preset = other as DrasavoTilePresetTileable;
-        base.CopyValuesFromOtherPreset(other, true);
+        base.CopyValuesFromOtherPreset(other, copyTile);
 
         _brushWidth = preset._brushWidth;
         _tilePositionOffset = preset._tilePositionOffset;
@@ -380,7 +380,7 @@ public class DrasavoTilePresetTileable : DrasavoTilePresetBase
     /// </summary>
     public override bool Equals(object obj)
     {
-        if (obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
+        if (obj is null || obj.GetType() != GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
         {
             return false;
         }

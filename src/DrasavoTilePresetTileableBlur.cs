@@ -3,7 +3,7 @@
  * brush width, noise settings, and tile scale, rotation and offset; it adds its own blur strength.
  * Constructors build it from a placed tile, upgrade data, metadata or another preset, and any
  * source without blur data falls back to SetExtraDefaultValues. CopyValuesFromOtherPreset gives an
- * existing preset another blur preset's stroke and noise settings. The == operator, Equals and
+ * existing preset another blur preset's stroke, noise and blur settings. The == operator, Equals and
  * GetHashCode identify a preset by name, tile identity, category, order, position and placement,
  * and ignore its brush data.
  */
@@ -22,8 +22,8 @@ public class DrasavoTilePresetTileableBlur : DrasavoTilePresetTileable
 
     /// <summary>
     /// Takes the placed tile's scale, rotation, size and colour values, so a preset made from a
-    /// tile on the map matches its look; the offset starts at zero, the brush width at 2.56 and the
-    /// stroke list empty.
+    /// tile on the map matches its look; the offset starts at zero, the brush width at 2.56, the blur
+    /// strength at 1 and the stroke list empty.
     /// </summary>
     public DrasavoTilePresetTileableBlur(DrasavoMapTileTilable tile) : base(tile)
     {
@@ -38,6 +38,7 @@ public class DrasavoTilePresetTileableBlur : DrasavoTilePresetTileable
         _brightness = tile.Brightness;
         _opacity = tile.Transparency;
         _points = new List<SVector2>();
+        _blurStrength = 1.0f;
     }
 
     public DrasavoTilePresetTileableBlur(DrasavoTileUpgrade tile) : base(tile)
@@ -100,7 +101,7 @@ public class DrasavoTilePresetTileableBlur : DrasavoTilePresetTileable
     {
         Debug.Log("Copying value from other: " + other.GetType());
         DrasavoTilePresetTileableBlur otherPreset = other as DrasavoTilePresetTileableBlur;
-        base.CopyValuesFromOtherPreset(other);
+        base.CopyValuesFromOtherPreset(other, copyTile);
         _brushWidth = otherPreset._brushWidth;
         _tilePositionOffset = otherPreset._tilePositionOffset;
         _tileRotation = otherPreset._tileRotation;
@@ -115,6 +116,7 @@ public class DrasavoTilePresetTileableBlur : DrasavoTilePresetTileable
         _noiseScale = otherPreset._noiseScale;
         _noiseSeed = otherPreset._noiseSeed;
         _noiseAddition = otherPreset._noiseAddition;
+        _blurStrength = otherPreset._blurStrength;
 
         for (int i = 0; i < otherPreset._points.Count; i++)
         {
@@ -166,7 +168,7 @@ public class DrasavoTilePresetTileableBlur : DrasavoTilePresetTileable
 
     public override bool Equals(System.Object obj)
     {
-        if (obj.GetType() != this.GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
+        if (obj is null || obj.GetType() != this.GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
         {
             return false;
         }

@@ -125,7 +125,7 @@ public class DrasavoTilePresetVideo : DrasavoTilePresetBase
     public override void CopyValuesFromOtherPreset(DrasavoTilePresetBase other, bool copyTile = true)
     {
         DrasavoTilePresetVideo otherPreset = other as DrasavoTilePresetVideo;
-        base.CopyValuesFromOtherPreset(other);
+        base.CopyValuesFromOtherPreset(other, copyTile);
         _soundEnabled = otherPreset._soundEnabled;
         _volume = otherPreset._volume;
         _videoPlaying = otherPreset._videoPlaying;
@@ -145,8 +145,10 @@ public class DrasavoTilePresetVideo : DrasavoTilePresetBase
     }
     public DrasavoTilePresetVideo(DrasavoMapVideoTile legacy) : base(legacy)
     {
+        _category = DrasavoTileUpgrade.TileCategory.Video;
         _soundEnabled = false;
         _volume = 1f;
+        _speed = 1f;
     }
 
     public bool SoundEnabled
@@ -352,7 +354,7 @@ public class DrasavoTilePresetVideo : DrasavoTilePresetBase
     /// </summary>
     public override bool Equals(System.Object obj)
     {
-        if (obj.GetType() != this.GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
+        if (obj is null || obj.GetType() != this.GetType() && obj.GetType() != typeof(DrasavoTilePresetBase))
         {
             return false;
         }

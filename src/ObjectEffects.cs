@@ -622,7 +622,7 @@ public class ObjectEffectTileScroll : ObjectEffectBase
         float xSpeed = r.GetProperty1();
         float ySpeed = r.GetProperty2();
         Vector2 vec = new Vector2(xSpeed, ySpeed);
-        _direction = (180 + Vector2.Angle(Vector2.up, vec)) % 360;
+        _direction = (180 + Vector2.SignedAngle(vec, Vector2.up)) % 360;
         _speed = Vector2.Distance(Vector2.zero, vec);
     }
 

@@ -5,7 +5,7 @@ using Random = System.Random;
 public class TileEffectProperties
 {
 	[Flags]
-	public enum Effects {Shake, Rotate, Scroll, Float}
+	public enum Effects {Shake = 1, Rotate = 2, Scroll = 4, Float = 8}
 
 	public int _currentFrame;
 	public float _framesPerSecond;

@@ -173,6 +173,19 @@ public class DataLibraryTests : IDisposable
 
         DrasavoTilePresetTileable floor = new DrasavoTilePresetTileable(new DrasavoTileMeta("Forest", "Grass", "Ana", DrasavoTile.TileType.Tilable));
         Assert.Equal("Grass", floor.TileName);
+
+        // From placed tiles: a duplicated torch keeps its light through fog, a video plays, a blur blurs.
+        DrasavoMapAnimatedTile torch = new DrasavoMapAnimatedTile(new PresetTile("Forest", "Torch", "Ana", DrasavoTile.TileType.Animated));
+        torch.SetLightThroughFog(true);
+        DrasavoMapAnimatedTile twin = new DrasavoMapAnimatedTile(torch.MyPreset);
+        twin.Duplicate(torch);
+        Assert.True(twin.GetLightThroughFog);
+        DrasavoTilePresetVideo falls = new DrasavoTilePresetVideo(new DrasavoMapVideoTile(new PresetTile("Forest", "Falls", "Ana", DrasavoTile.TileType.Video)));
+        Assert.Equal(DrasavoTileUpgrade.TileCategory.Video + "|1", falls.Category + "|" + falls.PlaySpeed);
+        DrasavoMapTileTilable mist = new DrasavoMapTileTilable(new PresetTile("Forest", "Mist", "Ana", DrasavoTile.TileType.Tilable));
+        mist.SetScale(Vector3.one);
+        Assert.Equal(1f, new DrasavoTilePresetTileableBlur(mist).BlurStrength);
+        Assert.Equal("Rain", new DrasavoTilePresetAmbiencePreset(new ContentItem("MyAssets/Rain.rwmeta", Preset("Rain"))).TileName);
     }
 
     [Fact]
@@ -214,6 +227,22 @@ public class DataLibraryTests : IDisposable
         door.CopyValuesFromOtherPreset(copy);
         Assert.True(copy == door);
         Assert.True(door.LightThroughFog);
+
+        // Copied values carry each kind's own settings, and the tile stays when copyTile is false.
+        DrasavoTilePresetRepeatable wall = new DrasavoTilePresetRepeatable(false, 0.2f);
+        DrasavoTilePresetRepeatable brick = new DrasavoTilePresetRepeatable(wall);
+        brick.SetWorldSpaceTextureScale(3f);
+        wall.CopyValuesFromOtherPreset(brick);
+        Assert.Equal(3f, wall.WorldTextureScale);
+        Assert.False(wall.Equals(null));
+        DrasavoTilePresetVideo falls = new DrasavoTilePresetVideo(Preset("Falls", type: DrasavoTile.TileType.Video));
+        falls.CopyValuesFromOtherPreset(new DrasavoTilePresetVideo(Preset("River", type: DrasavoTile.TileType.Video)), false);
+        Assert.Equal("Falls", falls.TileName);
+        DrasavoTilePresetTileableBlur mist = new DrasavoTilePresetTileableBlur(Preset("Mist", type: DrasavoTile.TileType.Tilable));
+        DrasavoTilePresetTileableBlur fog = new DrasavoTilePresetTileableBlur(Preset("Fog", type: DrasavoTile.TileType.Tilable));
+        fog.SetBlurStrength(3f);
+        mist.CopyValuesFromOtherPreset(fog, false);
+        Assert.Equal("Mist|3", mist.TileName + "|" + mist.BlurStrength);
     }
 
     [Fact]
@@ -300,6 +329,16 @@ public class DataLibraryTests : IDisposable
         Set(shadow, "_dropShadowLegacyUpgrade", false);
         Assert.True(RoundTrip(shadow).DropShadowProperties._shadowActive);
 
+        // A text preset saved before the outline width existed (the stored name renamed away) loads with 0.05.
+        byte[] older;
+        using (MemoryStream ms = new MemoryStream())
+        {
+            new BinaryFormatter().Serialize(ms, new DrasavoTilePresetText("Hi"));
+            older = ms.ToArray();
+        }
+        int at = Enumerable.Range(0, older.Length).First(i => older.Skip(i).Take(13).SequenceEqual(System.Text.Encoding.ASCII.GetBytes("_outlineWidth")));
+        older[at] = (byte)'-';
+        Assert.Equal(0.05f, ((DrasavoTilePresetText)new BinaryFormatter().Deserialize(new MemoryStream(older))).OutlineWidth);
     }
 
     // J61
@@ -315,7 +354,6 @@ public class DataLibraryTests : IDisposable
         Assert.Equal("MyAssets/Tiles/rock.rwfile", rock.TilePath);
 
         DrasavoTilePresetGroup group = new DrasavoTilePresetGroup(Preset("Camp"));
-        Set(group, "_groupedPresets", new List<DrasavoMapTileUpgradeBase>());
         DrasavoTilePresetBase blank = Preset("Tent", "", "");
         DrasavoTilePresetBase owned = Preset("Fire", "", "Bo");
         group.AddObjectToGroup(new DrasavoMapTileUpgradeBase(blank));
@@ -389,6 +427,12 @@ public class DataLibraryTests : IDisposable
         CartographerPresetMajorCollection major = loaded.GetMajorCollectionForName("Nature");
         major.Rename("Wilds");
         Assert.Null(loaded.GetMajorCollectionForName("Nature"));
+
+        // A group copies another's collections in, and a copied collection takes a new creator.
+        CartographerPresetGroup copy = new CartographerPresetGroup("Copy", false);
+        copy.CopyCartographerGroupContents(loaded);
+        Assert.Equal(new[] { "Boulder", "Pebble" }, copy.AllPointers.Select(p => p._name).OrderBy(s => s));
+        new CartographerPresetCollection(rocks).ChangeCreator("Bo");
     }
 
     // J63
@@ -768,6 +812,13 @@ public class DataLibraryTests : IDisposable
         turn.SetProperty1(-20f);
         Assert.False(new ObjectEffectRotate(turn).Clockwise || new ObjectEffectRotatePivot(turn).Clockwise);
         Assert.Equal(20f, new ObjectEffectRotatePivot(turn).Speed);
+
+        // Old scrolls to the right and to the left keep opposite directions.
+        TileEffectTileScroll scroll = new TileEffectTileScroll();
+        scroll.SetProperty2(0f);
+        float right = new ObjectEffectTileScroll(scroll).Direction;
+        scroll.SetProperty1(-1.28f);
+        Assert.Equal(180, Math.Abs(right - new ObjectEffectTileScroll(scroll).Direction), 3);
     }
 
     [Fact]
