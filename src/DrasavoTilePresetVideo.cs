@@ -142,6 +142,8 @@ public class DrasavoTilePresetVideo : DrasavoTilePresetBase
     public DrasavoTilePresetVideo(PresetTile legacy) : base(legacy)
     {
         SetDefaultParameters();
+        _volume = 1f;
+        _speed = 1f;
     }
     public DrasavoTilePresetVideo(DrasavoMapVideoTile legacy) : base(legacy)
     {

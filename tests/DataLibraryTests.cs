@@ -180,8 +180,9 @@ public class DataLibraryTests : IDisposable
         DrasavoMapAnimatedTile twin = new DrasavoMapAnimatedTile(torch.MyPreset);
         twin.Duplicate(torch);
         Assert.True(twin.GetLightThroughFog);
-        DrasavoTilePresetVideo falls = new DrasavoTilePresetVideo(new DrasavoMapVideoTile(new PresetTile("Forest", "Falls", "Ana", DrasavoTile.TileType.Video)));
-        Assert.Equal(DrasavoTileUpgrade.TileCategory.Video + "|1", falls.Category + "|" + falls.PlaySpeed);
+        PresetTile film = new PresetTile("Forest", "Falls", "Ana", DrasavoTile.TileType.Video);
+        DrasavoTilePresetVideo falls = new DrasavoTilePresetVideo(new DrasavoMapVideoTile(film));
+        Assert.Equal(DrasavoTileUpgrade.TileCategory.Video + "|1|1", falls.Category + "|" + falls.PlaySpeed + "|" + new DrasavoTilePresetVideo(film).PlaySpeed);
         DrasavoMapTileTilable mist = new DrasavoMapTileTilable(new PresetTile("Forest", "Mist", "Ana", DrasavoTile.TileType.Tilable));
         mist.SetScale(Vector3.one);
         Assert.Equal(1f, new DrasavoTilePresetTileableBlur(mist).BlurStrength);
