@@ -60,6 +60,7 @@ public class AccountManager : MonoBehaviour
         validUser = false;
 
         PlayerPrefs.DeleteKey("SavedUser");
+        PlayerPrefs.DeleteKey("PassTheSalt");
 
         if(OnLogOut != null)
             OnLogOut();

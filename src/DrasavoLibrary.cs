@@ -12,6 +12,7 @@ public class DrasavoLibrary : MonoBehaviour
     public static DrasavoPackMeta UnpackPack(string packFile)
     {
         BinaryFormatter bf = new BinaryFormatter();
+        bf.Binder = new PackFileBinder();
         FileStream file = new FileStream(packFile,FileMode.Open);
         file.Position = 0;
         try
@@ -79,8 +80,10 @@ public class DrasavoLibrary : MonoBehaviour
         {
             song.SetCreator(m.Creator);
 
+            string safeName = song.Name.Replace('\\','-');
+            safeName = safeName.Replace('/','-');
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = new FileStream(songBasePath+song.Name+".rwfile",FileMode.Create);
+            FileStream file = new FileStream(songBasePath+safeName+".rwfile",FileMode.Create);
             file.Position = 0;
             bf.Serialize(file,song);
             file.Close();
@@ -88,7 +91,7 @@ public class DrasavoLibrary : MonoBehaviour
 
             DrasavoSongMeta meta = new DrasavoSongMeta(song,m.Creator);
 
-            file = new FileStream(songBasePath+song.Name+".rwmeta",FileMode.Create);
+            file = new FileStream(songBasePath+safeName+".rwmeta",FileMode.Create);
             file.Position = 0;
             bf.Serialize(file,meta);
             file.Close();
@@ -111,15 +114,17 @@ public class DrasavoLibrary : MonoBehaviour
         {
             ae.SetCreator(m.Creator);
 
+            string safeName = ae.Name.Replace('\\','-');
+            safeName = safeName.Replace('/','-');
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = new FileStream(ambienceBasePath+ae.Name+".rwfile",FileMode.Create);
+            FileStream file = new FileStream(ambienceBasePath+safeName+".rwfile",FileMode.Create);
             file.Position = 0;
             bf.Serialize(file,ae);
             file.Close();
             file.Dispose();
 
             DrasavoAmbientMeta meta = new DrasavoAmbientMeta(ae,m.Creator);
-            file = new FileStream(ambienceBasePath+ae.Name+".rwmeta",FileMode.Create);
+            file = new FileStream(ambienceBasePath+safeName+".rwmeta",FileMode.Create);
             file.Position = 0;
             bf.Serialize(file,meta);
             file.Close();
@@ -208,8 +213,10 @@ public class DrasavoLibrary : MonoBehaviour
             preset.SetCreator(m.Creator);
                 
             Debug.Log("Unpacking: "+preset.Name);
+            string safeName = preset.Name.Replace('\\','-');
+            safeName = safeName.Replace('/','-');
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = new FileStream(spresetBasePath+preset.Name+".rwfile",FileMode.Create);
+            FileStream file = new FileStream(spresetBasePath+safeName+".rwfile",FileMode.Create);
             file.Position = 0;
             bf.Serialize(file,preset);
             file.Close();
@@ -232,10 +239,11 @@ public class DrasavoLibrary : MonoBehaviour
         foreach(CartographerPreset preset in presets)
         {
             preset.SetCreator(m.Creator);
-            preset.SetName(preset.Name.Replace('/','-'));
+            preset.SetName(preset.Name.Replace('/','-').Replace('\\','-'));
+            string safeCategory = preset.Category.Replace('/','-').Replace('\\','-');
 
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = new FileStream(cpresetBasePath+preset.Category+"-"+preset.Name+".rwfile",FileMode.Create);
+            FileStream file = new FileStream(cpresetBasePath+safeCategory+"-"+preset.Name+".rwfile",FileMode.Create);
             file.Position = 0;
             bf.Serialize(file,preset);
             file.Close();

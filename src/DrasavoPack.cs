@@ -353,6 +353,6 @@ public class DrasavoPack {
         else return this == (DrasavoPack)obj;
     }
     public override int GetHashCode() {
-        return base.GetHashCode();
+        return Tuple.Create(_packName, _creator).GetHashCode();
     }
 }

@@ -550,6 +550,19 @@ public class Launcher : MonoBehaviour
             }
         });
     }
+    // A pack that did not import keeps its message on the load bar; the packs still queued are dropped, the names an
+    // official import asked for are forgotten, and the next import starts afresh.
+    private void OnPackImportFailed()
+    {
+        packName = null;
+        packCreator = null;
+        backupName = null;
+        UnityThreadHelper.Dispatcher.Dispatch(() =>
+        {
+            packQueue.Clear();
+            m_importPackThread = null;
+        });
+    }
     #region Private methods
 
     private void CheckForUpdates()
@@ -883,7 +896,15 @@ public class Launcher : MonoBehaviour
             loadBar.Initialize(1, LocalisationManager.Translation("Importing pack") + "\n" + packQueue.Peek());
             m_importPackThread = UnityThreadHelper.CreateThread(() =>
             {
-                ImportPackThread(packQueue.Pop());
+                try
+                {
+                    ImportPackThread(packQueue.Pop());
+                }
+                catch
+                {
+                    OnPackImportFailed();
+                    throw;
+                }
             });
         });
     }
@@ -920,12 +941,14 @@ public class Launcher : MonoBehaviour
         if(Directory.GetFiles(newDataPath).Length == 0)
         {
             OnLoadbarUpdate(0,"Pack was not packaged correctly!");
+            OnPackImportFailed();
             return;
         }
         foreach (string f in Directory.GetFiles(newDataPath,"*.rwmeta"))
         {
             Debug.Log("Processing file: " + f);
             BinaryFormatter bfi = new BinaryFormatter();
+            bfi.Binder = new PackFileBinder();
             FileStream tempFile = new FileStream(f, FileMode.Open);
             object meta = bfi.Deserialize(tempFile);
             tempFile.Close();
@@ -974,6 +997,12 @@ public class Launcher : MonoBehaviour
                 OnPackImportComplete(pMeta);
             }
         }
+        // The folder is moved away only when a pack meta was found.
+        if (Directory.Exists(newDataPath))
+        {
+            OnLoadbarUpdate(0,"Pack was not packaged correctly!");
+            OnPackImportFailed();
+        }
     }
     private void ImportDrasavoPackThread(string path)
     {
@@ -1008,6 +1037,7 @@ public class Launcher : MonoBehaviour
                     Debug.Log("Attempting to open file: " + f);
                     FileStream tempFile = new FileStream(f, FileMode.Open);
                     BinaryFormatter bfi = new BinaryFormatter();
+                    bfi.Binder = new PackFileBinder();
                     tempFile.Position = 0;
                     meta = bfi.Deserialize(tempFile);
                     tempFile.Close();
@@ -1062,6 +1092,7 @@ public class Launcher : MonoBehaviour
             {
                 FileStream fs = new FileStream(Path.ChangeExtension(path, ".rwfile"), FileMode.Open);
                 BinaryFormatter bfi = new BinaryFormatter();
+                bfi.Binder = new PackFileBinder();
                 fs.Position = 0;
                 object tileFile = bfi.Deserialize(fs);
                 fs.Close();
@@ -1373,6 +1404,7 @@ public class Launcher : MonoBehaviour
     {
         FileStream fs = new FileStream(Path.ChangeExtension(path, ".rwfile"), FileMode.Open);
         BinaryFormatter bfi = new BinaryFormatter();
+        bfi.Binder = new PackFileBinder();
         fs.Position = 0;
         object tileFile = bfi.Deserialize(fs);
         fs.Close();

@@ -145,6 +145,7 @@ public class PackInfoManager : MonoBehaviour
                 {
                     //Deserialize the pack data
                     BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new PackFileBinder();
                     FileStream stream = new FileStream(f, FileMode.Open);
                     stream.Position = 0;
                     DrasavoPackMeta meta = (DrasavoPackMeta)formatter.Deserialize(stream);

@@ -22,6 +22,12 @@ public class WelcomeText : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        AccountManager.OnValidUserLogin -= WelcomeUser;
+        AccountManager.OnLogOut -= LoggedOut;
+    }
+
     void WelcomeUser(string user)
     {
         GetComponent<DrasavoText>().Text = user;

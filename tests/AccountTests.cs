@@ -268,11 +268,17 @@ public class AccountTests
             Engine.RunFrame();
             Assert.Equal("", AccountManager.currentUser);
             Assert.False(AccountManager.validUser);
-            Assert.False(PlayerPrefs.HasKey("SavedUser"));
+            Assert.False(PlayerPrefs.HasKey("SavedUser") || PlayerPrefs.HasKey("PassTheSalt"));
             Assert.False(MainMenu.activeSelf);
             Assert.True(Launch.Find<LoginCanvas>().loginPanel.activeSelf);
             Assert.Equal("", welcome.text);
             Assert.Null(welcome.GetComponent<TooltipTextObject>());
+
+            // A label that is gone no longer hears a log-in.
+            Object.Destroy(welcome.gameObject);
+            Engine.RunFrame();
+            LogIn(l, longName, "secret1");
+            AccountManager.Logout();
 
             // Logged out stays logged out on the next start.
             l.Restart();

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -306,6 +308,9 @@ public class PackTests
             ImportThroughDialog(l, zip);
             Assert.True(l.Until(() => Launch.Find<LoadBar>() != null && Launch.Find<LoadBar>().statusText.Text == "Pack was not packaged correctly!", 300));
             Assert.False(Directory.Exists(Data(l) + "Packs/AnaLake/"));
+            // A later import still starts.
+            ImportThroughDialog(l, lake);
+            Assert.True(l.Until(() => done() == imports + 3, 300));
         }
     }
 
@@ -334,6 +339,9 @@ public class PackTests
             string log = Application.persistentDataPath + "/DrasavoLog.txt";
             Assert.True(l.Until(() => File.Exists(log) && File.ReadAllText(log).Contains("Error: ICSharpCode.SharpZipLib.Zip.ZipException"), 300));
             Assert.Contains("Importing pack\n" + broken, Launch.Find<LoadBar>().titleText.Text);
+            // A later import still starts.
+            ImportThroughDialog(l, arkenpack);
+            Assert.True(l.Until(() => Alerts().Count(a => a == "Packs imported successfully!") == 2, 300));
         }
     }
 
@@ -343,12 +351,12 @@ public class PackTests
         using (var l = new Launch())
         {
             DrasavoPack old = new DrasavoPack("Old", "Ana");
-            old.AddSong(new Song("Old", "Tune", "Bob"));
-            old.AddAmbient(new AmbientEffect("Rain", "Old", "Bob"));
+            old.AddSong(new Song("Old", "AC/DC", "Bob"));
+            old.AddAmbient(new AmbientEffect("Wind/Rain", "Old", "Bob"));
             old.AddSFX(new SoundEffect("Bang/Loud", "Old", "Bob"));
             DrasavoTile rock = new DrasavoTile("Old", "Rock", "Bob", DrasavoTile.TileType.Object);
             old.AddTile(rock);
-            old.AddSoundscapePreset(new SoundscapePreset("Calm"));
+            old.AddSoundscapePreset(new SoundscapePreset("Calm/Night"));
             CartographerPreset camp = new CartographerPreset("Old", "Camp/Site", "Bob");
             camp.AddTile(rock);
             old.AddCartographerPreset(camp);
@@ -360,20 +368,26 @@ public class PackTests
             Assert.True(l.Until(() => Alerts().Contains("Packs imported successfully!"), 300));
             string pk = Data(l) + "Packs/AnaOld/";
             Assert.Equal(new[] { "Old", "Ana" }, new[] { Load<DrasavoPackMeta>(pk + "Old.rwmeta").Name, Load<DrasavoPackMeta>(pk + "Old.rwmeta").Creator });
-            Assert.Equal("Ana", Load<Song>(pk + "Songs/Tune.rwfile").Creator);
-            Assert.True(File.Exists(pk + "Songs/Tune.rwmeta"));
-            Assert.Equal("Ana", Load<AmbientEffect>(pk + "Ambience/Rain.rwfile").Creator);
-            Assert.True(File.Exists(pk + "Ambience/Rain.rwmeta"));
+            Assert.Equal("Ana", Load<Song>(pk + "Songs/AC-DC.rwfile").Creator);
+            Assert.True(File.Exists(pk + "Songs/AC-DC.rwmeta"));
+            Assert.Equal("Ana", Load<AmbientEffect>(pk + "Ambience/Wind-Rain.rwfile").Creator);
+            Assert.True(File.Exists(pk + "Ambience/Wind-Rain.rwmeta"));
             Assert.Equal("Ana", Load<SoundEffect>(pk + "SFX/Bang-Loud.rwfile").Creator);
             Assert.True(File.Exists(pk + "SFX/Bang-Loud.rwmeta"));
             Assert.Equal("Ana", Load<DrasavoTile>(pk + "Tiles/RockObject.rwfile").Creator);
             Assert.True(File.Exists(pk + "Tiles/RockObject.rwmeta"));
-            Assert.Equal("Ana", Load<SoundscapePreset>(pk + "SPresets/Calm.rwfile").Creator);
+            Assert.Equal("Ana", Load<SoundscapePreset>(pk + "SPresets/Calm-Night.rwfile").Creator);
             Assert.Equal("Ana", Load<CartographerPreset>(pk + "CPresets/Misc-Camp-Site.rwfile").Creator);
 
-            // A file that is no legacy pack is refused.
+            // Packs equal by name and creator are one key.
+            Assert.Single(new HashSet<DrasavoPack> { old, new DrasavoPack("Old", "Ana") });
+
+            // A file that is no legacy pack is refused, and so is one naming a type no pack holds.
             File.WriteAllText(file, "not a pack");
             Assert.ThrowsAny<Exception>(() => DrasavoLibrary.UnpackPack(file));
+            string foreign = Path.Combine(l.Home, "Foreign.rwpackold");
+            Save(foreign, new SortedSet<string> { "Old" });
+            Assert.Throws<SerializationException>(() => DrasavoLibrary.UnpackPack(foreign));
         }
     }
 
