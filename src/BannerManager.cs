@@ -83,7 +83,7 @@ public class BannerManager : MonoBehaviour
                 yield return null;
             }
 
-            if(banner.downloadHandler.data == null)
+            if(banner.downloadHandler.data == null || !string.IsNullOrEmpty(banner.error))
                 yield break;
 
             if(banner.downloadHandler.data.Length == 0)
@@ -112,7 +112,7 @@ public class BannerManager : MonoBehaviour
                 yield return null;
             }
 
-            if(banner.downloadHandler.data == null)
+            if(banner.downloadHandler.data == null || !string.IsNullOrEmpty(banner.error))
                 yield break;
 
             if(banner.downloadHandler.data.Length == 0)

@@ -64,7 +64,7 @@ public class BannerTesting : MonoBehaviour
 
     void SetBanner(string file)
     {
-        string[] fileInfo = file.Split('.');
+        string[] fileInfo = Path.GetFileName(file).Split('.');
         if(fileInfo.Length != 2)
             return;
         string e = fileInfo[1].ToLower();

@@ -172,19 +172,6 @@ public class DownloaderNew : MonoBehaviour
         //Send download
         request.SendWebRequest();
         Launcher.instance.OnLog("Downloading...", ""); 
-        //Check if error
-        if (request.result == UnityWebRequest.Result.ConnectionError ||
-            request.result == UnityWebRequest.Result.ProtocolError || 
-            request.result == UnityWebRequest.Result.DataProcessingError)
-        {
-            Debug.Log("Error: Could not reach server");
-            Debug.Log("Network error: " + request.error);
-            ProgressBarManager.instance.BarsComplete();
-            ProgressBarManager.instance.SetMainText("Network Error!");
-            ProgressBarManager.instance.SetDetailText(request.error);
-            Launcher.instance.SetAnvilAnimation(false);
-            yield break;
-        }
 
 
 
@@ -208,6 +195,20 @@ public class DownloaderNew : MonoBehaviour
                 downloadSizeChange = downloadProgress - prevDownloadValue;
                 prevDownloadValue = downloadProgress;
             }
+        }
+
+        //Check if error, once the request is done
+        if (request.result == UnityWebRequest.Result.ConnectionError ||
+            request.result == UnityWebRequest.Result.ProtocolError || 
+            request.result == UnityWebRequest.Result.DataProcessingError)
+        {
+            Debug.Log("Error: Could not reach server");
+            Debug.Log("Network error: " + request.error);
+            ProgressBarManager.instance.BarsComplete();
+            ProgressBarManager.instance.SetMainText("Network Error!");
+            ProgressBarManager.instance.SetDetailText(request.error);
+            Launcher.instance.SetAnvilAnimation(false);
+            yield break;
         }
         
         if (request.isDone)

@@ -1,6 +1,6 @@
 /*
  * Deletes a folder tree depth first, skipping any subfolder whose name contains Maps,
- * SoundscapePresets or BACKUP, so those subtrees keep their contents.
+ * SoundscapePresets or BACKUP, so those subtrees keep their contents (and a folder that holds one stays).
  */
 using UnityEngine;
 using System.IO;
@@ -25,7 +25,7 @@ public class FileUtilities
             f.Attributes = FileAttributes.Normal;
             File.Delete(file);
         }
-        if (removeFolder)
+        if (removeFolder && Directory.GetFileSystemEntries(path).Length == 0)
         {
             Directory.Delete(path);
         }

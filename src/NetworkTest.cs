@@ -60,7 +60,7 @@ public class NetworkTest : MonoBehaviour
 
 	void Update()
     {
-		_connected = Application.internetReachability != NetworkReachability.NotReachable;
+		_connected = _connected && Application.internetReachability != NetworkReachability.NotReachable;
 	}
 
     public static void RefreshNetworkTest()

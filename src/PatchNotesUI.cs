@@ -21,6 +21,11 @@ public class PatchNotesUI : MonoBehaviour
         {
             SetSoftware("Launcher");
         }
+        else if (versionsList.childCount == 0)
+        {
+            // Closed while it waited for the notes: it waits again.
+            SetSoftware(software);
+        }
     }
 
     public void SetSoftware(string s)
@@ -35,6 +40,11 @@ public class PatchNotesUI : MonoBehaviour
     {
         UIUtilities.ClearButtons(versionsList);
 
+        // Opened while the manager still downloads the notes: the list fills once they arrive.
+        while (noteManager.VersionsForSoftware(software).Count == 0)
+        {
+            yield return null;
+        }
 
         bool firstSelected = false;
 

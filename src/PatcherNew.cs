@@ -151,20 +151,38 @@ public class PatcherNew : MonoBehaviour
 
     private void ProcessPatch()
     {
-        Directory.CreateDirectory(SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName);
+        bool successfulPatch = false;
 
-        Compressor.Decompress(SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName, SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.ArchiveName, currentPatchUpdate.Type, null);
-
-        ThreadDispatcher.AddTask(delegate ()
+        try
         {
-            Debug.Log("Patches temp filder: " + SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName);
-        });
+            Directory.CreateDirectory(SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName);
 
-        IEnumerable<string> files = FileManager.GetFiles(SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName);
+            Compressor.Decompress(SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName, SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.ArchiveName, currentPatchUpdate.Type, null);
 
-        ProcessPatchIndexer(currentPatchUpdate);
+            ThreadDispatcher.AddTask(delegate ()
+            {
+                Debug.Log("Patches temp filder: " + SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName);
+            });
 
-        bool successfulPatch = ProcessFiles(files, currentPatchUpdate);
+            IEnumerable<string> files = FileManager.GetFiles(SettingsManager.PATCHES_TMP_FOLDER + currentPatchUpdate.PatchName);
+
+            ProcessPatchIndexer(currentPatchUpdate);
+
+            successfulPatch = ProcessFiles(files, currentPatchUpdate);
+        }
+        catch (Exception e)
+        {
+            ThreadDispatcher.AddTask(delegate ()
+            {
+                Debug.Log("Error! " + e.Message + "\n" + e.StackTrace);
+            });
+        }
+
+        // The rollback reads the backup, which clearing the workspace deletes.
+        if (!successfulPatch)
+        {
+            RollbackPatch();
+        }
 
         FilesManager.DeleteEmptyFolders(SettingsManager.APP_PATH);
         ClearPatchWorkspace(3);
@@ -182,7 +200,6 @@ public class PatcherNew : MonoBehaviour
         {
             ThreadDispatcher.AddTask(delegate ()
             {
-                RollbackPatch();
                 PatchFailed();
             });
         }
@@ -304,7 +321,15 @@ public class PatcherNew : MonoBehaviour
 
                     break;
                 default:
-                    FileManager.CreateFile(oldFile.Replace(SettingsManager.APP_PATH, SettingsManager.PATCH_SAFE_BACKUP));
+                    // The backup keeps the file this one replaces, or marks an added file (.delete) for the rollback to remove.
+                    if (FileManager.FileExists(oldFile))
+                    {
+                        FileManager.FileCopy(oldFile, oldFile.Replace(SettingsManager.APP_PATH, SettingsManager.PATCH_SAFE_BACKUP));
+                    }
+                    else
+                    {
+                        FileManager.CreateFile(oldFile.Replace(SettingsManager.APP_PATH, SettingsManager.PATCH_SAFE_BACKUP) + ".delete");
+                    }
                     FileManager.CreateDirectory(Path.GetDirectoryName(oldFile));
                     FileManager.FileCopy(newFile, oldFile);
                     return true;

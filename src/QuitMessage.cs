@@ -30,6 +30,7 @@ public class QuitMessage : MonoBehaviour
 
 	bool StopQuit()
 	{
+		OnApplicationQuit();
 		return quitMessageShown;
 	}
 

@@ -24,6 +24,11 @@ public class ToolkitSettings : MonoBehaviour
         RightClickButton2.OnButtonPressed += this.RightClickMenuPressed;
     }
 
+    void OnDestroy()
+    {
+        RightClickButton2.OnButtonPressed -= this.RightClickMenuPressed;
+    }
+
 
 
 

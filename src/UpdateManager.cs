@@ -448,8 +448,8 @@ public class UpdateManager : MonoBehaviour
             AddSoftware(product);
         }
 
-        ProgressBarManager.instance.SetMainText(product + " install complete!", true);
-        ProgressBarManager.instance.SetDetailText("Installed at v" + Launcher.instance.GetCurrentVersion(product), true);
+        ProgressBarManager.instance.SetMainText(product + (success ? " install complete!" : " install failed!"), true);
+        ProgressBarManager.instance.SetDetailText(success ? "Installed at v" + Launcher.instance.GetCurrentVersion(product) : "", true);
         ProgressBarManager.instance.BarsComplete();
 
         if (!launcher.LauncherBusy)

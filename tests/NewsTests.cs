@@ -182,6 +182,8 @@ public class NewsTests
         {
             using (var l = new Launch())
             {
+                // A dot in a folder name of the launcher's path.
+                Engine.SetHome(Path.Combine(l.Home, "my.home"));
                 l.Start();
                 string dir = InstallLocationManager.LauncherPath;
                 SignIn(l, user);
@@ -302,11 +304,12 @@ public class NewsTests
             l.Serve("files.example/LauncherPatchNotes.txt", "1.2.0\nFaster downloads\nNews fixed\n--------\n1.1.0\nFirst release\n");
             l.Serve("files.example/MastersToolkitPatchNotes.txt", "3.0\nNew lighting");
             l.Start();
+            // Opened while the notes are still downloading: the list fills once they arrive.
+            Click("PatchNotesButton");
             PatchNotesManager notes = Launch.Find<PatchNotesManager>();
             Assert.True(l.Until(() => notes.VersionsForSoftware("Master's Toolkit").Count == 1));
             l.Until(() => false, 20);
 
-            Click("PatchNotesButton");
             PatchNotesUI ui = Launch.Find<PatchNotesUI>();
             Func<string[]> versions = () => ui.versionsList.GetComponentsInChildren<TextButton>().Select(b => b.Text).ToArray();
             Assert.True(l.Until(() => ui.patchNoteText.text == "Version 1.2.0\nFaster downloads\nNews fixed"));
@@ -400,6 +403,8 @@ public class NewsTests
             Func<string> state = () => dot.GetComponent<TooltipTextObject>().highlightText;
             Assert.True(l.Until(() => state() == "OFFLINE" && NetworkTest._testedConnection));
             Assert.Equal(new Color32(0xc8, 0x1f, 0x10, 0xff), (Color32)dot.image.color);
+            l.Until(() => false, 3);
+            Assert.False(NetworkTest.connected);
 
             l.ServerUp();
             Click("OnlineIndicator");

@@ -243,6 +243,14 @@ public class ProductTests
             Assert.Equal("1.0", Launcher.instance.GetCurrentVersion("Arkencore"));
             Assert.False(File.Exists(ArkencoreDir + "stale.txt"));
             Assert.False(Directory.Exists(ArkencoreDir + "Old"));
+
+            // The server goes away between the size check and the download: a network error, no retry.
+            ServeBuild(l, "MastersToolkitOSX", "MastersToolkit", Toolkit(Path.Combine(l.Home, "v1"), "1.0.0", "old"));
+            Assert.True(l.Until(() => !Launcher.instance.LauncherBusy, 300));
+            UpdateManager.AddSoftwareToInstall("MastersToolkit");
+            Assert.True(l.Until(() => Saw("Main text set: Downloading MastersToolkit.zip"), 600));
+            l.ServerDown();
+            Assert.True(l.Until(() => Saw("Main text set: Network Error!"), 600));
         }
     }
 
@@ -256,12 +264,21 @@ public class ProductTests
             // The patch is made from another 1.0.0 whose data blocks differ: its delta copies blocks the
             // installed file does not have.
             string v1 = Toolkit(Path.Combine(l.Home, "v1"), "1.0.0", new string('b', 4096) + "old");
-            string v2 = Toolkit(Path.Combine(l.Home, "v2"), "1.1.0", new string('a', 4096) + "new");
+            string v2 = Files(Toolkit(Path.Combine(l.Home, "v2"), "1.1.0", new string('a', 4096) + "new"), "MastersToolkit.app/added.txt", "x");
             string other = Toolkit(Path.Combine(l.Home, "other"), "1.0.0", new string('a', 4096) + "old");
             ServeBuild(l, "MastersToolkitOSX", "MastersToolkit", v1);
             ServePatch(l, "MastersToolkitOSX", other, v2, "1.0.0", "1.1.0");
             AutoInstall(false, false);
             Start(l);
+            // What the rollback left: the data file and whether the added file is still there.
+            var rolledBack = new List<string>();
+            Application.logMessageReceived += (c, st, t) =>
+            {
+                if (c == "Main text set: Patch rolled back!")
+                {
+                    rolledBack.Add(Read(ToolkitDir + "MastersToolkit.app/Data/map.txt") + "|" + File.Exists(ToolkitDir + "MastersToolkit.app/added.txt"));
+                }
+            };
             UpdateManager.AddSoftwareToInstall("MastersToolkit");
 
             Assert.True(l.Until(() => Saw("Main text set: MastersToolkit patch failed!"), 3000));
@@ -271,10 +288,18 @@ public class ProductTests
             Assert.True(Saw("Detail text set: Reverted to v1.0.0"));
             Assert.True(Saw("Detail text set: Preparing for reinstall!"));
 
-            // The right patch is served while the reinstall runs: the second pass reaches 1.1.0.
+            // The reinstall's pass gets a patch whose index misses the data file: that file fails and the patch is rolled back too.
+            ServePatch(l, "MastersToolkitOSX", v1, v2, "1.0.0", "1.1.0");
+            string scratch = Path.Combine(l.Home, "scratch");
+            PatchMaker.MakePatch(v1, Files(Path.Combine(l.Home, "v2x"), "MastersToolkit.app/version", "1.1.0"), "1.0.0", "1.1.0", scratch, Path.Combine(scratch, "versions.txt"));
+            File.Copy(Path.Combine(scratch, "1.0.0_1.1.0.index"), Path.Combine(l.Content, "content.example/MastersToolkitOSX/patches/1.0.0_1.1.0.index"), true);
+            Assert.True(l.Until(() => _log.Count(x => x == "Main text set: MastersToolkit patch failed!") == 2, 3000));
+            Assert.Equal(Enumerable.Repeat(new string('b', 4096) + "old|False", 2), rolledBack);
+
+            // The right patch is served while the reinstall runs: the next pass reaches 1.1.0.
             ServePatch(l, "MastersToolkitOSX", v1, v2, "1.0.0", "1.1.0");
             Assert.True(l.Until(() => Saw("Main text set: MastersToolkit complete!"), 3000));
-            Assert.Equal(2, _log.Count(x => x == "Main text set: MastersToolkit install complete!"));
+            Assert.Equal(3, _log.Count(x => x == "Main text set: MastersToolkit install complete!"));
             Assert.Equal("1.1.0", Launcher.instance.GetCurrentVersion("MastersToolkit"));
             Assert.Equal(new string('a', 4096) + "new", File.ReadAllText(ToolkitDir + "MastersToolkit.app/Data/map.txt"));
             Assert.False(Directory.Exists(ToolkitDir + ".patch_tmp"));
@@ -455,7 +480,7 @@ public class ProductTests
         {
             string openLog = OpenLog(l);
             Toolkit(ToolkitDir, "1.0.0", "old");
-            Files(ToolkitDir, "Maps/keep.rwfile", "map");
+            Files(ToolkitDir, "Maps/keep.rwfile", "map", "Saves/Maps/old.rwfile", "old");
             Start(l);
             Engine.RunFrame();
             DrasavoText version = Row<DrasavoText>("MastersToolkit", "Version");
@@ -477,7 +502,8 @@ public class ProductTests
             Prompt<YesNoPrompt>("Are you sure you want to uninstall").AnswerPrompt(true);
             Assert.False(InstallLocationManager.IsInstalled("MastersToolkit"));
             Assert.Equal("map", File.ReadAllText(ToolkitDir + "Maps/keep.rwfile"));
-            Assert.Single(Directory.GetFileSystemEntries(ToolkitDir));
+            Assert.Equal("old", File.ReadAllText(ToolkitDir + "Saves/Maps/old.rwfile"));
+            Assert.Equal(2, Directory.GetFileSystemEntries(ToolkitDir).Length);
             Assert.False(PlayerPrefs.HasKey("MastersToolkitPath"));
             Assert.NotNull(Prompt<AlertPrompt>("MastersToolkit uninstalled!"));
             Assert.Equal("", version.text);
@@ -506,8 +532,12 @@ public class ProductTests
             Start(l);
             UpdateManager.AddSoftwareToInstall("MastersToolkit");
             Assert.True(l.Until(() => Saw("Main text set: MastersToolkit complete!") && !Launcher.instance.LauncherBusy, 3000));
+            // A spoilt patch archive fails the patch (a reinstall follows) instead of stalling it; the right one is served then.
             ServePatch(l, "MastersToolkitOSX", v1, v2, "1.0.0", "1.1.0");
+            File.WriteAllText(Path.Combine(l.Content, "content.example/MastersToolkitOSX/patches/1.0.0_1.1.0.zip"), "not a zip");
             Row<Button>("MastersToolkit", "RepairButton").onClick.Invoke();
+            Assert.True(l.Until(() => Saw("Main text set: MastersToolkit patch failed!"), 3000));
+            ServePatch(l, "MastersToolkitOSX", v1, v2, "1.0.0", "1.1.0");
             Assert.True(l.Until(() => Launcher.instance.GetCurrentVersion("MastersToolkit") == "1.1.0" && !Launcher.instance.LauncherBusy, 3000));
             Assert.Equal("new", File.ReadAllText(ToolkitDir + "MastersToolkit.app/Data/map.txt"));
         }

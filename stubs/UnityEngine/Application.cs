@@ -25,15 +25,14 @@ namespace UnityEngine
         /// <summary>Settable in the stand-in so that a caller can simulate being offline.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        // OnApplicationQuit reaches every behaviour, then wantsToQuit is raised; a false cancels.
-        // A Quit() made from inside OnApplicationQuit is part of the quit already running.
+        // wantsToQuit is raised first; a false cancels the quit. Otherwise OnApplicationQuit reaches every behaviour.
+        // A Quit() made from inside wantsToQuit or OnApplicationQuit is part of the quit already running.
         public static void Quit()
         {
             if (s_Quitting) return;
             s_Quitting = true;
             try
             {
-                Engine.BroadcastQuit();
                 bool ok = true;
                 Func<bool> handlers = wantsToQuit;
                 if (handlers != null)
@@ -42,7 +41,9 @@ namespace UnityEngine
                         try { if (!f()) ok = false; }
                         catch (Exception e) { Debug.LogException(e); }
                     }
-                if (ok) s_HasQuit = true;
+                if (!ok) return;
+                Engine.BroadcastQuit();
+                s_HasQuit = true;
             }
             finally { s_Quitting = false; }
         }
