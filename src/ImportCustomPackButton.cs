@@ -43,8 +43,7 @@ public class ImportCustomPackButton : MonoBehaviour
 	{
 		if (files != null)
 		{
-			string[] array = files;
-			foreach (string p in array)
+			foreach (string p in files)
 			{
 				Launcher.instance.ImportPack(p, isOfficial);
 			}
@@ -85,14 +84,14 @@ public class ImportCustomPackButton : MonoBehaviour
 	private void SetOfficialPackValues(PackInfo pack)
 	{
 		string[] files = Directory.GetFiles(InstallLocationManager.QuavobexDataPath + "Packs/" + packCreator + packName + "/", "*.rwmeta");
-		foreach (string text in files)
+		foreach (string metaFile in files)
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
-			FileStream fileStream = new FileStream(text, FileMode.Open);
+			FileStream fileStream = new FileStream(metaFile, FileMode.Open);
 			fileStream.Position = 0L;
 			DrasavoPackMeta drasavoPackMeta = binaryFormatter.Deserialize(fileStream) as DrasavoPackMeta;
 			fileStream.Close();
-			File.Delete(text);
+			File.Delete(metaFile);
 			drasavoPackMeta.SetName(pack.Name);
 			drasavoPackMeta.SetCreator(pack.Creator);
 			drasavoPackMeta.SetOfficial(!pack.Custom);
@@ -106,12 +105,12 @@ public class ImportCustomPackButton : MonoBehaviour
 
 	private int RecursiveGetNoOfFiles(string folder)
 	{
-		int num = Directory.GetFiles(folder).Length;
+		int count = Directory.GetFiles(folder).Length;
 		string[] directories = Directory.GetDirectories(folder);
-		foreach (string folder2 in directories)
+		foreach (string subfolder in directories)
 		{
-			num += RecursiveGetNoOfFiles(folder2);
+			count += RecursiveGetNoOfFiles(subfolder);
 		}
-		return num;
+		return count;
 	}
 }
