@@ -1146,150 +1146,150 @@ public class Launcher : MonoBehaviour
             }
         }else if (meta is DrasavoSongMeta)
         {
-            DrasavoSongMeta song = meta as DrasavoSongMeta;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoSongMeta songMeta = meta as DrasavoSongMeta;
+            if (songMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                songMeta.SetCreator(packCreator);
+                songMeta.SetPack(packName);
             }
-            song.SetOfficial(official);
+            songMeta.SetOfficial(official);
         }else if(meta is AmbientEffect)
         {
-            AmbientEffect song = meta as AmbientEffect;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            AmbientEffect ambient = meta as AmbientEffect;
+            if (ambient.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                ambient.SetCreator(packCreator);
+                ambient.SetPack(packName);
             }
         }else if(meta is DrasavoAmbientMeta)
         {
-            DrasavoAmbientMeta song = meta as DrasavoAmbientMeta;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoAmbientMeta ambientMeta = meta as DrasavoAmbientMeta;
+            if (ambientMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                ambientMeta.SetCreator(packCreator);
+                ambientMeta.SetPack(packName);
             }
-            song.SetOfficial(official);
+            ambientMeta.SetOfficial(official);
         }
         else if (meta is SoundEffect)
         {
-            SoundEffect song = meta as SoundEffect;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            SoundEffect sfx = meta as SoundEffect;
+            if (sfx.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                sfx.SetCreator(packCreator);
+                sfx.SetPack(packName);
             }
         }
         else if (meta is DrasavoSFXMeta)
         {
-            DrasavoSFXMeta song = meta as DrasavoSFXMeta;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoSFXMeta sfxMeta = meta as DrasavoSFXMeta;
+            if (sfxMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                sfxMeta.SetCreator(packCreator);
+                sfxMeta.SetPack(packName);
             }
-            song.SetOfficial(official);
+            sfxMeta.SetOfficial(official);
         }else if (meta is SoundscapePreset)
         {
-            SoundscapePreset song = meta as SoundscapePreset;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            SoundscapePreset soundscape = meta as SoundscapePreset;
+            if (soundscape.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                soundscape.SetCreator(packCreator);
+                soundscape.SetPack(packName);
             }
         }
         else if (meta is DrasavoPlaylist)
         {
-            DrasavoPlaylist song = meta as DrasavoPlaylist;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoPlaylist playlist = meta as DrasavoPlaylist;
+            if (playlist.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                playlist.SetCreator(packCreator);
+                playlist.SetPack(packName);
             }
-            song.UpdatePaths();
+            playlist.UpdatePaths();
         }
         else if (meta is AmbiencePreset)
         {
-            AmbiencePreset song = meta as AmbiencePreset;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            AmbiencePreset ambiencePreset = meta as AmbiencePreset;
+            if (ambiencePreset.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
-                song.UpdatePaths();
+                ambiencePreset.SetCreator(packCreator);
+                ambiencePreset.SetPack(packName);
+                ambiencePreset.UpdatePaths();
             }
         }
         else if (meta is SFXPalette)
         {
-            SFXPalette song = meta as SFXPalette;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            SFXPalette palette = meta as SFXPalette;
+            if (palette.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
-                song.UpdateAmbiencePaths();
+                palette.SetCreator(packCreator);
+                palette.SetPack(packName);
+                palette.UpdateAmbiencePaths();
             }
         }else if (meta is DrasavoAudioMeta)
         {
-            DrasavoAudioMeta song = meta as DrasavoAudioMeta;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoAudioMeta audioMeta = meta as DrasavoAudioMeta;
+            if (audioMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                audioMeta.SetCreator(packCreator);
+                audioMeta.SetPack(packName);
             }
         }else if(meta is DrasavoAudio)
         {
-            DrasavoAudio song = meta as DrasavoAudio;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoAudio audio = meta as DrasavoAudio;
+            if (audio.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                audio.SetCreator(packCreator);
+                audio.SetPack(packName);
             }
         }else if(meta is DrasavoNoteUpgradeMeta)
         {
-            DrasavoNoteUpgradeMeta song = meta as DrasavoNoteUpgradeMeta;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoNoteUpgradeMeta noteMeta = meta as DrasavoNoteUpgradeMeta;
+            if (noteMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
-                song.UpdateRelativePaths(((packCreator == "Quavobex") ? "" : packCreator) + packName);
+                noteMeta.SetCreator(packCreator);
+                noteMeta.SetPack(packName);
+                noteMeta.UpdateRelativePaths(((packCreator == "Quavobex") ? "" : packCreator) + packName);
             }
-            Debug.Log("Note Meta updated: " + song.Name + " -- " + song.Pack + " -- " + song.Creator);
+            Debug.Log("Note Meta updated: " + noteMeta.Name + " -- " + noteMeta.Pack + " -- " + noteMeta.Creator);
         }
         else if (meta is DrasavoMapMeta)
         {
-            DrasavoMapMeta song = meta as DrasavoMapMeta;
-            if(song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoMapMeta mapMeta = meta as DrasavoMapMeta;
+            if(mapMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                mapMeta.SetCreator(packCreator);
+                mapMeta.SetPack(packName);
             }
         }else if(meta is DrasavoMapUpgrade)
         {
-            DrasavoMapUpgrade song = meta as DrasavoMapUpgrade;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoMapUpgrade map = meta as DrasavoMapUpgrade;
+            if (map.Pack != "Arkencore" || packName == "Arkencore")
             {
                 Debug.Log("Setting map creator: " + packCreator);
-                song.SetPackCreator(packCreator);
-                song.SetPack(packName);
-                song.UpdateRelativePaths(((packCreator == "Quavobex") ? "" : packCreator) + packName);
+                map.SetPackCreator(packCreator);
+                map.SetPack(packName);
+                map.UpdateRelativePaths(((packCreator == "Quavobex") ? "" : packCreator) + packName);
             }
         }else if(meta is DrasavoNoteUpgrade)
         {
-            DrasavoNoteUpgrade song = meta as DrasavoNoteUpgrade;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoNoteUpgrade note = meta as DrasavoNoteUpgrade;
+            if (note.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
-                song.UpdateRelativePaths(((packCreator == "Quavobex") ? "" : packCreator) + packName);
+                note.SetCreator(packCreator);
+                note.SetPack(packName);
+                note.UpdateRelativePaths(((packCreator == "Quavobex") ? "" : packCreator) + packName);
             }
-            Debug.Log("Note updated: " + song.Name + " -- " + song.Pack + " -- " + song.Creator);
+            Debug.Log("Note updated: " + note.Name + " -- " + note.Pack + " -- " + note.Creator);
         }
         else if (meta is DrasavoBaseMeta)
         {
-            DrasavoBaseMeta song = meta as DrasavoBaseMeta;
-            if (song.Pack != "Arkencore" || packName == "Arkencore")
+            DrasavoBaseMeta baseMeta = meta as DrasavoBaseMeta;
+            if (baseMeta.Pack != "Arkencore" || packName == "Arkencore")
             {
-                song.SetCreator(packCreator);
-                song.SetPack(packName);
+                baseMeta.SetCreator(packCreator);
+                baseMeta.SetPack(packName);
             }
         }
 
@@ -1325,71 +1325,71 @@ public class Launcher : MonoBehaviour
         }
         else if (meta is DrasavoTilePresetTileable)
         {
-            DrasavoTilePresetTileable rTile = meta as DrasavoTilePresetTileable;
-            if (rTile.TilePack != "Arkencore" || packName == "Arkencore")
+            DrasavoTilePresetTileable tileable = meta as DrasavoTilePresetTileable;
+            if (tileable.TilePack != "Arkencore" || packName == "Arkencore")
             {
-                rTile.SetCreator(packCreator);
-                rTile.SetPack(packName);
+                tileable.SetCreator(packCreator);
+                tileable.SetPack(packName);
             }
-            rTile.SetCreator(packCreator);
-            rTile.SetPack(packName);
+            tileable.SetCreator(packCreator);
+            tileable.SetPack(packName);
         }
         else if (meta is DrasavoTilePresetVideo)
         {
-            DrasavoTilePresetVideo repTile = meta as DrasavoTilePresetVideo;
-            if (repTile.TilePack != "Arkencore" || packName == "Arkencore")
+            DrasavoTilePresetVideo video = meta as DrasavoTilePresetVideo;
+            if (video.TilePack != "Arkencore" || packName == "Arkencore")
             {
-                repTile.SetCreator(packCreator);
-                repTile.SetPack(packName);
+                video.SetCreator(packCreator);
+                video.SetPack(packName);
             }
-            repTile.SetCreator(packCreator);
-            repTile.SetPack(packName);
+            video.SetCreator(packCreator);
+            video.SetPack(packName);
         }
         else if (meta is DrasavoTilePresetGroup)
         {
-            DrasavoTilePresetGroup repTile = (meta as DrasavoTilePresetGroup);
-            if (repTile.TilePack != "Arkencore" || packName == "Arkencore")
+            DrasavoTilePresetGroup group = (meta as DrasavoTilePresetGroup);
+            if (group.TilePack != "Arkencore" || packName == "Arkencore")
             {
-                repTile.SetCreator(packCreator);
-                repTile.SetPack(packName);
+                group.SetCreator(packCreator);
+                group.SetPack(packName);
             }
-            repTile.SetCreator(packCreator);
-            repTile.SetPack(packName);
-            Debug.Log("Arkentilepresetgroup data set: " + repTile.PresetName + " -- " + repTile.TileCreator + " -- " + repTile.TilePack + " -- " + repTile.TilePath);
-            repTile.SetGroupedContentPack(packName, packCreator);
+            group.SetCreator(packCreator);
+            group.SetPack(packName);
+            Debug.Log("Arkentilepresetgroup data set: " + group.PresetName + " -- " + group.TileCreator + " -- " + group.TilePack + " -- " + group.TilePath);
+            group.SetGroupedContentPack(packName, packCreator);
         }
         else if (meta is DrasavoTilePresetAmbiencePreset)
         {
-            DrasavoTilePresetAmbiencePreset repTile = meta as DrasavoTilePresetAmbiencePreset;
-            if (repTile.TilePack != "Arkencore" || packName == "Arkencore")
+            DrasavoTilePresetAmbiencePreset ambiencePreset = meta as DrasavoTilePresetAmbiencePreset;
+            if (ambiencePreset.TilePack != "Arkencore" || packName == "Arkencore")
             {
-                repTile.SetCreator(packCreator);
-                repTile.SetPack(packName);
+                ambiencePreset.SetCreator(packCreator);
+                ambiencePreset.SetPack(packName);
             }
-            repTile.SetCreator(packCreator);
-            repTile.SetPack(packName);
+            ambiencePreset.SetCreator(packCreator);
+            ambiencePreset.SetPack(packName);
         }
         else if (meta is DrasavoTilePresetContentLink)
         {
-            DrasavoTilePresetContentLink repTile = meta as DrasavoTilePresetContentLink;
-            if (repTile.TilePack != "Arkencore" || packName == "Arkencore")
+            DrasavoTilePresetContentLink contentLink = meta as DrasavoTilePresetContentLink;
+            if (contentLink.TilePack != "Arkencore" || packName == "Arkencore")
             {
-                repTile.SetCreator(packCreator);
-                repTile.SetPack(packName);
+                contentLink.SetCreator(packCreator);
+                contentLink.SetPack(packName);
             }
-            repTile.SetCreator(packCreator);
-            repTile.SetPack(packName);
+            contentLink.SetCreator(packCreator);
+            contentLink.SetPack(packName);
         }
         else if (meta is DrasavoTilePresetBase)
         {
-            DrasavoTilePresetBase repTile = meta as DrasavoTilePresetBase;
-            if (repTile.TilePack != "Arkencore" || packName == "Arkencore")
+            DrasavoTilePresetBase basePreset = meta as DrasavoTilePresetBase;
+            if (basePreset.TilePack != "Arkencore" || packName == "Arkencore")
             {
-                repTile.SetCreator(packCreator);
-                repTile.SetPack(packName);
+                basePreset.SetCreator(packCreator);
+                basePreset.SetPack(packName);
             }
-            repTile.SetCreator(packCreator);
-            repTile.SetPack(packName);
+            basePreset.SetCreator(packCreator);
+            basePreset.SetPack(packName);
         }
         DrasavoTilePresetBase preset = meta as DrasavoTilePresetBase;
         if (String.IsNullOrEmpty(preset.TilePath))
