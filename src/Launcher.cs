@@ -700,11 +700,11 @@ public class Launcher : MonoBehaviour
             UnityEngine.Debug.Log(SettingsManager.LAUNCH_APP);
             OverrideSettings(false);
             EnsureExecutePrivileges();
-            Process reg = new Process();
-            reg.StartInfo.FileName = "open";
-            reg.StartInfo.Arguments = "-a '" + SettingsManager.LAUNCH_APP + "' -n --args " + ((SettingsManager.USE_RAW_LAUNCH_ARG) ? SettingsManager.LAUNCH_ARG : SettingsManager.LAUNCH_COMMAND);
-            reg.StartInfo.UseShellExecute = false;
-            reg.Start();
+            Process process = new Process();
+            process.StartInfo.FileName = "open";
+            process.StartInfo.Arguments = "-a '" + SettingsManager.LAUNCH_APP + "' -n --args " + ((SettingsManager.USE_RAW_LAUNCH_ARG) ? SettingsManager.LAUNCH_ARG : SettingsManager.LAUNCH_COMMAND);
+            process.StartInfo.UseShellExecute = false;
+            process.Start();
             PromptManager.TempPrompt(LocalisationManager.Translation("Launching..."), 5);
             SettingsManager.SELECTED_SOFTWARE = "";
         }
@@ -719,11 +719,11 @@ public class Launcher : MonoBehaviour
 
     public void RestartButton_click()
     {
-        Process reg = new Process();
-        reg.StartInfo.FileName = "open";
-        reg.StartInfo.Arguments = "-a '" + SettingsManager.LAUNCH_APP + "' -n --args " + ((SettingsManager.USE_RAW_LAUNCH_ARG) ? SettingsManager.LAUNCH_ARG : SettingsManager.LAUNCH_COMMAND);
-        reg.StartInfo.UseShellExecute = false;
-        reg.Start();
+        Process process = new Process();
+        process.StartInfo.FileName = "open";
+        process.StartInfo.Arguments = "-a '" + SettingsManager.LAUNCH_APP + "' -n --args " + ((SettingsManager.USE_RAW_LAUNCH_ARG) ? SettingsManager.LAUNCH_ARG : SettingsManager.LAUNCH_COMMAND);
+        process.StartInfo.UseShellExecute = false;
+        process.Start();
         Application.Quit();
     }
     #endregion
@@ -800,21 +800,21 @@ public class Launcher : MonoBehaviour
 
     protected void EnsureExecutePrivileges()
     {
-        Process reg = new Process();
+        Process process = new Process();
         var appName = Path.GetFileName(MHLab.PATCH.Settings.SettingsManager.LAUNCH_APP);
-        reg.StartInfo.FileName = "chmod";
-        reg.StartInfo.Arguments = "+x" + " \"" + MHLab.PATCH.Settings.SettingsManager.LAUNCH_APP + @"/Contents/MacOS/" + appName.Replace(".app", "") + "\"";
-        reg.Start();
+        process.StartInfo.FileName = "chmod";
+        process.StartInfo.Arguments = "+x" + " \"" + MHLab.PATCH.Settings.SettingsManager.LAUNCH_APP + @"/Contents/MacOS/" + appName.Replace(".app", "") + "\"";
+        process.Start();
     }
 
     protected void EnsureLauncherExecutePrivileges()
     {
-        Process reg = new Process();
+        Process process = new Process();
         var appName = Path.GetFileName("QuavobexLauncher.app");
-        reg.StartInfo.FileName = "chmod";
-        reg.StartInfo.Arguments = "+x" + " \"" + (Directory.GetParent(Application.dataPath).Parent) + Path.DirectorySeparatorChar + @"QuavobexLauncher.app/Contents/MacOS/" + appName.Replace(".app", "") + "\"";
+        process.StartInfo.FileName = "chmod";
+        process.StartInfo.Arguments = "+x" + " \"" + (Directory.GetParent(Application.dataPath).Parent) + Path.DirectorySeparatorChar + @"QuavobexLauncher.app/Contents/MacOS/" + appName.Replace(".app", "") + "\"";
 
-        reg.Start();
+        process.Start();
     }
 
     //Pack Stuff
