@@ -408,8 +408,6 @@ public class Launcher : MonoBehaviour
         UnityThreadHelper.Dispatcher.Dispatch(() =>
         {
             UnityEngine.Debug.Log(main + " , " + detail);
-            bool mainEmpty = String.IsNullOrEmpty(main);
-            bool detailEmpty = String.IsNullOrEmpty(detail);
         });
         Debugger.Log(main + " - " + detail);
     }
@@ -418,7 +416,6 @@ public class Launcher : MonoBehaviour
     {
         UnityThreadHelper.Dispatcher.Dispatch(() =>
         {
-            var unAuth = e as UnauthorizedAccessException;
         });
         Debugger.Log(e.Message);
         m_launcherCheckingThread.Abort();
@@ -428,7 +425,6 @@ public class Launcher : MonoBehaviour
     {
         UnityThreadHelper.Dispatcher.Dispatch(() =>
         {
-            var unAuth = e as UnauthorizedAccessException;
             UpdateManager.ClearUpdateQueue();
         });
         Debugger.Log(e.Message);
