@@ -58,14 +58,14 @@ public class PackCreatorUI : MonoBehaviour
         {
             CreatePackObject(new PackInfo("Arkencore", "Quavobex", "Arkencore", false));
             createdPacks.Add("Arkencore");
-            foreach (PackInfo i in PackInfoManager.instance.allPacks.OrderByDescending(x => PackAuthManager.PackAuthenticated(x.Identifier)).ThenBy(x => x.Name))
+            foreach (PackInfo pack in PackInfoManager.instance.allPacks.OrderByDescending(x => PackAuthManager.PackAuthenticated(x.Identifier)).ThenBy(x => x.Name))
             {
-                if(!string.IsNullOrEmpty(i.StoreURL) || PackAuthManager.PackAuthenticated(i.Identifier))
+                if(!string.IsNullOrEmpty(pack.StoreURL) || PackAuthManager.PackAuthenticated(pack.Identifier))
                 {
-                    if (i.Creator == myCreator && !createdPacks.Contains(i.Identifier))
+                    if (pack.Creator == myCreator && !createdPacks.Contains(pack.Identifier))
                     {
-                        CreatePackObject(i);
-                        createdPacks.Add(i.Identifier);
+                        CreatePackObject(pack);
+                        createdPacks.Add(pack.Identifier);
                     }
                 }
             }
@@ -74,11 +74,11 @@ public class PackCreatorUI : MonoBehaviour
         {
             foreach(string s in ContentPackPanel.instance.customPacksOrderedByCreator.Keys)
             {
-                foreach(PackInfo i in ContentPackPanel.instance.customPacksOrderedByCreator[s].OrderBy(x => x.Name))
+                foreach(PackInfo pack in ContentPackPanel.instance.customPacksOrderedByCreator[s].OrderBy(x => x.Name))
                 {
-                    if (i != null)
+                    if (pack != null)
                     {
-                        CreatePackObject(i);
+                        CreatePackObject(pack);
                     }
                 }
             }
@@ -87,11 +87,11 @@ public class PackCreatorUI : MonoBehaviour
         {
             foreach (string s in PackAuthManager.GetAllowedProducts().OrderBy(x => x))
             {
-                PackInfo i = PackInfoManager.instance.GetPackForIdentifier(s);
-                if (i != null)
+                PackInfo pack = PackInfoManager.instance.GetPackForIdentifier(s);
+                if (pack != null)
                 {
-                    if (i.Creator == myCreator && !createdPacks.Contains(s)) {
-                        CreatePackObject(i);
+                    if (pack.Creator == myCreator && !createdPacks.Contains(s)) {
+                        CreatePackObject(pack);
                         createdPacks.Add(s);
                     }
                 }
