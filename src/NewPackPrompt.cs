@@ -18,11 +18,11 @@ public class NewPackPrompt : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 	void Start()
 	{
 		phase = 0; hovered = false; soundPlayed = false;
-		c = wave.color;
+		waveColor = wave.color;
 		StartCoroutine(Animation());
 	}
 
-	Color c;
+	Color waveColor;
 
 	void Update()
 	{
@@ -35,7 +35,7 @@ public class NewPackPrompt : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 			transform.localEulerAngles -= new Vector3(0, 0, 120) * Time.deltaTime;
 		}
 
-		wave.color = new Color(c.r, c.g, c.b, wave.color.a - Time.deltaTime);
+		wave.color = new Color(waveColor.r, waveColor.g, waveColor.b, wave.color.a - Time.deltaTime);
 		wave.transform.localScale += Vector3.one * Time.deltaTime * 0.3f;
 	}
 
@@ -54,7 +54,7 @@ public class NewPackPrompt : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 
 			wave.gameObject.SetActive(true);
 
-			wave.color = c;
+			wave.color = waveColor;
 			wave.transform.localScale = Vector3.one * 0.8f;
 
 			yield return new WaitForSeconds(0.2f);
