@@ -14,13 +14,13 @@ public class TileDowngrade : MonoBehaviour
 				MoveAllFilesForPack(packsDirect, pack);
 			}
 		}
-		foreach (PackInfo pack2 in PackInfoManager.communityPacks)
+		foreach (PackInfo communityPack in PackInfoManager.communityPacks)
 		{
-			string packsDirect2 = InstallLocationManager.GetPath(pack2.Identifier) + "Media/Cartographer/";
-			if (Directory.Exists(packsDirect2))
+			string communityPackDirect = InstallLocationManager.GetPath(communityPack.Identifier) + "Media/Cartographer/";
+			if (Directory.Exists(communityPackDirect))
 			{
-				ProcessMetaFiles(packsDirect2);
-				MoveAllFilesForPack(packsDirect2, pack2.Identifier);
+				ProcessMetaFiles(communityPackDirect);
+				MoveAllFilesForPack(communityPackDirect, communityPack.Identifier);
 			}
 		}
 		string myAssetsDirect = InstallLocationManager.GetPath("QuavobexDataPath") + "MyAssets/Media/Cartographer/";
