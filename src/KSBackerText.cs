@@ -15,15 +15,15 @@ public class KSBackerText : MonoBehaviour
 
 	private IEnumerator LoadBackers()
 	{
-		string[] backer = backers.text.Split(',');
-		foreach (string b in backer)
+		string[] backerNames = backers.text.Split(',');
+		foreach (string b in backerNames)
 		{
-			DrasavoText at = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/DrasavoText"), base.transform) as GameObject).GetComponent<DrasavoText>();
-			at.isTranslated = false;
-			at.Text = b.Trim();
-			at.alignment = TextAlignmentOptions.TopLeft;
-			at.selectedTextSize = 2;
-			at.RefreshTextWithoutUIRefresh();
+			DrasavoText backerText = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/DrasavoText"), base.transform) as GameObject).GetComponent<DrasavoText>();
+			backerText.isTranslated = false;
+			backerText.Text = b.Trim();
+			backerText.alignment = TextAlignmentOptions.TopLeft;
+			backerText.selectedTextSize = 2;
+			backerText.RefreshTextWithoutUIRefresh();
 			yield return null;
 		}
 	}
