@@ -21,14 +21,14 @@ public class RipPackMetaImages : MonoBehaviour
 
 		if (fileArray.Length == 1)
 		{
-			DrasavoPackMeta apm = FilesManager.LoadFileDirect(fileArray[0]) as DrasavoPackMeta;
+			DrasavoPackMeta packMeta = FilesManager.LoadFileDirect(fileArray[0]) as DrasavoPackMeta;
 
-			if (apm.Image != null && apm.Image.GetTexture() != null)
+			if (packMeta.Image != null && packMeta.Image.GetTexture() != null)
 			{
-				Texture2D t = apm.Image.GetTexture();
+				Texture2D t = packMeta.Image.GetTexture();
 
-				File.WriteAllBytes(dir + "/" + apm.Name + ".jpg", t.EncodeToJPG());
-				Debug.Log("Pack image ripped! " + apm.Name);
+				File.WriteAllBytes(dir + "/" + packMeta.Name + ".jpg", t.EncodeToJPG());
+				Debug.Log("Pack image ripped! " + packMeta.Name);
 			}
 		}
 		else
