@@ -147,15 +147,15 @@ public class UserRegistration : MonoBehaviour
 		}
 	}
 
-	IEnumerator RegistrationSuccessful(string username)
+	IEnumerator RegistrationSuccessful(string reply)
 	{
 		statusText.Text = "Registration successful!\nWelcome to the forge!";
 		statusText.color = new Color32(38, 141, 79, 255);
 
 		yield return new WaitForSeconds(1.5f);
 
-		string[] x = username.Split('|');
-		AccountManager.SetUser(x[0].Trim(), x[1].Trim());
+		string[] parts = reply.Split('|');
+		AccountManager.SetUser(parts[0].Trim(), parts[1].Trim());
 
 		statusText.text = "...";
 		statusText.color = UISettings.UILightColor;
