@@ -120,19 +120,19 @@ public class Login : MonoBehaviour
 		}
 	}
 
-    public void RegistrationSuccessful(string username)
+    public void RegistrationSuccessful(string reply)
     {
-        StartCoroutine(LoginSuccessful(username));
+        StartCoroutine(LoginSuccessful(reply));
     }
 
-    IEnumerator LoginSuccessful(string username)
+    IEnumerator LoginSuccessful(string reply)
     {
         yield return new WaitForSeconds(0.5f);
-        username.Split('|');
+        reply.Split('|');
         if(string.IsNullOrEmpty(userOverride))
-            AccountManager.SetUser(username.Split('|')[0].Trim(), username.Split('|')[1].Trim());
+            AccountManager.SetUser(reply.Split('|')[0].Trim(), reply.Split('|')[1].Trim());
         else
-            AccountManager.SetUser(username.Split('|')[0].Trim(), username.Split('|')[1].Trim());
+            AccountManager.SetUser(reply.Split('|')[0].Trim(), reply.Split('|')[1].Trim());
 
         statusText.text = "...";
         statusText.color = UISettings.UILightColor;
