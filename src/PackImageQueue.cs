@@ -20,9 +20,9 @@ public class PackImageQueue : MonoBehaviour
         awaitingRequest = false;
     }
 
-    public void AddURLToTest(string url)
+    public void AddURLToTest(string identifier)
     {
-        identifiers.Enqueue(url);
+        identifiers.Enqueue(identifier);
     }
 
     void Update()
