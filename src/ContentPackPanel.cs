@@ -44,8 +44,7 @@ public class ContentPackPanel : MonoBehaviour
 	private void OrderOfficialPacks(PackInfo[] packs)
 	{
 		officialPacksOrderedByCreator = new Dictionary<string, List<PackInfo>>();
-		int i = 0;
-		for (int j = packs.Length; i < j; i++)
+		for (int i = 0; i < packs.Length; i++)
 		{
 			if (!officialPacksOrderedByCreator.ContainsKey(packs[i].Creator))
 			{
@@ -70,8 +69,7 @@ public class ContentPackPanel : MonoBehaviour
 	{
 		Debug.Log("Ordering custom packs");
 		customPacksOrderedByCreator = new Dictionary<string, List<PackInfo>>();
-		int i = 0;
-		for (int j = packs.Length; i < j; i++)
+		for (int i = 0; i < packs.Length; i++)
 		{
 			if (!customPacksOrderedByCreator.ContainsKey(packs[i].Creator))
 			{
