@@ -16,23 +16,23 @@ public class ThreadDispatcher : MonoBehaviour
         _tasks = new Queue<Action>();
     }
 
-    public static void AddTask(Action a)
+    public static void AddTask(Action task)
     {
         lock (_tasks)
         {
             taskCount++;
-            _tasks.Enqueue(a);
+            _tasks.Enqueue(task);
         }
     }
     void Update()
     {
         while (_tasks.Count > 0)
         {
-            Action a;
+            Action task;
             lock (_tasks)
-                a = _tasks.Dequeue();
-            if(a != null)
-                a();
+                task = _tasks.Dequeue();
+            if(task != null)
+                task();
         }
     }
 
