@@ -5,10 +5,10 @@ public class PatchVersionButton : MonoBehaviour
     string myVersion;
     PatchNotesUI patchUI;
 
-    public void Initialize(string version, PatchNotesUI m)
+    public void Initialize(string version, PatchNotesUI notesUI)
     {
         myVersion = version;
-        patchUI = m;
+        patchUI = notesUI;
         GetComponent<DrasavoButton>().onClick.AddListener(Selected);
 
         GetComponent<TextButton>().Text = myVersion;
