@@ -36,15 +36,15 @@ public class BannerManager : MonoBehaviour
         if(string.IsNullOrEmpty(bannerFile.downloadHandler.text))
             yield break;
 
-        string[] s = bannerFile.downloadHandler.text.Split('|');
-        if(s.Length != 5)
+        string[] fields = bannerFile.downloadHandler.text.Split('|');
+        if(fields.Length != 5)
             yield break;
 
-        bannerName = s[0];
-        string fileType = s[1];
-        string type = s[2];
-        string path = s[3];
-        string url = s[4];
+        bannerName = fields[0];
+        string fileType = fields[1];
+        string type = fields[2];
+        string path = fields[3];
+        string url = fields[4];
 
         if(!ConfigFileManager.GetVariable("Banner-"+bannerName,true))
             yield break;
@@ -60,9 +60,9 @@ public class BannerManager : MonoBehaviour
         PromptManager.YesNoPrompt("Closing this banner will hide it forever.\nWould you like to close it?",ConfirmCloseBanner);
     }
 
-    void ConfirmCloseBanner(bool val)
+    void ConfirmCloseBanner(bool confirm)
     {
-        if(!val)
+        if(!confirm)
             return;
 
         ConfigFileManager.SetConfigVariable("Banner-"+bannerName,false);
@@ -128,27 +128,27 @@ public class BannerManager : MonoBehaviour
         bannerObjImg.SetActive(true);
     }
 
-    public void BannerRightclicked(UnityEngine.EventSystems.PointerEventData p)
+    public void BannerRightclicked(UnityEngine.EventSystems.PointerEventData eventData)
     {
-        if(p.button != UnityEngine.EventSystems.PointerEventData.InputButton.Right)
+        if(eventData.button != UnityEngine.EventSystems.PointerEventData.InputButton.Right)
             return;
 
-        RightClickMenu2 rcm = UIUtilities.RightClickMenu();
-        rcm.SetCustomButton("Go to banner link",new RightClickProperty("Activate Banner"));
-        rcm.SetCustomButton("Don't show this banner again",new RightClickProperty("Hide Banner"));
+        RightClickMenu2 menu = UIUtilities.RightClickMenu();
+        menu.SetCustomButton("Go to banner link",new RightClickProperty("Activate Banner"));
+        menu.SetCustomButton("Don't show this banner again",new RightClickProperty("Hide Banner"));
         RightClickButton2.OnButtonPressed += ProcessRightClickCommand;
     }
 
-    void ProcessRightClickCommand(RightClickProperty p)
+    void ProcessRightClickCommand(RightClickProperty prop)
     {
-        if(p.Command == "Activate Banner")
+        if(prop.Command == "Activate Banner")
         {
             if(bannerObjImg.activeSelf)
                 bannerObjImg.GetComponent<OpenURL>().GoToURL();
             else if(bannerObjVideo.activeSelf)
                 bannerObjVideo.GetComponent<OpenURL>().GoToURL();
         }
-        else if(p.Command == "Hide Banner")
+        else if(prop.Command == "Hide Banner")
         {
             CloseBanner();
         }
