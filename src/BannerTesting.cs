@@ -64,19 +64,19 @@ public class BannerTesting : MonoBehaviour
 
     void SetBanner(string file)
     {
-        string[] fileInfo = Path.GetFileName(file).Split('.');
-        if(fileInfo.Length != 2)
+        string[] nameParts = Path.GetFileName(file).Split('.');
+        if(nameParts.Length != 2)
             return;
-        string e = fileInfo[1].ToLower();
+        string extension = nameParts[1].ToLower();
 
-        if(e == "jpg" || e == "png")
+        if(extension == "jpg" || extension == "png")
         {
             Texture2D tex = new Texture2D(2,2);
             tex.LoadImage(File.ReadAllBytes(file));
             bannerImg.texture = tex;
             blackFridayBannerImg.SetActive(true);
         }
-        else if(e == "mp4" || e == "webm")
+        else if(extension == "mp4" || extension == "webm")
         {
             player.url = "file://"+file;
             player.Play();
