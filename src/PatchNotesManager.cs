@@ -87,17 +87,17 @@ public class PatchNotesManager : MonoBehaviour
         Debug.Log("Getting patch notes");
         foreach (string s in software.Keys)
         {
-            var patchNotes = new UnityWebRequest(software[s]);
-            patchNotes.downloadHandler = new DownloadHandlerBuffer();
-            patchNotes.SendWebRequest();
+            var request = new UnityWebRequest(software[s]);
+            request.downloadHandler = new DownloadHandlerBuffer();
+            request.SendWebRequest();
 
-            while (!patchNotes.isDone)
+            while (!request.isDone)
                 yield return null;
 
-            if (string.IsNullOrEmpty(patchNotes.error))
+            if (string.IsNullOrEmpty(request.error))
             {
-                ParsePatchNotes(s, patchNotes.downloadHandler.text);
-                patchNotes.downloadHandler.Dispose();
+                ParsePatchNotes(s, request.downloadHandler.text);
+                request.downloadHandler.Dispose();
             }
         }
         Debug.Log("Got patch notes");
