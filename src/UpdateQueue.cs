@@ -36,10 +36,10 @@ public class UpdateQueue : MonoBehaviour
         }
         else
         {
-            GameObject me = Instantiate(Resources.Load("Prefabs/UI/UpdateQueueButton"), holder) as GameObject;
-            me.GetComponent<UpdateQueueButton>().Initialize(software, patch);
+            GameObject entry = Instantiate(Resources.Load("Prefabs/UI/UpdateQueueButton"), holder) as GameObject;
+            entry.GetComponent<UpdateQueueButton>().Initialize(software, patch);
             Debug.Log("Update queue added: " + software);
-            updates.Add(software, me);
+            updates.Add(software, entry);
             QueueTextCheck();
         }
     }
