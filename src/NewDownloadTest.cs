@@ -17,26 +17,26 @@ public class NewDownloadTest : MonoBehaviour
 
 		yield return null;
 
-		var r = UnityWebRequest.Head(productLink);
+		var headRequest = UnityWebRequest.Head(productLink);
 
-		yield return r.SendWebRequest();
+		yield return headRequest.SendWebRequest();
 
-		Debug.Log("File size: " + r.GetResponseHeader("Content-Length"));
-		Debug.Log("Accepts range:" + r.GetResponseHeader("Accept-Ranges"));
-		Debug.Log("Response code: " + r.responseCode);
+		Debug.Log("File size: " + headRequest.GetResponseHeader("Content-Length"));
+		Debug.Log("Accepts range:" + headRequest.GetResponseHeader("Accept-Ranges"));
+		Debug.Log("Response code: " + headRequest.responseCode);
 		
 
 
 
-		var rDL = UnityWebRequest.Get(productLink);
+		var downloadRequest = UnityWebRequest.Get(productLink);
 
-		rDL.SetRequestHeader("Range", "bytes=" + 321087000 + "-");
-		var dh = new DownloadHandlerFile("E:/Temp2/Test.obj", true);
-		rDL.downloadHandler = dh;
-		rDL.useHttpContinue = false;
+		downloadRequest.SetRequestHeader("Range", "bytes=" + 321087000 + "-");
+		var handler = new DownloadHandlerFile("E:/Temp2/Test.obj", true);
+		downloadRequest.downloadHandler = handler;
+		downloadRequest.useHttpContinue = false;
 		
 
-		var op = rDL.SendWebRequest();
+		var op = downloadRequest.SendWebRequest();
 
 		while (op.isDone == false)
 		{
