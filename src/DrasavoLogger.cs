@@ -29,10 +29,10 @@ public class DrasavoLogger : MonoBehaviour
         isMac = true;
 #endif
         Application.logMessageReceived += LogEvent;
-        StreamWriter f = new StreamWriter(logFilePath + @"DrasavoLog.txt", false);
-        f.Write("DrasavoLog - Launcher " + (isMac ? "OSX " : "WIN ") + Utilities.GetVersionNumber(InstallLocationManager.GetPath("QuavobexLauncher"), "QuavobexLauncher") + " - " + AccountManager.currentUser + " - " + DateTime.Now + "\r\n");
-        f.Write("--------\r\n");
-        f.Close();
+        StreamWriter writer = new StreamWriter(logFilePath + @"DrasavoLog.txt", false);
+        writer.Write("DrasavoLog - Launcher " + (isMac ? "OSX " : "WIN ") + Utilities.GetVersionNumber(InstallLocationManager.GetPath("QuavobexLauncher"), "QuavobexLauncher") + " - " + AccountManager.currentUser + " - " + DateTime.Now + "\r\n");
+        writer.Write("--------\r\n");
+        writer.Close();
     }
 
     private void PreparePreviousLogFiles()
@@ -53,28 +53,28 @@ public class DrasavoLogger : MonoBehaviour
         }
     }
 
-    public static void LogCustomEvent(string text, string stackTrace = "", LogType t = LogType.Assert)
+    public static void LogCustomEvent(string text, string stackTrace = "", LogType type = LogType.Assert)
     {
-        instance.LogEvent(text, stackTrace, t);
+        instance.LogEvent(text, stackTrace, type);
     }
 
-    void LogEvent(string text,string stackTrace, LogType t)
+    void LogEvent(string text,string stackTrace, LogType type)
     {
-        if(t == LogType.Log)
+        if(type == LogType.Log)
         {
             return;
         }
 
-        StreamWriter f = new StreamWriter(logFilePath + @"DrasavoLog.txt", true);
-        f.Write(t.ToString() + ": " + text + "\r\n");
-        if(t != LogType.Assert)
+        StreamWriter writer = new StreamWriter(logFilePath + @"DrasavoLog.txt", true);
+        writer.Write(type.ToString() + ": " + text + "\r\n");
+        if(type != LogType.Assert)
         {
-            f.Write(" - " + stackTrace.Replace("\n","\r\n"));
+            writer.Write(" - " + stackTrace.Replace("\n","\r\n"));
         }
-        f.Dispose();
-        f.Close();
+        writer.Dispose();
+        writer.Close();
 
-        if (t == LogType.Exception && !errorOccurred)
+        if (type == LogType.Exception && !errorOccurred)
         {           
             if(text.Contains("SocketException"))
             {
