@@ -167,8 +167,8 @@ public static class ConfigFileManager
     {
         if (type == typeof(Color32))
         {
-            string[] p = s.Split(',');
-            return new Color32(byte.Parse(p[0]), byte.Parse(p[1]), byte.Parse(p[2]), byte.Parse(p[3]));
+            string[] parts = s.Split(',');
+            return new Color32(byte.Parse(parts[0]), byte.Parse(parts[1]), byte.Parse(parts[2]), byte.Parse(parts[3]));
         }
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
