@@ -37,15 +37,15 @@ public class InstallerNew : MonoBehaviour
             pathToInstall = pathToInstall.Replace('\\', '/');
             if (Directory.Exists(pathToInstall))
             {
-                int files = Directory.GetFiles(pathToInstall).Length;
-                if (files == 1)
+                int fileCount = Directory.GetFiles(pathToInstall).Length;
+                if (fileCount == 1)
                 {
                     if (!Directory.GetFiles(pathToInstall)[0].ToLower().EndsWith("zip"))
                     {
                         DeleteRecursiveFolder(pathToInstall);
                     }
                 }
-                else if (files > 1)
+                else if (fileCount > 1)
                 {
                     DeleteRecursiveFolder(pathToInstall);
                 }
@@ -250,9 +250,9 @@ public class InstallerNew : MonoBehaviour
         // Must turn off attributes from all files (some of them are marked as hidden)
         foreach (string file in Directory.GetFiles(pFolderPath))
         {
-            FileInfo f_info = new FileInfo(Path.Combine(pFolderPath, file));
-            File.SetAttributes(f_info.FullName, FileAttributes.Normal);
-            File.Delete(f_info.FullName);
+            FileInfo fileInfo = new FileInfo(Path.Combine(pFolderPath, file));
+            File.SetAttributes(fileInfo.FullName, FileAttributes.Normal);
+            File.Delete(fileInfo.FullName);
 
         }
         Directory.Delete(pFolderPath);
