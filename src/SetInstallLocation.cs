@@ -19,11 +19,11 @@ public class SetInstallLocation : MonoBehaviour
         Crosstales.Common.Util.Singleton<Crosstales.FB.FileBrowser>.Instance.OpenFoldersAsync(method, title, defaultLocation, false);
     }
 
-    void Output(string[] path)
+    void Output(string[] paths)
     {
-        if (path == null) { return; }
-        if (path.Length == 0) { return; }
-        string newPath = path[0];
+        if (paths == null) { return; }
+        if (paths.Length == 0) { return; }
+        string newPath = paths[0];
         if (newPath.Length == 0) { return; }
 
 
