@@ -96,10 +96,10 @@ public class MessageManager : MonoBehaviour
             _conditions = new List<DrasavoMessageCondition>();
             foreach(string condition in conditions)
             {
-                string[] c = condition.Split(':');
-                if (c.Length == 2)
+                string[] parts = condition.Split(':');
+                if (parts.Length == 2)
                 {
-                    _conditions.Add(new DrasavoMessageCondition(c[0].Trim(), c[1].Trim()));
+                    _conditions.Add(new DrasavoMessageCondition(parts[0].Trim(), parts[1].Trim()));
                 }
             }
         }
