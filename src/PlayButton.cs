@@ -32,11 +32,11 @@ public class PlayButton : MonoBehaviour
 
     private void OnApplicationFocus(bool focus)
     {
-        bool running = toolkitRunning;
+        bool wasRunning = toolkitRunning;
 
         toolkitRunning = Process.GetProcessesByName("MastersToolkit").Length > 0;
 
-        if (running && !toolkitRunning)
+        if (wasRunning && !toolkitRunning)
         {
             launched = false;
         }
