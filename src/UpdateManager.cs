@@ -291,15 +291,15 @@ public class UpdateManager : MonoBehaviour
                 loadBar.Abort();
                 loadBar = null;
 
-                int upToDateCheck = 0;
+                int updatesFound = 0;
                 foreach(string key in availableUpdates.Keys)
-                    if(!string.IsNullOrEmpty(availableUpdates[key])) upToDateCheck++;
-                if(upToDateCheck == 0)
+                    if(!string.IsNullOrEmpty(availableUpdates[key])) updatesFound++;
+                if(updatesFound == 0)
                 {
                     PromptManager.AlertPrompt(LocalisationManager.Translation("You're all up to date!"));
                     return;
                 }
-                PromptManager.AlertPrompt(upToDateCheck + " " + LocalisationManager.Translation("updates found"));
+                PromptManager.AlertPrompt(updatesFound + " " + LocalisationManager.Translation("updates found"));
             }
         }
 	}
