@@ -96,13 +96,13 @@ public class InstallLocationManager : MonoBehaviour
 
     public static List<string> SoftwareList()
     {
-        List<string> installed = new List<string>();
+        List<string> softwareList = new List<string>();
         foreach (string s in _softwarePaths.Keys)
         {
-            installed.Add(s);
+            softwareList.Add(s);
         }
 
-        return installed;
+        return softwareList;
     }
 
     public static string MastersToolkitPath
