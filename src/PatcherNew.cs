@@ -413,11 +413,11 @@ public class PatcherNew : MonoBehaviour
         }
     }
 
-    private void ClearPatchWorkspace(int val)
+    private void ClearPatchWorkspace(int callSite)
     {
         ThreadDispatcher.AddTask(delegate ()
         {
-            Debug.Log("Clearing patch workspace: " + val.ToString());
+            Debug.Log("Clearing patch workspace: " + callSite.ToString());
             ProgressBarManager.instance.SetMainText("Deleting temporary files...");
             ProgressBarManager.instance.SetDetailText("");
         });
@@ -453,7 +453,7 @@ public class PatcherNew : MonoBehaviour
     {
         try
         {
-            var delta = new DeltaApplier { SkipHashCheck = true };
+            var applier = new DeltaApplier { SkipHashCheck = true };
 
             if (FileManager.FileExists(oldFile + ".bak"))
             {
@@ -466,7 +466,7 @@ public class PatcherNew : MonoBehaviour
             using (var deltaStream = new FileStream(patchFile, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (var newFileStream = new FileStream(oldFile, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
             {
-                delta.Apply(basisStream, new BinaryDeltaReader(deltaStream, null), newFileStream);
+                applier.Apply(basisStream, new BinaryDeltaReader(deltaStream, null), newFileStream);
                 
             }
 
