@@ -22,7 +22,7 @@ public class NewsPanel : MonoBehaviour
 			yield break;
 		}
 		newsText.text = www.text;
-		LayoutRebuilder.ForceRebuildLayoutImmediate(base.transform.parent as RectTransform);
+		LayoutRebuilder.ForceRebuildLayoutImmediate(transform.parent as RectTransform);
 		Canvas.ForceUpdateCanvases();
 	}
 }
