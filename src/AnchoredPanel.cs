@@ -25,9 +25,9 @@ public class AnchoredPanel : MonoBehaviour
 		UpdateSize(1f);
 	}
 
-	private void UpdateSize(float val)
+	private void UpdateSize(float percentage)
 	{
-		if (base.gameObject.activeSelf)
+		if (gameObject.activeSelf)
 		{
 			StartCoroutine(UpdateSizeAtEndOfFrame());
 		}
@@ -35,13 +35,13 @@ public class AnchoredPanel : MonoBehaviour
 
 	private void UpdateSize()
 	{
-		RectTransform rectTransform = base.transform as RectTransform;
-		float x = ((leftAnchor == null) ? 0f : leftAnchor.position.x);
-		float x2 = ((rightAnchor == null) ? 0f : rightAnchor.position.x);
-		float y = ((topAnchor == null) ? 0f : topAnchor.position.y);
-		float y2 = ((bottomAnchor == null) ? 0f : bottomAnchor.position.y);
-		rectTransform.offsetMin = new Vector2(x, y2) / baseCanvas.localScale.x;
-		rectTransform.offsetMax = new Vector2(x2, y) / baseCanvas.localScale.x;
+		RectTransform rectTransform = transform as RectTransform;
+		float left = ((leftAnchor == null) ? 0f : leftAnchor.position.x);
+		float right = ((rightAnchor == null) ? 0f : rightAnchor.position.x);
+		float top = ((topAnchor == null) ? 0f : topAnchor.position.y);
+		float bottom = ((bottomAnchor == null) ? 0f : bottomAnchor.position.y);
+		rectTransform.offsetMin = new Vector2(left, bottom) / baseCanvas.localScale.x;
+		rectTransform.offsetMax = new Vector2(right, top) / baseCanvas.localScale.x;
 	}
 
 	private IEnumerator UpdateSizeAtEndOfFrame()
