@@ -12,13 +12,13 @@ public class CursorOnUI : MonoBehaviour, IPointerEnterHandler, IEventSystemHandl
 		cursorOnUI = isInUI;
 		if (isInUI)
 		{
-			thisObj = base.gameObject;
+			thisObj = gameObject;
 		}
 	}
 
 	private void OnDisable()
 	{
-		if (base.gameObject == thisObj)
+		if (gameObject == thisObj)
 		{
 			cursorOnUI = false;
 		}
@@ -26,7 +26,7 @@ public class CursorOnUI : MonoBehaviour, IPointerEnterHandler, IEventSystemHandl
 
 	private void OnDestroy()
 	{
-		if (base.gameObject == thisObj)
+		if (gameObject == thisObj)
 		{
 			cursorOnUI = false;
 		}
@@ -34,11 +34,11 @@ public class CursorOnUI : MonoBehaviour, IPointerEnterHandler, IEventSystemHandl
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
-		SetCursorOnUI(isInUI: true);
+		SetCursorOnUI(true);
 	}
 
 	public void OnPointerExit(PointerEventData eventData)
 	{
-		SetCursorOnUI(isInUI: false);
+		SetCursorOnUI(false);
 	}
 }

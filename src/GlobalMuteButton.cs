@@ -16,8 +16,8 @@ public class GlobalMuteButton : MonoBehaviour
 
 	private void SetSprite()
 	{
-		Debug.Log("Music: " + (!ConfigFileManager.GetVariable("MusicEnabled", val: true)).ToString() + " -- UI Audio: " + ConfigFileManager.GetVariable("UIMuted", val: false));
-		muted = ConfigFileManager.GetVariable("UIMuted", val: true);
+		Debug.Log("Music: " + (!ConfigFileManager.GetVariable("MusicEnabled", true)).ToString() + " -- UI Audio: " + ConfigFileManager.GetVariable("UIMuted", false));
+		muted = ConfigFileManager.GetVariable("UIMuted", true);
 		Debug.Log("Muted2 = " + muted);
 		GetComponent<DrasavoUIImage>().sprite = (muted ? mutedSprite : unmutedSprite);
 		GetComponent<TooltipTextObject>().highlightText = (muted ? "Unmute audio" : "Mute audio");

@@ -23,7 +23,7 @@ public class HighlightSelectedButton : MonoBehaviour
 		if (startActive)
 		{
 			ButtonPressed();
-			if ((bool)GetComponent<SwapTabs>())
+			if (GetComponent<SwapTabs>())
 			{
 				GetComponent<SwapTabs>().SwapTab();
 			}
@@ -32,8 +32,7 @@ public class HighlightSelectedButton : MonoBehaviour
 
 	private void ButtonPressed()
 	{
-		Button[] array = allbuttons;
-		foreach (Button button in array)
+		foreach (Button button in allbuttons)
 		{
 			if (myType == ButtonType.Text)
 			{

@@ -12,7 +12,7 @@ public class HoverActivation : MonoBehaviour, IPointerEnterHandler, IEventSystem
 	{
 		if (hoverEnabled)
 		{
-			g.SetActive(value: true);
+			g.SetActive(true);
 			StopAllCoroutines();
 		}
 	}
@@ -25,6 +25,6 @@ public class HoverActivation : MonoBehaviour, IPointerEnterHandler, IEventSystem
 	private IEnumerator CloseMenu()
 	{
 		yield return new WaitForSeconds(0.75f);
-		g.SetActive(value: false);
+		g.SetActive(false);
 	}
 }
