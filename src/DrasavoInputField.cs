@@ -28,8 +28,8 @@ public class DrasavoInputField : TMP_InputField {
         //Adjust the size of the control, but only if it doesn't anchor to both sides
         bool anchorLeftRight = ((RectTransform)transform).anchorMin.x == 0 && ((RectTransform)transform).anchorMax.x == 1;
         bool anchorTopBot = ((RectTransform)transform).anchorMin.y == 0 && ((RectTransform)transform).anchorMax.y == 1;
-        float p = Mathf.Lerp(1f, percentage, percentageInfluence);
-        ((RectTransform)transform).sizeDelta = new Vector2(anchorLeftRight ? originalX : originalX * p, anchorTopBot ? originalY : originalY * p);
+        float scale = Mathf.Lerp(1f, percentage, percentageInfluence);
+        ((RectTransform)transform).sizeDelta = new Vector2(anchorLeftRight ? originalX : originalX * scale, anchorTopBot ? originalY : originalY * scale);
 
         //Set content
         m_TextComponent.fontSize = UISettings.textSizeSmall;

@@ -41,30 +41,30 @@ public class DrasavoTextImageButton : TextButton {
             startSizes = new Dictionary<Graphic, Vector2>();
         }
 
-        foreach (Graphic rectTrans in extraImages) {
-            if (rectTrans != null && !startSizes.ContainsKey(rectTrans)) {
-                startSizes.Add(rectTrans, rectTrans.rectTransform.sizeDelta);
+        foreach (Graphic graphic in extraImages) {
+            if (graphic != null && !startSizes.ContainsKey(graphic)) {
+                startSizes.Add(graphic, graphic.rectTransform.sizeDelta);
             }
         }
 
-        foreach (Graphic rectTrans in backgroundImages) {
-            if (rectTrans != null && !startSizes.ContainsKey(rectTrans)) {
-                startSizes.Add(rectTrans, rectTrans.rectTransform.sizeDelta);
+        foreach (Graphic graphic in backgroundImages) {
+            if (graphic != null && !startSizes.ContainsKey(graphic)) {
+                startSizes.Add(graphic, graphic.rectTransform.sizeDelta);
             }
         }
 
-        foreach (Graphic rectTrans in otherImages) {
-            if (rectTrans != null && !startSizes.ContainsKey(rectTrans)) {
-                startSizes.Add(rectTrans, rectTrans.rectTransform.sizeDelta);
+        foreach (Graphic graphic in otherImages) {
+            if (graphic != null && !startSizes.ContainsKey(graphic)) {
+                startSizes.Add(graphic, graphic.rectTransform.sizeDelta);
             }
         }
     }
 
     private void UIUpdated(float percentage) {
         //Scale all the images
-        foreach (Graphic rectTrans in startSizes.Keys) {
-            if (!(rectTrans is TextMeshProUGUI)) {
-                rectTrans.rectTransform.sizeDelta = startSizes[rectTrans] * percentage;
+        foreach (Graphic graphic in startSizes.Keys) {
+            if (!(graphic is TextMeshProUGUI)) {
+                graphic.rectTransform.sizeDelta = startSizes[graphic] * percentage;
             }
         }
     }
@@ -143,8 +143,8 @@ public class DrasavoTextImageButton : TextButton {
                     }
                 }
 
-                foreach (Graphic rectTrans in backgroundImages) {
-                    rectTrans.color = new Color(0, 0, 0, 0);
+                foreach (Graphic graph in backgroundImages) {
+                    graph.color = new Color(0, 0, 0, 0);
                 }
 
                 break;

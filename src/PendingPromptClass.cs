@@ -66,8 +66,8 @@ public class PendingPromptClass : MonoBehaviour
 
     void SetSize()
     {
-        var oldPromTextSize = (promptText.GetComponent<RectTransform>().sizeDelta * promptText.transform.localScale.x);
-        GetComponent<RectTransform>().sizeDelta = new Vector2(oldPromTextSize.x + 100f, oldPromTextSize.y + 40f);
+        var textSize = (promptText.GetComponent<RectTransform>().sizeDelta * promptText.transform.localScale.x);
+        GetComponent<RectTransform>().sizeDelta = new Vector2(textSize.x + 100f, textSize.y + 40f);
 
         promptText.enabled = true;
     }

@@ -36,12 +36,12 @@ public class RightClickMenu2 : MonoBehaviour
     IEnumerator AdjustPosition()
     {
         yield return null;
-        Vector2 screenSize = GetComponent<RectTransform>().sizeDelta;
+        Vector2 menuSize = GetComponent<RectTransform>().sizeDelta;
 
-        Debug.Log(transform.position.x + " - " + (screenSize.x * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor) + " - " + Screen.width);
+        Debug.Log(transform.position.x + " - " + (menuSize.x * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor) + " - " + Screen.width);
 
-        float clampX = Mathf.Clamp(transform.position.x, 0, Screen.width - (screenSize.x * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor));
-        float clampY = Mathf.Clamp(transform.position.y, screenSize.y * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor, Screen.height);
+        float clampX = Mathf.Clamp(transform.position.x, 0, Screen.width - (menuSize.x * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor));
+        float clampY = Mathf.Clamp(transform.position.y, menuSize.y * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor, Screen.height);
 
         transform.position = new Vector3(clampX, clampY, 0f);
     }

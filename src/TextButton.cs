@@ -142,9 +142,9 @@ public class TextButton : DrasavoButton
 
     protected override void DoStateTransition(SelectionState state, bool instant)
     {
-        MultiMenuHighlight mM = GetComponent<MultiMenuHighlight>();
+        MultiMenuHighlight highlight = GetComponent<MultiMenuHighlight>();
 
-        if (mM && mM.Selected) state = SelectionState.Selected;// Selected highlights opt over toggled
+        if (highlight && highlight.Selected) state = SelectionState.Selected;// Selected highlights opt over toggled
 
         if (toggledOn) state = SelectionState.Selected;
 

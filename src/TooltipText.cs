@@ -19,9 +19,9 @@ public class TooltipText : MonoBehaviour
     private float canvasWidth;
     public Sprite multiLineSprite;
 
-    public void SetText(string text, Vector2 o)
+    public void SetText(string text, Vector2 newOffset)
     {
-        offset = o;
+        offset = newOffset;
         if(text != null)
         {
             // Turns literal backslash-n sequences into real line breaks; a null text keeps
