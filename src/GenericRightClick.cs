@@ -21,11 +21,11 @@ public class GenericRightClick : MonoBehaviour, IPointerClickHandler
         {
             GameObject menu = Instantiate(Resources.Load("Prefabs/UI/RightClick/RightClickMenu"), GameObject.FindGameObjectWithTag("PopupCanvas").transform) as GameObject;
             menu.transform.position = Input.mousePosition;
-            RightClickMenu2 r = menu.GetComponent<RightClickMenu2>();
-            r.Initialize(0);
+            RightClickMenu2 rightClickMenu = menu.GetComponent<RightClickMenu2>();
+            rightClickMenu.Initialize(0);
             foreach(string s in properties.Keys)
             {
-                r.SetCustomButton(s, properties[s]);
+                rightClickMenu.SetCustomButton(s, properties[s]);
             }
         }
     }

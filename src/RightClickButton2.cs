@@ -60,11 +60,11 @@ public class RightClickButton2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
             mySubMenu.transform.position = transform.position + new Vector3(250 * GameObject.FindGameObjectWithTag("PopupCanvas").GetComponent<Canvas>().scaleFactor, 50, 0);
         }
 
-        RightClickMenu2 r = mySubMenu.GetComponent<RightClickMenu2>();
-        r.Initialize(Utilities.NoOfCharactersInText(myName, '/') + 1);
+        RightClickMenu2 subMenu = mySubMenu.GetComponent<RightClickMenu2>();
+        subMenu.Initialize(Utilities.NoOfCharactersInText(myName, '/') + 1);
         foreach (string s in mySubOptions.Keys)
         {
-            r.SetCustomButton(s, mySubOptions[s]);
+            subMenu.SetCustomButton(s, mySubOptions[s]);
         }
     }
 

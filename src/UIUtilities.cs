@@ -49,11 +49,11 @@ public class UIUtilities : MonoBehaviour
     {
         // Needs an object tagged PopupCanvas in the scene; the menu is parented there and placed
         // at the cursor's screen position.
-        GameObject util = Instantiate(Resources.Load("Prefabs/UI/RightClick/RightClickMenu"), GameObject.FindGameObjectWithTag("PopupCanvas").transform) as GameObject;
-        util.transform.position = Input.mousePosition;
-        RightClickMenu2 s = util.GetComponent<RightClickMenu2>();
-        s.Initialize();
-        return s;
+        GameObject menuObject = Instantiate(Resources.Load("Prefabs/UI/RightClick/RightClickMenu"), GameObject.FindGameObjectWithTag("PopupCanvas").transform) as GameObject;
+        menuObject.transform.position = Input.mousePosition;
+        RightClickMenu2 menu = menuObject.GetComponent<RightClickMenu2>();
+        menu.Initialize();
+        return menu;
     }
 
     public static void SetSprite(Texture2D image, GameObject obj, bool fullRect = false)
