@@ -11,13 +11,13 @@ public class LocalisationManager : MonoBehaviour
         public LocalisedText(string text, string languageLine)
         {
             translations = new Dictionary<string, string>();
-            string[] devs = text.Split('\t');
-            string[] devlangs = languageLine.Split('\t');
-            for(int i = 0; i < devlangs.Length; i++)
+            string[] columns = text.Split('\t');
+            string[] languageColumns = languageLine.Split('\t');
+            for(int i = 0; i < languageColumns.Length; i++)
             {
-                if (i < devs.Length && !String.IsNullOrEmpty(devlangs[i]) && !String.IsNullOrEmpty(devs[i]))
+                if (i < columns.Length && !String.IsNullOrEmpty(languageColumns[i]) && !String.IsNullOrEmpty(columns[i]))
                 {
-                    translations.Add(devlangs[i].Trim(), devs[i].Trim());
+                    translations.Add(languageColumns[i].Trim(), columns[i].Trim());
                 }
             }
         }
@@ -53,28 +53,28 @@ public class LocalisationManager : MonoBehaviour
         languages = new List<string>();
         translations = new Dictionary<string, LocalisedText>();
 
-        string[] langfile = languageReference.text.Split('\n');
-        string languageline = langfile[0];
+        string[] lines = languageReference.text.Split('\n');
+        string languageline = lines[0];
         string[] langs = languageline.Split('\t');
         for(int i = 0; i < langs.Length; i++)
         {
             languages.Add(langs[i].Trim());
         }
 
-        for(int i = 1; i < langfile.Length; i++)
+        for(int i = 1; i < lines.Length; i++)
         {
-            string[] devs = langfile[i].Split('\t');
-            if (!translations.ContainsKey(devs[0]))
+            string[] columns = lines[i].Split('\t');
+            if (!translations.ContainsKey(columns[0]))
             {
-                LocalisedText lt = new LocalisedText(langfile[i], languageline);
-                translations.Add(devs[0], lt);
+                LocalisedText lt = new LocalisedText(lines[i], languageline);
+                translations.Add(columns[0], lt);
             }
         }
     }
 
-    public static void SelectLanguage(string l)
+    public static void SelectLanguage(string language)
     {
-        selectedlanguage = l;
+        selectedlanguage = language;
         ConfigFileManager.SetConfigVariable("Language", selectedlanguage.Trim());
 
         if (OnLanguageChanged != null)
