@@ -70,9 +70,9 @@ public class DontShowAgainAlertPrompt : MonoBehaviour, IPointerClickHandler
 
     void LinkColourSet()
     {
-        for (int links = 0; links < promptText.textInfo.linkCount; links++)
+        for (int linkIndex = 0; linkIndex < promptText.textInfo.linkCount; linkIndex++)
         {
-            SetLinkToColor(links, UISettings.UILightColor);
+            SetLinkToColor(linkIndex, UISettings.UILightColor);
         }
     }
 

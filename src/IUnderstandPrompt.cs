@@ -80,9 +80,9 @@ public class IUnderstandPrompt : MonoBehaviour, IPointerClickHandler
 
     void LinkColourSet()
     {
-        for (int links = 0; links < promptText.textInfo.linkCount; links++)
+        for (int linkIndex = 0; linkIndex < promptText.textInfo.linkCount; linkIndex++)
         {
-            SetLinkToColor(links, UISettings.UILightColor);
+            SetLinkToColor(linkIndex, UISettings.UILightColor);
         }
     }
 
