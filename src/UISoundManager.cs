@@ -75,15 +75,15 @@ public class UISoundManager : MonoBehaviour
     void Update()
     {
         List <AudioSource> markList = new List<AudioSource>();
-        foreach(AudioSource a in allSources)
+        foreach(AudioSource source in allSources)
         {
-            if (!a.isPlaying) markList.Add(a);
+            if (!source.isPlaying) markList.Add(source);
         }
 
-        foreach (AudioSource a in markList)
+        foreach (AudioSource source in markList)
         {
-            allSources.Remove(a);
-            Destroy(a);
+            allSources.Remove(source);
+            Destroy(source);
         }
     }
 
@@ -91,65 +91,65 @@ public class UISoundManager : MonoBehaviour
     {
         if (muted || !inFocus) return;
 
-        AudioSource msc = gameObject.AddComponent<AudioSource>();
+        AudioSource source = gameObject.AddComponent<AudioSource>();
         
-        msc.volume = ConfigFileManager.GetVariable("UIVolume", 1f) * volume;
-        msc.panStereo = position;
-        msc.pitch = pitch;
+        source.volume = ConfigFileManager.GetVariable("UIVolume", 1f) * volume;
+        source.panStereo = position;
+        source.pitch = pitch;
 
-        if (msc.volume == 0)
+        if (source.volume == 0)
         {
-            Destroy(msc);
+            Destroy(source);
             return;
         }
         switch (sound)
         {
             case SoundType.Click:
-                msc.clip = clips[0];
-                msc.Play();
+                source.clip = clips[0];
+                source.Play();
                 break;
             case SoundType.Delete:
-                msc.clip = clips[1];
-                msc.Play();
+                source.clip = clips[1];
+                source.Play();
                 break;
             case SoundType.Placement:
-                msc.clip = clips[2];
-                msc.Play();
+                source.clip = clips[2];
+                source.Play();
                 break;
             case SoundType.Dropdown:
-                msc.clip = clips[3];
-                msc.Play();
+                source.clip = clips[3];
+                source.Play();
                 break;
             case SoundType.Slider:
-                msc.clip = clips[4];
-                msc.Play();
+                source.clip = clips[4];
+                source.Play();
                 break;
             case SoundType.Hover:
-                msc.clip = clips[5];
-                msc.Play();
+                source.clip = clips[5];
+                source.Play();
                 break;
             case SoundType.Ping:
-                msc.clip = clips[6];
-                msc.Play();
+                source.clip = clips[6];
+                source.Play();
                 break;
             case SoundType.PingA:
-                msc.clip = clips[7];
-                msc.Play();
+                source.clip = clips[7];
+                source.Play();
                 break;
             case SoundType.PingQ:
-                msc.clip = clips[8];
-                msc.Play();
+                source.clip = clips[8];
+                source.Play();
                 break;
             case SoundType.Notification:
-                msc.clip = clips[9];
-                msc.Play();
+                source.clip = clips[9];
+                source.Play();
                 break;
             case SoundType.Stretch:
-                msc.clip = stretchSounds[Random.Range(0, stretchSounds.Count)];
-                msc.Play();
+                source.clip = stretchSounds[Random.Range(0, stretchSounds.Count)];
+                source.Play();
                 break;
         }
 
-        allSources.Add(msc);
+        allSources.Add(source);
     }
 }
