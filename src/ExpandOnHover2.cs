@@ -5,14 +5,14 @@ using UnityEngine.UI;
 public class ExpandOnHover2 : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
     public float expandAmount = 1.2f;
-    private Vector3 baseScale = Vector3.one;
-    private Vector3 fullBaseScale;
+    private Vector3 baseSize = Vector3.one;
+    private Vector3 fullBaseSize;
     private Button myButton;
 
     void Start()
     {
-        baseScale = new Vector3(((RectTransform)transform).sizeDelta.x, ((RectTransform)transform).sizeDelta.y);
-        fullBaseScale = baseScale;
+        baseSize = new Vector3(((RectTransform)transform).sizeDelta.x, ((RectTransform)transform).sizeDelta.y);
+        fullBaseSize = baseSize;
         myButton = GetComponent<Button>();
         UISettings.OnUISizeChanged += UISizeChanged;
         UISizeChanged(UISettings.UIPercentage);
@@ -20,8 +20,8 @@ public class ExpandOnHover2 : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     void UISizeChanged(float percentage)
     {
-        baseScale = fullBaseScale * percentage;
-        ((RectTransform)transform).sizeDelta = baseScale;
+        baseSize = fullBaseSize * percentage;
+        ((RectTransform)transform).sizeDelta = baseSize;
     }
 
     public void OnPointerEnter(PointerEventData eventData)
@@ -30,7 +30,7 @@ public class ExpandOnHover2 : MonoBehaviour, IPointerEnterHandler, IPointerExitH
         {
             if (myButton.interactable)
             {
-                ((RectTransform)transform).sizeDelta = baseScale * expandAmount;
+                ((RectTransform)transform).sizeDelta = baseSize * expandAmount;
             }
         }
     }
@@ -43,17 +43,17 @@ public class ExpandOnHover2 : MonoBehaviour, IPointerEnterHandler, IPointerExitH
             {
                 if (!myButton.interactable)
                 {
-                    ((RectTransform)transform).sizeDelta = baseScale;
+                    ((RectTransform)transform).sizeDelta = baseSize;
                     return;
                 }
-                ((RectTransform)transform).sizeDelta = baseScale;
+                ((RectTransform)transform).sizeDelta = baseSize;
             }
         }
     }
 
     private void OnDisable()
     {
-        ((RectTransform)transform).sizeDelta = baseScale;
+        ((RectTransform)transform).sizeDelta = baseSize;
     }
 
     private void OnDestroy()
