@@ -63,15 +63,15 @@ public class DrasavoNoteFieldTableCell : DrasavoNoteField
 
 	public override void ChangeLink(string oldLink, string newLink)
 	{
-		foreach(var charry in _text.Characters)
+		foreach(var character in _text.Characters)
 		{
-			if(charry.HasLink)
+			if(character.HasLink)
 			{
-				Debug.Log("My link: " + charry.Link);
+				Debug.Log("My link: " + character.Link);
 			}
-			if(charry.Link == oldLink)
+			if(character.Link == oldLink)
 			{
-				charry.SetLink(newLink);
+				character.SetLink(newLink);
 			}
 		}
 	}
