@@ -108,8 +108,7 @@ public class AudioTrack
             return false;
         }
 
-        bool equal = s1._trackName == s2._trackName && s1._parentName == s2._parentName;
-        return equal;
+        return s1._trackName == s2._trackName && s1._parentName == s2._parentName;
     }
 
     public static bool operator !=(AudioTrack s1, AudioTrack s2)
