@@ -146,8 +146,7 @@ public class DrasavoAudio
     /// </summary>
     public void SetArtists(string artists)
     {
-        List<string> art = new List<string>(artists.Split(','));
-        SetArtists(art);
+        SetArtists(new List<string>(artists.Split(',')));
     }
 
     /// <summary>
@@ -196,16 +195,16 @@ public class DrasavoAudio
     {
         get
         {
-            string art = "";
+            string tags = "";
             for (int i = 0; i < _tags.Count; i++)
             {
-                art += _tags[i];
+                tags += _tags[i];
                 if (i + 1 != _tags.Count)
                 {
-                    art += ", ";
+                    tags += ", ";
                 }
             }
-            return art;
+            return tags;
         }
 
     }
@@ -414,20 +413,17 @@ public class DrasavoAudio
 
     public static bool operator == (DrasavoAudio s1, DrasavoAudio s2)
     {
-        var n1 = s1;
-        var n2 = s2;
-
         // Casting to object turns these into reference null checks instead of recursive calls to
         // this operator.
-        if (((object)n1) == null)
-            return ((object)n2) == null;
+        if (((object)s1) == null)
+            return ((object)s2) == null;
 
-        if (((object)n2) == null)
+        if (((object)s2) == null)
             return false;
 
         // Tracks, tags, artists and other metadata play no part, so two entries with the same
         // name, pack and creator are equal.
-        return (n1._name == n2._name && n1._pack == n2._pack && n1._creator == n2._creator);
+        return (s1._name == s2._name && s1._pack == s2._pack && s1._creator == s2._creator);
     }
 
     public static bool operator != (DrasavoAudio s1, DrasavoAudio s2)
