@@ -342,7 +342,7 @@ public class DrasavoNoteUpgrade
     }
 
     [OnDeserialized]
-    public void SetCategory(StreamingContext context)
+    public void CreateMissingNoteIcon(StreamingContext context)
     {
         if (_noteIcon == null)
         {
