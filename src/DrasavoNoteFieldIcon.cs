@@ -113,7 +113,7 @@ public class DrasavoNoteFieldIcon : DrasavoNoteField
         get
         {
             if (_tokenidentifierColour == null)
-                return new Color(1f, 1f, 1f);
+                return Color.white;
             
                 return new Color(_tokenidentifierColour.x, _tokenidentifierColour.y, _tokenidentifierColour.z);
             
