@@ -1221,7 +1221,7 @@ public class DrasavoTilePresetBase {
     /// Example: 90 degrees gives about 1.5708 radians.
     /// </summary>
     public float RotationRads {
-        get { return this._rotation * (float)Mathf.Deg2Rad; }
+        get { return this._rotation * Mathf.Deg2Rad; }
     }
 
     public void SetRotation(float rotation, bool update = true) {
@@ -1969,33 +1969,29 @@ public class DrasavoTilePresetBase {
             _effectsNew = new List<ObjectEffectBase>();
             foreach (IObjectEffect eff in this._effects) {                      
                 if (eff as TileEffectFloat != null) {
-                    TileEffectFloat temp = (TileEffectFloat)eff;
-                    _effectsNew.Add(new ObjectEffectFloat(temp));
+                    _effectsNew.Add(new ObjectEffectFloat((TileEffectFloat)eff));
                 }
                 else if (eff as TileEffectHFloat != null) {
                     // The horizontal float variant maps to the same ObjectEffectFloat type as the
                     // plain float effect.
-                    TileEffectHFloat temp = (TileEffectHFloat)eff;
-                    _effectsNew.Add(new ObjectEffectFloat(temp));
+                    _effectsNew.Add(new ObjectEffectFloat((TileEffectHFloat)eff));
                 }
                 else if (eff as TileEffectRotate != null) {
-                    TileEffectRotate temp = (TileEffectRotate)eff;
+                    TileEffectRotate rotate = (TileEffectRotate)eff;
                     // A second property of exactly 1 selects the pivot rotate effect; any other
                     // value, for example 0, gives the plain rotate effect.
-                    if (temp.GetProperty2() == 1f) {
-                        _effectsNew.Add(new ObjectEffectRotatePivot(temp));
+                    if (rotate.GetProperty2() == 1f) {
+                        _effectsNew.Add(new ObjectEffectRotatePivot(rotate));
                     }
                     else {
-                        _effectsNew.Add(new ObjectEffectRotate(temp));
+                        _effectsNew.Add(new ObjectEffectRotate(rotate));
                     }
                 }
                 else if (eff as TileEffectShake != null) {
-                    TileEffectShake temp = (TileEffectShake)eff;
-                    _effectsNew.Add(new ObjectEffectShake(temp));
+                    _effectsNew.Add(new ObjectEffectShake((TileEffectShake)eff));
                 }
                 else if (eff as TileEffectTileScroll != null) {
-                    TileEffectTileScroll temp = (TileEffectTileScroll)eff;
-                    _effectsNew.Add(new ObjectEffectTileScroll(temp));
+                    _effectsNew.Add(new ObjectEffectTileScroll((TileEffectTileScroll)eff));
                 }
             }
             _effects = new List<IObjectEffect>();
