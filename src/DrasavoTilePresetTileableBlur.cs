@@ -152,13 +152,12 @@ public class DrasavoTilePresetTileableBlur : DrasavoTilePresetTileable
 
         // Brush width, points, noise and blur strength are not compared, so two presets with the
         // same name and tile but different strokes are equal.
-        bool equal = s1._name == s2._name && s1._tileName == s2._tileName
+        return s1._name == s2._name && s1._tileName == s2._tileName
             && s1._tilePack == s2._tilePack && s1._tileCreator == s2._tileCreator
             && s1._tilePath == s2._tilePath && s1._tileType == s2._tileType
             && s1._category == s2._category && s1._sortingOrder == s2._sortingOrder
             && s1._position == s2._position && s1._mapLevel == s2._mapLevel
             && s1._defaultPlacementType == s2._defaultPlacementType;
-        return equal;
     }
 
     public static bool operator !=(DrasavoTilePresetTileableBlur s1, DrasavoTilePresetTileableBlur s2)
