@@ -218,13 +218,13 @@ public class DrasavoTilePresetRepeatable : DrasavoTilePresetBase
     /// </summary>
     public void CullToPointIndex(int index)
     {
-        List<SVector2> tmp = new List<SVector2>();
+        List<SVector2> kept = new List<SVector2>();
         index = Mathf.Clamp(index, 0, _points.Count - 1);
         for (int i = 0; i <= index; i++)
         {
-            tmp.Add(_points[i]);
+            kept.Add(_points[i]);
         }
-        _points = tmp;
+        _points = kept;
         ShapeUpdateRequired();
     }
 
@@ -234,13 +234,13 @@ public class DrasavoTilePresetRepeatable : DrasavoTilePresetBase
     /// </summary>
     public void CullFromPointIndex(int index)
     {
-        List<SVector2> tmp = new List<SVector2>();
+        List<SVector2> kept = new List<SVector2>();
         index = Mathf.Clamp(index, 0, _points.Count - 1);
         for (int i = index; i < _points.Count; i++)
         {
-            tmp.Add(_points[i]);
+            kept.Add(_points[i]);
         }
-        _points = tmp;
+        _points = kept;
         ShapeUpdateRequired();
     }
 
@@ -250,12 +250,12 @@ public class DrasavoTilePresetRepeatable : DrasavoTilePresetBase
     /// </summary>
     public void ReversePoints()
     {
-        List<SVector2> tmp = new List<SVector2>();
+        List<SVector2> reversed = new List<SVector2>();
         for (int i = _points.Count - 1; i >= 0; i--)
         {
-            tmp.Add(_points[i]);
+            reversed.Add(_points[i]);
         }
-        _points = tmp;
+        _points = reversed;
         ShapeUpdateRequired();
     }
 
@@ -264,23 +264,23 @@ public class DrasavoTilePresetRepeatable : DrasavoTilePresetBase
     /// </summary>
     public void FlipPointsX()
     {
-        List<SVector2> tmp = new List<SVector2>();
+        List<SVector2> flipped = new List<SVector2>();
         for (int i = 0; i < _points.Count; i++)
         {
-            tmp.Add(new SVector2(-_points[i].x, _points[i].y));
+            flipped.Add(new SVector2(-_points[i].x, _points[i].y));
         }
-        _points = tmp;
+        _points = flipped;
         ShapeUpdateRequired();
     }
 
     public void FlipPointsY()
     {
-        List<SVector2> tmp = new List<SVector2>();
+        List<SVector2> flipped = new List<SVector2>();
         for (int i = 0; i < _points.Count; i++)
         {
-            tmp.Add(new SVector2(_points[i].x, -_points[i].y));
+            flipped.Add(new SVector2(_points[i].x, -_points[i].y));
         }
-        _points = tmp;
+        _points = flipped;
         ShapeUpdateRequired();
     }
 
