@@ -341,9 +341,9 @@ public class ObjectEffectRotate : ObjectEffectBase
         _clockwise = true;
     }
 
-    public ObjectEffectRotate(TileEffectRotate r) : base("Rotate")
+    public ObjectEffectRotate(TileEffectRotate legacy) : base("Rotate")
     {
-        _speed = r.GetProperty1();
+        _speed = legacy.GetProperty1();
         _clockwise = true;
         if (_speed < 0)
 		{
@@ -409,9 +409,9 @@ public class ObjectEffectRotatePivot : ObjectEffectBase
         _clockwise = true;
     }
 
-    public ObjectEffectRotatePivot(TileEffectRotate r) : base("Pivot Rotate")
+    public ObjectEffectRotatePivot(TileEffectRotate legacy) : base("Pivot Rotate")
     {
-        _speed = r.GetProperty1();
+        _speed = legacy.GetProperty1();
         _clockwise = true;
         if (_speed < 0)
 		{
@@ -475,9 +475,9 @@ public class ObjectEffectShake : ObjectEffectBase
         _intensity = 1.0f;
     }
 
-    public ObjectEffectShake(TileEffectShake r) : base("Shake")
+    public ObjectEffectShake(TileEffectShake legacy) : base("Shake")
     {
-        _intensity = r.GetProperty1();
+        _intensity = legacy.GetProperty1();
     }
 
     public ObjectEffectShake(ObjectEffectShake other) : base(other)
@@ -617,10 +617,10 @@ public class ObjectEffectTileScroll : ObjectEffectBase
         _speed = 1.0f;
     }
 
-    public ObjectEffectTileScroll(TileEffectTileScroll r) : base("Tile Scroll")
+    public ObjectEffectTileScroll(TileEffectTileScroll legacy) : base("Tile Scroll")
     {
-        float xSpeed = r.GetProperty1();
-        float ySpeed = r.GetProperty2();
+        float xSpeed = legacy.GetProperty1();
+        float ySpeed = legacy.GetProperty2();
         Vector2 vec = new Vector2(xSpeed, ySpeed);
         _direction = (180 + Vector2.SignedAngle(vec, Vector2.up)) % 360;
         _speed = Vector2.Distance(Vector2.zero, vec);
