@@ -182,8 +182,7 @@ public class DrasavoMapAnimatedTile : DrasavoMapTileBase
         }
 
         // Return the default light color
-        Color color = new Color(0.341f, 0.318f, 0.071f);
-        return color;
+        return new Color(0.341f, 0.318f, 0.071f);
     }
 
     public void SetLightColor(Color c)
@@ -203,9 +202,7 @@ public class DrasavoMapAnimatedTile : DrasavoMapTileBase
 
     public Color GetSpriteColor()
     {
-        Color color = new Color(_hue, _saturation, _brightness, _opacity);
-
-        return color;
+        return new Color(_hue, _saturation, _brightness, _opacity);
     }
 
     public float GetLightRadius()
