@@ -109,18 +109,15 @@ public class DrasavoMapTileUpgradeBase
 
     public static bool operator ==(DrasavoMapTileUpgradeBase map1, DrasavoMapTileUpgradeBase map2)
     {
-        var mapref1 = map1;
-        var mapref2 = map2;
+        if (((object)map1) == null)
+            return ((object)map2) == null;
 
-        if (((object)mapref1) == null)
-            return ((object)mapref2) == null;
-
-        if (((object)mapref2) == null)
+        if (((object)map2) == null)
             return false;
 
         // The object casts skip Unity's overloaded == on GameObjects, so scene objects match by
         // reference only, and the same preset on two GameObjects counts as two tiles.
-        return (mapref1._tileInfo == mapref2._tileInfo && (object)mapref1.MyObject == (object)mapref2.MyObject);
+        return (map1._tileInfo == map2._tileInfo && (object)map1.MyObject == (object)map2.MyObject);
     }
 
     public static bool operator !=(DrasavoMapTileUpgradeBase map1, DrasavoMapTileUpgradeBase map2)
