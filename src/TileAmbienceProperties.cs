@@ -97,9 +97,9 @@ public class TileAmbienceProperties
     }
 
 
-    public void SetPath(ContentItem path)
+    public void SetPath(ContentItem content)
     {
-        if(path == null)
+        if(content == null)
         {
             if (OnAmbienceActiveChanged != null)
                 OnAmbienceActiveChanged(false);
@@ -108,10 +108,10 @@ public class TileAmbienceProperties
             return;
         }
 
-        _audioPath = path.FilePath;
+        _audioPath = content.FilePath;
 
         // Properly handle skipping the bitmask'd temp file and forcing users to load the RedWood file.
-        if (path.FilePath.EndsWith(".rwmeta")) {
+        if (content.FilePath.EndsWith(".rwmeta")) {
             _audioPath = Utilities.ReplaceExtension(_audioPath, ".rwamb");
         }
 
