@@ -96,9 +96,9 @@ public class DrasavoAnimatedTile
     
     public void ClearTiles()
     {
-        foreach (DrasavoImage a in _image)
+        foreach (DrasavoImage frame in _image)
         {
-            a.WipeTexture(false);
+            frame.WipeTexture(false);
         }
     }
 

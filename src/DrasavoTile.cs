@@ -146,8 +146,8 @@ public class DrasavoTile
 
 		if (_tileType ==  TileType.Animated) {
 			List<DrasavoTile> frames = _content as List<DrasavoTile>;
-			foreach (DrasavoTile a in frames) {
-				a.ClearTile();
+			foreach (DrasavoTile frame in frames) {
+				frame.ClearTile();
 			}
 		}
 	}
