@@ -191,20 +191,20 @@ public class DrasavoMapUpgrade
 
     public void UpdateRelativePaths(string packString)
     {
-        foreach(DrasavoMapTileUpgradeBase a in _tiles)
+        foreach(DrasavoMapTileUpgradeBase tile in _tiles)
         {
-            if (a == null) continue;
-            if (a.TileInfo == null) continue;
+            if (tile == null) continue;
+            if (tile.TileInfo == null) continue;
 
 
-            if(!string.IsNullOrEmpty(a.TileInfo.TilePath))
-                a.TileInfo.SetTilePath(a.TileInfo.TilePath.Replace("MyAssets", "Packs/" + packString));
-            if (a.TileInfo is DrasavoTilePresetContentLink)
+            if(!string.IsNullOrEmpty(tile.TileInfo.TilePath))
+                tile.TileInfo.SetTilePath(tile.TileInfo.TilePath.Replace("MyAssets", "Packs/" + packString));
+            if (tile.TileInfo is DrasavoTilePresetContentLink)
             {
-                ((DrasavoTilePresetContentLink)a.TileInfo).SetContentPath(((DrasavoTilePresetContentLink)a.TileInfo).ContentPath.Replace("MyAssets", "Packs/" + packString));
+                ((DrasavoTilePresetContentLink)tile.TileInfo).SetContentPath(((DrasavoTilePresetContentLink)tile.TileInfo).ContentPath.Replace("MyAssets", "Packs/" + packString));
             }
-            if(!string.IsNullOrEmpty(a.TileInfo.Ambience.Path))
-                a.TileInfo.Ambience.SetPath(a.TileInfo.Ambience.Path.Replace("MyAssets", "Packs/" + packString));
+            if(!string.IsNullOrEmpty(tile.TileInfo.Ambience.Path))
+                tile.TileInfo.Ambience.SetPath(tile.TileInfo.Ambience.Path.Replace("MyAssets", "Packs/" + packString));
         }
     }
 
@@ -538,35 +538,35 @@ public class DrasavoMapUpgrade
     {
         get
         {
-            SortedList<int, DrasavoMapTileUpgradeBase> SortedTiles = new SortedList<int, DrasavoMapTileUpgradeBase>();
+            SortedList<int, DrasavoMapTileUpgradeBase> sortedTiles = new SortedList<int, DrasavoMapTileUpgradeBase>();
 
             foreach (DrasavoMapTileUpgradeBase contentTile in _tiles.OrderBy(x => x.TileInfo != null && x.TileInfo.OnTerrainLayer).ThenBy(x => x.TileInfo == null ? 100000 : x.TileInfo.SortingOrder))
             {
                 if (contentTile.TileInfo == null) continue;
 
-                if (!SortedTiles.ContainsKey(contentTile.TileInfo.SortingOrder))
+                if (!sortedTiles.ContainsKey(contentTile.TileInfo.SortingOrder))
                 {
-                    SortedTiles.Add(contentTile.TileInfo.SortingOrder, contentTile);
+                    sortedTiles.Add(contentTile.TileInfo.SortingOrder, contentTile);
                 }
                 else
                 {
                     int stageTwoSortingOrder = contentTile.TileInfo.SortingOrder;
-                    while (SortedTiles.ContainsKey(stageTwoSortingOrder))
+                    while (sortedTiles.ContainsKey(stageTwoSortingOrder))
                     {
                         stageTwoSortingOrder++;
                     }
 
-                    SortedTiles.Add(stageTwoSortingOrder, contentTile);
+                    sortedTiles.Add(stageTwoSortingOrder, contentTile);
                 }
             }
 
-            List<DrasavoMapTileUpgradeBase> SortedList = new List<DrasavoMapTileUpgradeBase>();
-            foreach (DrasavoMapTileUpgradeBase value in SortedTiles.Values)
+            List<DrasavoMapTileUpgradeBase> sortedList = new List<DrasavoMapTileUpgradeBase>();
+            foreach (DrasavoMapTileUpgradeBase value in sortedTiles.Values)
             {
-                SortedList.Add(value);
+                sortedList.Add(value);
             }
 
-            return SortedList;
+            return sortedList;
         }
     }
 
