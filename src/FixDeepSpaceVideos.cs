@@ -18,18 +18,18 @@ public class FixDeepSpaceVideos : MonoBehaviour
 
 	System.Collections.IEnumerator ListVideoPaths()
 	{
-		foreach (string f in System.IO.Directory.GetFiles(@"E:\Games\Quavobex\QuavobexData\Packs\Deep Space\Media\Cartographer\Space\Objects\Planets\Animated", "*.rwfile"))
+		foreach (string file in System.IO.Directory.GetFiles(@"E:\Games\Quavobex\QuavobexData\Packs\Deep Space\Media\Cartographer\Space\Objects\Planets\Animated", "*.rwfile"))
 		{
 			yield return null;
 
 			var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-			var stream = new FileStream(f, FileMode.Open);
+			var stream = new FileStream(file, FileMode.Open);
 			stream.Position = 0;
-			DrasavoTileUpgrade tup = binaryFormatter.Deserialize(stream) as DrasavoTileUpgrade;
+			DrasavoTileUpgrade tileUpgrade = binaryFormatter.Deserialize(stream) as DrasavoTileUpgrade;
 			stream.Close();
 
 
-			Debug.Log((tup.Content as DrasavoVideo).OriginalPath);
+			Debug.Log((tileUpgrade.Content as DrasavoVideo).OriginalPath);
 		}
 	}
 }
