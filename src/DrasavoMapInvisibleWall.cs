@@ -64,11 +64,11 @@ public class DrasavoMapInvisibleWall : DrasavoMapTileBase
         List<Vector3> points3 = new List<Vector3>();
         for (int i = 0; i < _brushPoints.Length; i++)
         {
-            Vector2 P = _brushPoints[i].ToVector2();
+            Vector2 point = _brushPoints[i].ToVector2();
 
-            points.Add(P);
+            points.Add(point);
 
-            points3.Add(P);
+            points3.Add(point);
         }
         myObject.GetComponent<LineRenderer>().SetPositions(points3.ToArray());
 
