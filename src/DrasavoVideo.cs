@@ -30,8 +30,8 @@ public class DrasavoVideo
         
         if (string.IsNullOrEmpty(_originalFile))
         {
-            System.IO.FileInfo l_videoInfo = new FileInfo(videoPath);
-            if (l_videoInfo.Length > 2000000000)
+            FileInfo videoInfo = new FileInfo(videoPath);
+            if (videoInfo.Length > 2000000000)
             {
                 PromptManager.AlertPrompt("There is a 2gb file size limit on video files");
                 return;
