@@ -20,14 +20,14 @@ public static class ConfigFileManager
     static string _loadedPath;
     static Dictionary<string, Dictionary<string, string>> _softwareValues = new Dictionary<string, Dictionary<string, string>>();
 
-    public static T GetVariable<T>(string key, T val)
+    public static T GetVariable<T>(string key, T defaultValue)
     {
         string s;
         lock (_lock)
         {
             if (!Values.TryGetValue(key, out s))
             {
-                return val;
+                return defaultValue;
             }
         }
 
@@ -37,7 +37,7 @@ public static class ConfigFileManager
         }
         catch (Exception)
         {
-            return val;
+            return defaultValue;
         }
     }
 
